@@ -56,6 +56,15 @@ public class MapGui : MonoBehaviour
     public int mapN;
     public GameObject garageButton;
 
+    /// <summary>
+    /// The flight scene starts the map here: every Awake has run by now, so StartUp has placed
+    /// the Player and the Missions are there.
+    /// </summary>
+    void Start()
+    {
+        StartMe();
+    }
+
     public void StartMe()
     {
         initFont = false;

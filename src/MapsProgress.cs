@@ -21,7 +21,7 @@ public class MapsProgress : MonoBehaviour
 		levels1.text = "Missions: " + check.completeMap1 + "/20";
 		levels2.text = "Missions: " + check.completeMap2 + "/20";
 		stars1.text = "Stars: " + check.stars1 + "/90";
-		stars2.text = "Stars: " + check.stars1 + "/90";
+		stars2.text = "Stars: " + check.stars2 + "/90";
 
 	}
 
