@@ -104,6 +104,7 @@ namespace UnityEngine
             Vector3 o = transform.InverseTransformPoint(ray.origin);
             Vector3 d = transform.InverseTransformPoint(ray.origin + ray.direction) - o;
             Bounds box = new Bounds(center, size);
+            if (box.Contains(o)) return false; // as in Unity: a ray that starts inside a collider does not hit it
             if (!box.IntersectRay(new Ray(o, d), out float local)) return false;
             Vector3 p = o + d.normalized * local;
             Vector3 rel = p - center, n = Vector3.zero;
@@ -134,6 +135,7 @@ namespace UnityEngine
             Vector3 c = transform.TransformPoint(center);
             Vector3 m = ray.origin - c;
             float b = Vector3.Dot(m, ray.direction), k = Vector3.Dot(m, m) - r * r;
+            if (k <= 0) return false; // as in Unity: a ray that starts inside a collider does not hit it
             if (k > 0 && b > 0) return false;
             float disc = b * b - k;
             if (disc < 0) return false;
