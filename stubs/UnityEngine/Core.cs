@@ -14,7 +14,12 @@ namespace UnityEngine
         internal bool m_Destroyed;
         string m_Name = "";
 
-        public string name { get { return m_Name; } set { m_Name = value; } }
+        /// <summary>A component's name is its object's name.</summary>
+        public string name
+        {
+            get { return this is Component c && c.m_GameObject != null ? c.m_GameObject.name : m_Name; }
+            set { if (this is Component c && c.m_GameObject != null) c.m_GameObject.name = value; else m_Name = value; }
+        }
 
         static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.m_Destroyed; }
 
@@ -107,7 +112,6 @@ namespace UnityEngine
         {
             Component c = (Component)Activator.CreateInstance(type, true);
             c.m_GameObject = this;
-            c.name = name;
             m_Components.Add(c);
             Host.Added(c);
             return c;
