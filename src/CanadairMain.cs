@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// The water-bomber mission, grandparent of its fires; its AudioSource is the sound played when
+/// a fire goes out.
+/// </summary>
+public class CanadairMain : MonoBehaviour {
+
+	/// <summary>True while the water bomber drops its water.</summary>
+	public bool isVidange;
+}
