@@ -1,0 +1,5 @@
+// The saved densities of one detail prototype, cell by cell.
+[System.Serializable] public class detail_save_class
+{
+	public int[] detail;
+}

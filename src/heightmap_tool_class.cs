@@ -1,0 +1,4 @@
+// Settings of the heightmap image tool.
+[System.Serializable] public class heightmap_tool_class
+{
+}

@@ -1,0 +1,4 @@
+// Notes kept with the terrain list and the mesh list.
+[System.Serializable] public class remarks_class
+{
+}

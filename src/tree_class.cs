@@ -1,0 +1,13 @@
+using UnityEngine;
+
+// A tree of a tree output, with its own filters and colour ranges and the count placed.
+[System.Serializable] public class tree_class
+{
+	public prefilter_class prefilter = new prefilter_class();
+	public precolor_range_class precolor_range = new precolor_range_class();
+	public Color color_tree = Color.white;
+	public bool foldout;
+	public bool swap_select;
+	public bool copy_select;
+	public int placed;
+}
