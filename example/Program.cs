@@ -4,6 +4,7 @@
 // A handler takes an argument after a colon (onClickLoading:1); "Escape" presses the Escape key;
 // "answer=2/3" gives the stats request an answer (its lines split by "/") before the menu starts.
 // The Android side answers nothing: its callbacks are not played from here.
+// "terrain" as the first argument runs the terrain generator's example instead (TerrainExample).
 using System;
 using System.Linq;
 using UnityEngine;
@@ -12,6 +13,7 @@ public static class Program
 {
     public static int Main(string[] args)
     {
+        if (args.Length > 0 && args[0] == "terrain") return TerrainExample.Run();
         Screen.width = 1920;
         Screen.height = 1080;
         Screen.dpi = 400;

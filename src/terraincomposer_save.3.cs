@@ -923,7 +923,7 @@ public partial class terraincomposer_save : MonoBehaviour
                 this.terrains[j].heightmap_resolution = this.terrains[j].terrain.terrainData.heightmapResolution;
                 this.terrains[j].splatmap_resolution = this.terrains[j].terrain.terrainData.alphamapResolution;
                 this.terrains[j].detail_resolution = this.terrains[j].terrain.terrainData.detailResolution;
-                if (this.terrains[j].prearea.resolution_mode == resolution_enum.automatic_step)
+                if (this.terrains[j].prearea.resolution_mode == resolution_mode_enum.automatic_step)
                 {
                     this.select_automatic_step_resolution(this.terrains[j], this.terrains[j].prearea);
                 }

@@ -10,4 +10,10 @@ using UnityEngine;
 	public bool swap_select;
 	public bool copy_select;
 	public int placed;
+
+	// search_tree_copy makes one with new_filter false; with it set, the tree starts with a filter.
+	public tree_class(terraincomposer_save script, bool new_filter)
+	{
+		if (new_filter) script.add_filter(0, prefilter);
+	}
 }
