@@ -13,7 +13,7 @@ public static class Fresh
     static readonly List<KeyValuePair<FieldInfo, object>> s_FirstValues = typeof(Config).Assembly.GetTypes()
         .Where(t => !t.IsGenericTypeDefinition)
         .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-        .Where(f => !f.IsLiteral)
+        .Where(f => !f.IsLiteral && !f.IsInitOnly)
         .Select(f => new KeyValuePair<FieldInfo, object>(f, f.GetValue(null))).ToList();
 
     /// <summary>A new process: the stand-in engine reset and every static field of the game back to its first value.</summary>
