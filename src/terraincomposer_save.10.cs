@@ -48,6 +48,7 @@ public partial class terraincomposer_save : MonoBehaviour
                     if (preterrain1.neighbors[3] != null)
                     {
                         nextterrain1 = preterrain1.neighbors[3];
+                        nextterrain2 = nextterrain1;
                         x1 = (short)(res - 1 + x1);
                         x2 = x1;
                         secondterrain = true;
@@ -70,6 +71,7 @@ public partial class terraincomposer_save : MonoBehaviour
                     if (preterrain1.neighbors[1] != null)
                     {
                         nextterrain4 = preterrain1.neighbors[1];
+                        nextterrain3 = nextterrain4;
                         x4 = (short)(x4 - (res - 1));
                         x3 = x4;
                         secondterrain = true;
@@ -95,6 +97,7 @@ public partial class terraincomposer_save : MonoBehaviour
                     if (nextterrain1.neighbors[0] != null)
                     {
                         nextterrain2 = nextterrain1.neighbors[0];
+                        nextterrain3 = nextterrain4.neighbors[0];
                         y2 = (short)(res - 1 + y2);
                         y3 = y2;
                         secondterrain = true;
@@ -112,7 +115,8 @@ public partial class terraincomposer_save : MonoBehaviour
                     // neighbors[2] is the tile on the +y side.
                     if (nextterrain4.neighbors[2] != null)
                     {
-                        nextterrain3 = nextterrain4.neighbors[2];
+                        nextterrain1 = nextterrain1.neighbors[2];
+                        nextterrain4 = nextterrain4.neighbors[2];
                         y1 = (short)(y1 - (res - 1));
                         y4 = y1;
                         secondterrain = true;
@@ -758,6 +762,34 @@ public partial class terraincomposer_save : MonoBehaviour
                     count++;
                 }
             }            
+
+            // Normals and tangents: calc_normal inside each tile, the border methods on its edges
+            // with the vertices of the tiles around it.
+            set_terrains_neighbor();
+            count = 0;
+            for (int pc = 0; pc < terrains.Count; pc++)
+            {
+                if (!terrains[pc].active) continue;
+                width = terrains[pc].terrain.terrainData.heightmapResolution;
+                width_squared = width * width;
+                Vector3[] normals = new Vector3[width_squared];
+                Vector4[] tangents = new Vector4[width_squared];
+                for (int i = 0; i < width_squared; i++)
+                {
+                    int x = i % width, y = i / width;
+                    normal_class normal;
+                    if (y == 0) normal = calc_normal_border_bottom(terrains[pc], offset.x, vertices, x, width, terrainsize);
+                    else if (y == width - 1) normal = calc_normal_border_top(terrains[pc], offset.x, vertices, x, width, terrainsize);
+                    else if (x == 0) normal = calc_normal_border_left(terrains[pc], offset.x, vertices, y, width, terrainsize);
+                    else if (x == width - 1) normal = calc_normal_border_right(terrains[pc], offset.x, vertices, y, width, terrainsize);
+                    else normal = calc_normal(offset.x, vertices[count], i, width);
+                    normals[i] = normal.normal;
+                    tangents[i] = normal.tangent;
+                }
+                meshes[count].normals = normals;
+                meshes[count].tangents = tangents;
+                count++;
+            }
 
             return ("Converting " + 0 + " terrains to meshes done");
     }   

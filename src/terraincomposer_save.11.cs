@@ -686,8 +686,9 @@ public partial class terraincomposer_save:MonoBehaviour
 		
 	/// <summary>
 	/// Stores the list position of each of the eight surrounding tiles, or -1 when search_tile
-	/// finds none, so no index from an earlier layout survives. top is tile_z-1 and bottom is
-	/// tile_z+1. Entries without a terrain are skipped and keep their old values.
+	/// finds none, so no index from an earlier layout survives. top is tile_z+1 and bottom is
+	/// tile_z-1 (+z and -z, as calc_normal_border_top and _bottom read them). Entries without a
+	/// terrain are skipped and keep their old values.
 	/// </summary>
 	public virtual void set_terrains_neighbor()
 	{
@@ -707,7 +708,7 @@ public partial class terraincomposer_save:MonoBehaviour
 					terrains[t].neighbor.left = -1;
 				}
 				
-				find_neighbor_2 = search_tile((int)terrains[t].tile_x,(int)(terrains[t].tile_z-1));
+				find_neighbor_2 = search_tile((int)terrains[t].tile_x,(int)(terrains[t].tile_z+1));
 				if (find_neighbor_2!=-1)
 				{
 					terrains[t].neighbor.top = find_neighbor_2;
@@ -727,7 +728,7 @@ public partial class terraincomposer_save:MonoBehaviour
 					terrains[t].neighbor.right = -1;
 				}
 						
-				find_neighbor_2 = search_tile((int)terrains[t].tile_x,(int)(terrains[t].tile_z+1));
+				find_neighbor_2 = search_tile((int)terrains[t].tile_x,(int)(terrains[t].tile_z-1));
 				if (find_neighbor_2!=-1)
 				{
 					terrains[t].neighbor.bottom = find_neighbor_2;
@@ -737,7 +738,7 @@ public partial class terraincomposer_save:MonoBehaviour
 					terrains[t].neighbor.bottom = -1;
 				}
 																
-				find_neighbor_2 = search_tile((int)(terrains[t].tile_x+1),(int)(terrains[t].tile_z+1));
+				find_neighbor_2 = search_tile((int)(terrains[t].tile_x+1),(int)(terrains[t].tile_z-1));
 				if (find_neighbor_2!=-1)
 				{
 					terrains[t].neighbor.bottom_right = find_neighbor_2;
@@ -747,7 +748,7 @@ public partial class terraincomposer_save:MonoBehaviour
 					terrains[t].neighbor.bottom_right = -1;
 				}
 
-				find_neighbor_2 = search_tile((int)(terrains[t].tile_x-1),(int)(terrains[t].tile_z+1));
+				find_neighbor_2 = search_tile((int)(terrains[t].tile_x-1),(int)(terrains[t].tile_z-1));
 				if (find_neighbor_2!=-1)
 				{
 					terrains[t].neighbor.bottom_left = find_neighbor_2;
@@ -757,7 +758,7 @@ public partial class terraincomposer_save:MonoBehaviour
 					terrains[t].neighbor.bottom_left = -1;
 				}
 
-				find_neighbor_2 = search_tile((int)(terrains[t].tile_x+1),(int)(terrains[t].tile_z-1));
+				find_neighbor_2 = search_tile((int)(terrains[t].tile_x+1),(int)(terrains[t].tile_z+1));
 				if (find_neighbor_2!=-1)
 				{
 					terrains[t].neighbor.top_right = find_neighbor_2;
@@ -767,7 +768,7 @@ public partial class terraincomposer_save:MonoBehaviour
 					terrains[t].neighbor.top_right = -1;
 				}
 
-				find_neighbor_2 = search_tile((int)(terrains[t].tile_x-1),(int)(terrains[t].tile_z-1));
+				find_neighbor_2 = search_tile((int)(terrains[t].tile_x-1),(int)(terrains[t].tile_z+1));
 				if (find_neighbor_2!=-1)
 				{
 					terrains[t].neighbor.top_left = find_neighbor_2;

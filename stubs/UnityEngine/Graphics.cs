@@ -18,7 +18,7 @@ namespace UnityEngine
         public FilterMode filterMode = FilterMode.Bilinear;
     }
 
-    /// <summary>Pixels kept in memory, row by row from the bottom; GetPixel clamps or repeats by wrapMode.</summary>
+    /// <summary>Pixels kept in memory, row by row from the bottom; GetPixel and SetPixel clamp or repeat by wrapMode.</summary>
     public class Texture2D : Texture
     {
         Color[] m_Pixels;
@@ -55,11 +55,7 @@ namespace UnityEngine
         }
 
         public Color GetPixel(int x, int y) { return m_Pixels[Index(x, y)]; }
-        public void SetPixel(int x, int y, Color color)
-        {
-            if (x < 0 || y < 0 || x >= m_Width || y >= m_Height) return;
-            m_Pixels[y * m_Width + x] = color;
-        }
+        public void SetPixel(int x, int y, Color color) { m_Pixels[Index(x, y)] = color; }
         public Color GetPixelBilinear(float u, float v)
         {
             float x = u * m_Width - 0.5f, y = v * m_Height - 0.5f;
