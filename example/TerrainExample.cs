@@ -72,6 +72,17 @@ public static class TerrainExample
         Print("perlin_noise (3.3, 7.7), frequency 1, 3 octaves", tc.perlin_noise(3.3f, 7.7f, 0, 0, 1, 3, 0.5f).ToString("F3"));
         Color packed = tc.convert_float_to_color(2.5f);
         Print("convert_float_to_color 2.5", packed + " -> " + BitConverter.ToSingle(new[] { (byte)Mathf.RoundToInt(packed.r * 255), (byte)Mathf.RoundToInt(packed.g * 255), (byte)Mathf.RoundToInt(packed.b * 255), (byte)Mathf.RoundToInt(packed.a * 255) }, 0));
+
+        float[,] ramp = new float[129, 129];
+        for (int y = 0; y < 129; y++) for (int x = 0; x < 129; x++) ramp[y, x] = x / 256f;
+        data.SetHeights(0, 0, ramp);
+        Print("convert_terrains_to_mesh (heights rising along x)", tc.convert_terrains_to_mesh());
+        Mesh mesh = GameObject.Find("Terrains Mesh").GetComponentInChildren<MeshFilter>().mesh;
+        Print("the mesh, calc_terrain_angle", mesh.vertices.Length + " vertices; at the centre normal " + mesh.normals[64 * 129 + 64] + ", tangent " + mesh.tangents[64 * 129 + 64]
+            + ", slope " + tc.calc_terrain_angle(tc.terrains[0], 500, 500, 1).ToString("F1") + " degrees");
+        tc.meshcapture_tool_object = GameObject.Find("Terrains Mesh");
+        tc.meshcapture_tool_scale = 0.1f;
+        Print("export_meshcapture (128 x 128, scale 0.1)", tc.export_meshcapture() + "; pixels drawn " + tc.meshcapture_tool_image.GetPixels().Count(c => c.r > 0));
         return 0;
     }
 
