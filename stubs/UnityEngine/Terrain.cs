@@ -43,6 +43,7 @@ namespace UnityEngine
     {
         float[,] m_Heights = new float[33, 33];
         float[,,] m_Alphamaps = new float[16, 16, 1];
+        Texture2D[] m_AlphamapTextures; // once handed out, these textures hold the splat maps
         int[][,] m_Details = new int[0][,];
         int m_DetailResolution = 1024, m_DetailPerPatch = 8;
         SplatPrototype[] m_Splats = new SplatPrototype[0];
@@ -118,12 +119,12 @@ namespace UnityEngine
         public SplatPrototype[] splatPrototypes
         {
             get { return m_Splats; }
-            set { m_Splats = value; m_Alphamaps = new float[alphamapResolution, alphamapResolution, Mathf.Max(1, value.Length)]; }
+            set { m_Splats = value; m_Alphamaps = new float[alphamapResolution, alphamapResolution, Mathf.Max(1, value.Length)]; m_AlphamapTextures = null; }
         }
         public int alphamapResolution
         {
             get { return m_Alphamaps.GetLength(0); }
-            set { m_Alphamaps = new float[value, value, alphamapLayers]; }
+            set { m_Alphamaps = new float[value, value, alphamapLayers]; m_AlphamapTextures = null; }
         }
         public int alphamapWidth { get { return alphamapResolution; } }
         public int alphamapHeight { get { return alphamapResolution; } }
@@ -134,7 +135,7 @@ namespace UnityEngine
             float[,,] a = new float[height, width, alphamapLayers];
             for (int j = 0; j < height; j++)
                 for (int i = 0; i < width; i++)
-                    for (int l = 0; l < alphamapLayers; l++) a[j, i, l] = m_Alphamaps[y + j, x + i, l];
+                    for (int l = 0; l < alphamapLayers; l++) a[j, i, l] = m_AlphamapTextures != null ? m_AlphamapTextures[l / 4].GetPixel(x + i, y + j)[l % 4] : m_Alphamaps[y + j, x + i, l];
             return a;
         }
 
@@ -142,14 +143,22 @@ namespace UnityEngine
         {
             for (int j = 0; j < map.GetLength(0); j++)
                 for (int i = 0; i < map.GetLength(1); i++)
-                    for (int l = 0; l < Mathf.Min(alphamapLayers, map.GetLength(2)); l++) m_Alphamaps[y + j, x + i, l] = map[j, i, l];
+                    for (int l = 0; l < Mathf.Min(alphamapLayers, map.GetLength(2)); l++)
+                    {
+                        m_Alphamaps[y + j, x + i, l] = map[j, i, l];
+                        if (m_AlphamapTextures == null) continue;
+                        Color c = m_AlphamapTextures[l / 4].GetPixel(x + i, y + j);
+                        c[l % 4] = map[j, i, l];
+                        m_AlphamapTextures[l / 4].SetPixel(x + i, y + j, c);
+                    }
         }
 
-        /// <summary>The splat maps as textures, four layers to a texture in r, g, b and a.</summary>
+        /// <summary>The splat maps as textures, four layers to a texture in r, g, b and a; the same textures each time, which hold the maps from then on.</summary>
         public Texture2D[] alphamapTextures
         {
             get
             {
+                if (m_AlphamapTextures != null) return m_AlphamapTextures;
                 int res = alphamapResolution, count = (alphamapLayers + 3) / 4;
                 Texture2D[] textures = new Texture2D[count];
                 for (int t = 0; t < count; t++)
@@ -163,7 +172,7 @@ namespace UnityEngine
                             textures[t].SetPixel(x, y, c);
                         }
                 }
-                return textures;
+                return m_AlphamapTextures = textures;
             }
         }
 
