@@ -819,10 +819,10 @@ public partial class terraincomposer_save:MonoBehaviour
 												{
 													if (script_base!=null)
 													{
-														script_base.erase_raw_file(raw);
+														script_base.erase_raw_file(filter1.raw.file_index[raw]);
 													}
 
-													erase_raw_file(raw);
+													erase_raw_file(filter1.raw.file_index[raw]);
 													filter1.raw.file_index.RemoveAt(raw);
 													// RemoveAt shifts the next entry into this slot;
 													// stepping raw back makes the loop check it.
@@ -849,7 +849,7 @@ public partial class terraincomposer_save:MonoBehaviour
 													// square.
 													Debug.Log("Prelayer"+pr+" -> Layer"+la+" -> Filter"+raw+"\nThe Raw Heightmap file '"+raw_files[filter1.raw.file_index[raw]].file+"' has a lower resolution than selected. Please check the File size. It should be X*Y*2 = "+raw_files[filter1.raw.file_index[raw]].resolution.x+"*"+raw_files[filter1.raw.file_index[raw]].resolution.y+"*2 = "+(raw_files[filter1.raw.file_index[raw]].resolution.x*raw_files[filter1.raw.file_index[raw]].resolution.y*2)+" Bytes ("+raw_files[filter1.raw.file_index[raw]].resolution.x+"*"+raw_files[filter1.raw.file_index[raw]].resolution.y+" resolution). But the File size is "+raw_files[filter1.raw.file_index[raw]].bytes.Length+" Bytes ("+Mathf.Round(Mathf.Sqrt(raw_files[filter1.raw.file_index[raw]].bytes.Length/2))+"x"+Mathf.Round(Mathf.Sqrt(raw_files[filter1.raw.file_index[raw]].bytes.Length/2))+" resolution).");
 													
-													erase_raw_file(raw);
+													erase_raw_file(filter1.raw.file_index[raw]);
 													filter1.raw.file_index.RemoveAt(raw);
 													raw--;
 													if (filter1.raw.file_index.Count==0)
@@ -927,8 +927,8 @@ public partial class terraincomposer_save:MonoBehaviour
 							{
 								if (raw_files[subfilter1.raw.file_index[raw]].exists()==false)
 								{
-									script.erase_raw_file(raw);
-									erase_raw_file(raw);
+									script.erase_raw_file(subfilter1.raw.file_index[raw]);
+									erase_raw_file(subfilter1.raw.file_index[raw]);
 									subfilter1.raw.file_index.RemoveAt(raw);
 								
 									raw--;
@@ -950,7 +950,7 @@ public partial class terraincomposer_save:MonoBehaviour
 								{
 									Debug.Log("Prelayer"+count_prelayer1+" -> Layer"+count_layer1+" -> subfilter"+raw+"\nThe Raw Heightmap file '"+raw_files[subfilter1.raw.file_index[raw]].file+"' has a lower resolution than selected. Please check the File size. It should be X*Y*2 = "+raw_files[subfilter1.raw.file_index[raw]].resolution.x+"*"+raw_files[subfilter1.raw.file_index[raw]].resolution.y+"*2 = "+(raw_files[subfilter1.raw.file_index[raw]].resolution.x*raw_files[subfilter1.raw.file_index[raw]].resolution.y*2)+" Bytes ("+raw_files[subfilter1.raw.file_index[raw]].resolution.x+"*"+raw_files[subfilter1.raw.file_index[raw]].resolution.y+" resolution). But the File size is "+raw_files[subfilter1.raw.file_index[raw]].bytes.Length+" Bytes ("+Mathf.Round(Mathf.Sqrt(raw_files[subfilter1.raw.file_index[raw]].bytes.Length/2))+"x"+Mathf.Round(Mathf.Sqrt(raw_files[subfilter1.raw.file_index[raw]].bytes.Length/2))+" resolution).");
 													
-									erase_raw_file(raw);
+									erase_raw_file(subfilter1.raw.file_index[raw]);
 									subfilter1.raw.file_index.RemoveAt(raw);
 									raw--;
 									if (subfilter1.raw.file_index.Count==0)
