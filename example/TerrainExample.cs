@@ -72,6 +72,16 @@ public static class TerrainExample
         Print("perlin_noise (3.3, 7.7), frequency 1, 3 octaves", tc.perlin_noise(3.3f, 7.7f, 0, 0, 1, 3, 0.5f).ToString("F3"));
         Color packed = tc.convert_float_to_color(2.5f);
         Print("convert_float_to_color 2.5", packed + " -> " + BitConverter.ToSingle(new[] { (byte)Mathf.RoundToInt(packed.r * 255), (byte)Mathf.RoundToInt(packed.g * 255), (byte)Mathf.RoundToInt(packed.b * 255), (byte)Mathf.RoundToInt(packed.a * 255) }, 0));
+
+        tc.setTerrainAreaMax(tc.terrains[0]);
+        tc.set_output(layer_output_enum.heightmap);
+        Print("generate_begin (heightmap output)", "result " + tc.generate_begin() + ", area " + tc.preterrain.prearea.area + ", step " + tc.preterrain.prearea.step
+            + ", heights " + tc.heights.GetLength(0) + "x" + tc.heights.GetLength(1) + ", first row at y " + tc.prelayer.y);
+        tc.heights[64, 64] = 0.5f;
+        tc.terrain_apply(tc.preterrain);
+        Print("terrain_apply (one generated height of 0.5)", "height at the centre " + data.GetHeight(64, 64) + ", flushed " + terrain.flushed);
+        tc.reset_all_outputs();
+        Print("reset_all_outputs", "height at the centre " + data.GetHeight(64, 64));
         return 0;
     }
 
