@@ -73,6 +73,15 @@ public static class TerrainExample
         Color packed = tc.convert_float_to_color(2.5f);
         Print("convert_float_to_color 2.5", packed + " -> " + BitConverter.ToSingle(new[] { (byte)Mathf.RoundToInt(packed.r * 255), (byte)Mathf.RoundToInt(packed.g * 255), (byte)Mathf.RoundToInt(packed.b * 255), (byte)Mathf.RoundToInt(packed.a * 255) }, 0));
 
+        tc.setTerrainAreaMax(tc.terrains[0]);
+        tc.set_output(layer_output_enum.heightmap);
+        Print("generate_begin (heightmap output)", "result " + tc.generate_begin() + ", area " + tc.preterrain.prearea.area + ", step " + tc.preterrain.prearea.step
+            + ", heights " + tc.heights.GetLength(0) + "x" + tc.heights.GetLength(1) + ", first row at y " + tc.prelayer.y);
+        tc.heights[64, 64] = 0.5f;
+        tc.terrain_apply(tc.preterrain);
+        Print("terrain_apply (one generated height of 0.5)", "height at the centre " + data.GetHeight(64, 64) + ", flushed " + terrain.flushed);
+        tc.reset_all_outputs();
+        Print("reset_all_outputs", "height at the centre " + data.GetHeight(64, 64));
         float[,] ramp = new float[129, 129];
         for (int y = 0; y < 129; y++) for (int x = 0; x < 129; x++) ramp[y, x] = x / 256f;
         data.SetHeights(0, 0, ramp);
