@@ -818,7 +818,8 @@ public partial class terraincomposer_save:MonoBehaviour
 												// removed rather than making ReadAllBytes throw.
 												if (raw_files[filter1.raw.file_index[raw]].exists()==false)
 												{
-													if (script_base!=null)
+													// The component can be its own base: its list is then erased once, below.
+													if (script_base!=null && script_base!=this)
 													{
 														script_base.erase_raw_file(filter1.raw.file_index[raw]);
 													}
@@ -928,7 +929,7 @@ public partial class terraincomposer_save:MonoBehaviour
 							{
 								if (raw_files[subfilter1.raw.file_index[raw]].exists()==false)
 								{
-									script.erase_raw_file(subfilter1.raw.file_index[raw]);
+									if (script!=this) script.erase_raw_file(subfilter1.raw.file_index[raw]);
 									erase_raw_file(subfilter1.raw.file_index[raw]);
 									subfilter1.raw.file_index.RemoveAt(raw);
 								

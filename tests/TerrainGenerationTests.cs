@@ -82,27 +82,29 @@ public class TerrainGenerationTests
     // The good file is read and scaled over the terrain; the bad one (missing, or not x * y * 2
     // bytes) goes, with the filter or subfilter it was the only file of.
     [Theory]
-    [InlineData(false, false)]
-    [InlineData(true, false)]
-    [InlineData(false, true)]
-    [InlineData(true, true)]
-    public void RawHeightmapsAreReadAndABadFileIsDroppedWithItsFilter(bool missing, bool inSubfilter)
+    [InlineData(false, false, false)]
+    [InlineData(true, false, false)]
+    [InlineData(false, true, false)]
+    [InlineData(true, true, false)]
+    [InlineData(true, false, true)]
+    [InlineData(true, true, true)]
+    public void RawHeightmapsAreReadAndABadFileIsDroppedWithItsFilter(bool missing, bool inSubfilter, bool badFirst)
     {
         Fresh.Process();
         string dir = Directory.CreateTempSubdirectory().FullName;
         File.WriteAllBytes(Path.Combine(dir, "good"), new byte[3 * 3 * 2]);
         if (!missing) File.WriteAllBytes(Path.Combine(dir, "bad"), new byte[10]);
         terraincomposer_save tc = Composer(new[] { Tile() }, O.heightmap);
-        foreach (string name in new[] { "good", "bad" }) tc.raw_files.Add(new raw_file_class { file = Path.Combine(dir, name), resolution = new Vector2(3, 3) });
+        foreach (string name in badFirst ? new[] { "bad", "good" } : new[] { "good", "bad" }) tc.raw_files.Add(new raw_file_class { file = Path.Combine(dir, name), resolution = new Vector2(3, 3) });
         layer_class layer = Layer(tc, O.heightmap);
         filter_class good = tc.filter[0];
         good.type = condition_type_enum.RawHeightmap;
-        good.raw = new raw_class { file_index = { 0 } };
+        good.raw = new raw_class { file_index = { badFirst ? 1 : 0 } };
         if (inSubfilter) tc.add_subfilter(0, good.presubfilter);
         else tc.add_filter(1, layer.prefilter);
         dynamic bad = inSubfilter ? tc.subfilter[0] : tc.filter[1];
         bad.type = condition_type_enum.RawHeightmap;
-        bad.raw = new raw_class { file_index = { 1 } };
+        bad.raw = new raw_class { file_index = { badFirst ? 0 : 1 } };
 
         Assert.Equal(1, tc.generate_begin());
         Assert.Equal(("good", true), (Path.GetFileName(tc.raw_files.Single().file), tc.raw_files[0].loaded));
