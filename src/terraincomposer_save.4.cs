@@ -95,7 +95,9 @@ public partial class terraincomposer_save : MonoBehaviour
     public virtual void calc_total_mesh_area()
     {
         Rect rarea = new Rect();
-        // Seeds the total with the first mesh, so meshes must hold at least one entry.
+        // Seeds the total with the first mesh; with no mesh there is no area, and
+        // generate_begin_mesh returns -1.
+        if (meshes.Count == 0) return;
         meshes_area.area = get_mesh_area(0);
 
         for (int i = 1; i < meshes.Count; i++)

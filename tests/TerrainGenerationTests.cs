@@ -200,6 +200,7 @@ public class TerrainGenerationTests
     {
         Fresh.Process();
         terraincomposer_save tc = Composer(new Terrain[0]);
+        Assert.Equal(-1, tc.generate_begin_mesh());
         foreach (bool active in new[] { false, true })
         {
             MeshFilter filter = new GameObject("Mesh").AddComponent<MeshFilter>();
