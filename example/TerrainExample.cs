@@ -72,6 +72,44 @@ public static class TerrainExample
         Print("perlin_noise (3.3, 7.7), frequency 1, 3 octaves", tc.perlin_noise(3.3f, 7.7f, 0, 0, 1, 3, 0.5f).ToString("F3"));
         Color packed = tc.convert_float_to_color(2.5f);
         Print("convert_float_to_color 2.5", packed + " -> " + BitConverter.ToSingle(new[] { (byte)Mathf.RoundToInt(packed.r * 255), (byte)Mathf.RoundToInt(packed.g * 255), (byte)Mathf.RoundToInt(packed.b * 255), (byte)Mathf.RoundToInt(packed.a * 255) }, 0));
+
+        // Filters and objects: on a terrain rising along x, an object layer's filter reads the
+        // sample at the centre, then generate_object places a rock every 100 units.
+        float[,] ramp = new float[129, 129];
+        for (int i = 0; i < 129 * 129; i++) ramp[i / 129, i % 129] = i % 129 / 256f;
+        data.SetHeights(0, 0, ramp);
+        tc.new_layers();
+        tc.add_layer(tc.prelayers[0], 0, layer_output_enum.@object, 0, 0, true, true, false);
+        layer_class rocks = tc.prelayers[0].layer[0];
+        filter_class f = tc.filter[rocks.prefilter.filter_index[0]];
+        tc.current_layer = rocks;
+        tc.height = data.GetInterpolatedHeight(0.5f, 0.5f) / data.size.y;
+        tc.degree = data.GetSteepness(0.5f, 0.5f);
+        tc.normal = data.GetInterpolatedNormal(0.5f, 0.5f);
+        string values = "";
+        foreach (condition_type_enum type in new[] { condition_type_enum.Elevation, condition_type_enum.Steepness, condition_type_enum.Direction })
+        {
+            f.type = type;
+            tc.filter_value = 0;
+            tc.calc_filter_value(f, 500, 500);
+            values += type + " " + tc.filter_value.ToString("F3") + "  ";
+        }
+        Print("calc_filter_value at (500, 500)", values);
+
+        tc.add_object(rocks.object_output, 0);
+        object_class rock = rocks.object_output.@object[0];
+        rock.object1 = new GameObject("Rock");
+        rock.terrain_height = true;
+        rock.scale_end = new Vector3(2, 2, 2);
+        tc.terrains[0].prearea.resolution_mode = resolution_mode_enum.Object;
+        tc.terrains[0].prearea.object_resolution = 10;
+        tc.get_terrain_settings(tc.terrains[0], "(all)(fir)");
+        tc.object_output = true;
+        int begin = tc.generate_begin();
+        tc.generate = true;
+        string results = "";
+        while (tc.generate) results += tc.generate_object(tc.prelayer);
+        Print("generate_begin, generate_object (a rock every 100 units)", "begin " + begin + ", results " + results + "; placed " + rock.placed + ", the last at " + tc.position + " scaled " + tc.scale);
         return 0;
     }
 
