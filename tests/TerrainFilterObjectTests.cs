@@ -1,5 +1,5 @@
 // terraincomposer_save's filters on the values a generation holds (sources, curves, subfilters,
-// blends, combine), the colour and byte helpers, and generate_object placing objects over an area.
+// blend modes), the colour and byte helpers, and generate_object placing objects over an area.
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
@@ -24,7 +24,6 @@ public class TerrainFilterObjectTests
 		tc.new_layers();
 		tc.add_layer(tc.prelayers[0], 0, output, 0, 0, true, true, false);
 		tc.heightmap_output = output == layer_output_enum.heightmap;
-		tc.splat_output = false;
 		tc.object_output = output == layer_output_enum.@object;
 		f = tc.filter[0];
 		f.type = type;
@@ -92,6 +91,7 @@ public class TerrainFilterObjectTests
 		tc.raw_files.Add(new raw_file_class { file = path, resolution = new Vector2(3, 3) });
 		raw.raw.file_index.Add(0);
 		Begin(tc);
+		File.Delete(path);
 		tc.calc_filter_value(f, 30, 60);
 		Assert.Equal(0.5f, tc.filter_input, 4);
 		(tc.layer_x, tc.layer_y) = (50, 100);
