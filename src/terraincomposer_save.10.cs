@@ -648,6 +648,8 @@ public partial class terraincomposer_save : MonoBehaviour
                         }
                     }
 
+                    // The row is done, so the next one starts at its beginning.
+                    prelayer3.break_x_value = 0;
                     prelayer3.counter_y -= prelayer.prearea.step.y;
                 }
                 else

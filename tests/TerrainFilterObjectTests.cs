@@ -296,6 +296,30 @@ public class TerrainFilterObjectTests
 		Assert.Equal((new Vector3(10, 0, 100), 0), (tc.position, moss.placed_prelayer));
 	}
 
+	// Rocks (low) own an area, pebbles (high) do not: every sample still gets one of them.
+	[Fact]
+	public void RowsAfterADescentIntoAChildAreaStartAtTheirBeginning()
+	{
+		object_class rock = Rock(out terraincomposer_save tc);
+		(rock.prelayer_created, rock.prelayer_index) = (true, 1);
+		tc.settings.area_max = new Rect(-4, -4, 8, 8);
+		tc.add_prelayer(true);
+		prelayer_class area = tc.prelayers[1];
+		area.prearea.active = true;
+		tc.add_layer(area, 0, layer_output_enum.@object, 0, 0, true, true, false);
+		tc.add_object(area.layer[0].object_output, 0);
+		object_output_class output = tc.prelayers[0].layer[0].object_output;
+		tc.add_object(output, 1);
+		output.@object[1].object1 = new GameObject("Pebble");
+		output.object_value.calc_value();
+		float[,] ramp = new float[33, 33];
+		for (int i = 0; i < 33 * 33; i++) ramp[i / 33, i % 33] = i % 33 / 32f;
+		tc.terrains[0].terrain.terrainData.SetHeights(0, 0, ramp);
+		tc.get_terrain_settings(tc.terrains[0], "(all)");
+		Generate(tc);
+		Assert.Equal((55, 121), (rock.placed, output.placed));
+	}
+
 	// The other object at 0 keeps 2 (or 1) clear; the new one keeps 2 clear.
 	[Theory]
 	[InlineData(3f, 2f, true, -1)]
