@@ -486,6 +486,8 @@ public partial class terraincomposer_save : MonoBehaviour
 			if (terrains[t].terrain)
 			{
 				terrains[t].terrain.terrainData.detailPrototypes = preterrain1.terrain.terrainData.detailPrototypes;
+				// get_terrain_details reads an entry as a mesh only where the stored one says so.
+				terrains[t].detailPrototypes = preterrain1.detailPrototypes.ConvertAll(clone);
 				get_terrain_details(terrains[t]);
 				terrains[t].color_terrain = new Color(0.5f, 1, 0.5f);
 				check_synchronous_terrain_detail(terrains[t]);

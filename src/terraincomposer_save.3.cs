@@ -358,15 +358,15 @@ public partial class terraincomposer_save : MonoBehaviour
 
     public virtual void erase_terrain(int number)
     {
-        // Entries are removed only while more than one exists. The last entry is set to null
-        // instead, which keeps the list at count 1.
+        // Entries are removed only while more than one exists. The last entry is replaced by an
+        // empty one instead, which keeps the list at count 1.
         if (terrains.Count > 1)
         {
             terrains.RemoveAt(number);
         }
         else
         {
-            terrains[number] = null;
+            terrains[number] = new terrain_class();
         }
         // With a single terrain left, its tiling is reset to one tile at the origin.
         if (terrains.Count == 1)
