@@ -72,6 +72,14 @@ public static class TerrainExample
         Print("perlin_noise (3.3, 7.7), frequency 1, 3 octaves", tc.perlin_noise(3.3f, 7.7f, 0, 0, 1, 3, 0.5f).ToString("F3"));
         Color packed = tc.convert_float_to_color(2.5f);
         Print("convert_float_to_color 2.5", packed + " -> " + BitConverter.ToSingle(new[] { (byte)Mathf.RoundToInt(packed.r * 255), (byte)Mathf.RoundToInt(packed.g * 255), (byte)Mathf.RoundToInt(packed.b * 255), (byte)Mathf.RoundToInt(packed.a * 255) }, 0));
+
+        tc.terrains[0].heightmapPixelError = 8;
+        tc.create_terrain(tc.terrains[0], new Vector2(2, 2));
+        Print("create_terrain 2 x 2 (copies of the first terrain)", string.Join(", ", tc.terrains.Select(t => t.terrain.name + " at " + t.terrain.transform.position.ToString("F0")
+            + " pixel error " + t.terrain.heightmapPixelError)));
+        Host.Frame();
+        Terrain corner = tc.terrains[0].terrain;
+        Print("neighbours after a frame (TerrainNeighbors)", corner.name + ": right " + corner.rightNeighbor.name + ", top " + corner.topNeighbor.name);
         return 0;
     }
 
