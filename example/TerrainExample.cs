@@ -126,6 +126,13 @@ public static class TerrainExample
         string results = "";
         while (tc.generate) results += tc.generate_object(tc.prelayer);
         Print("generate_begin, generate_object (a rock every 100 units)", "begin " + begin + ", results " + results + "; placed " + rock.placed + ", the last at " + tc.position + " scaled " + tc.scale);
+        tc.terrains[0].heightmapPixelError = 8;
+        tc.create_terrain(tc.terrains[0], new Vector2(2, 2));
+        Print("create_terrain 2 x 2 (copies of the first terrain)", string.Join(", ", tc.terrains.Select(t => t.terrain.name + " at " + t.terrain.transform.position.ToString("F0")
+            + " pixel error " + t.terrain.heightmapPixelError)));
+        Host.Frame();
+        Terrain corner = tc.terrains[0].terrain;
+        Print("neighbours after a frame (TerrainNeighbors)", corner.name + ": right " + corner.rightNeighbor.name + ", top " + corner.topNeighbor.name);
         return 0;
     }
 
