@@ -38,7 +38,6 @@ namespace UnityEngine
         public override int GetHashCode() { return base.GetHashCode(); }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
-        public int GetInstanceID() { return base.GetHashCode(); }
 
         internal Object Clone() { return (Object)MemberwiseClone(); }
 
@@ -78,7 +77,6 @@ namespace UnityEngine
 
         public int layer;
         public string tag = "Untagged";
-        public bool isStatic;
 
         public GameObject() : this("New Game Object") { }
 
@@ -150,16 +148,6 @@ namespace UnityEngine
         }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
         public Component GetComponentInChildren(Type type) { return GetComponentsInChildren(type).FirstOrDefault(); }
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                T c = t.gameObject.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default(T);
-        }
-
         public bool CompareTag(string tag) { return this.tag == tag; }
 
         public void SendMessage(string methodName, object value = null) { Host.SendMessage(this, methodName, value); }
@@ -177,9 +165,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-        public static GameObject[] FindGameObjectsWithTag(string tag) { return Host.Objects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray(); }
     }
 
     public class Component : Object
@@ -199,7 +184,6 @@ namespace UnityEngine
         public Component GetComponentInChildren(Type type) { return m_GameObject.GetComponentInChildren(type); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return m_GameObject.GetComponentsInChildren(type, includeInactive); }
-        public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
         public bool CompareTag(string tag) { return m_GameObject.tag == tag; }
         public void SendMessage(string methodName, object value = null) { m_GameObject.SendMessage(methodName, value); }
     }
@@ -248,21 +232,12 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout = true;
-
-        public void Invoke(string methodName, float time) { Host.Invoke(this, methodName, time, -1f); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Host.Invoke(this, methodName, time, repeatRate); }
-        public void CancelInvoke() { Host.CancelInvoke(this, null); }
-        public void CancelInvoke(string methodName) { Host.CancelInvoke(this, methodName); }
-        public bool IsInvoking(string methodName) { return Host.IsInvoking(this, methodName); }
-        public bool IsInvoking() { return Host.IsInvoking(this, null); }
+        public void Invoke(string methodName, float time) { Host.Invoke(this, methodName, time); }
+        public void CancelInvoke() { Host.CancelInvoke(this); }
+        public bool IsInvoking() { return Host.IsInvoking(this); }
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartCoroutine(this, routine); }
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine((IEnumerator)Host.Call(this, methodName)); }
-        public void StopCoroutine(Coroutine routine) { Host.StopCoroutines(this, routine); }
-        public void StopAllCoroutines() { Host.StopCoroutines(this, null); }
-
-        public static void print(object message) { Debug.Log(message); }
+        public void StopAllCoroutines() { Host.StopCoroutines(this); }
     }
 
     public enum Space { World, Self }
@@ -278,7 +253,6 @@ namespace UnityEngine
         public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
         public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
         public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
-        public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { m_LocalRotation = Quaternion.Euler(value); } }
 
         public Vector3 position
         {
@@ -300,7 +274,7 @@ namespace UnityEngine
             }
         }
 
-        public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
+        public Vector3 forward { get { return rotation * Vector3.forward; } }
         public Vector3 right { get { return rotation * Vector3.right; } }
         public Vector3 up { get { return rotation * Vector3.up; } }
 
@@ -327,12 +301,6 @@ namespace UnityEngine
             Host.ActiveChanged(gameObject, was);
         }
 
-        public bool IsChildOf(Transform p)
-        {
-            for (Transform t = this; t != null; t = t.m_Parent) if (t == p) return true;
-            return false;
-        }
-
         /// <summary>A child by name; a path "a/b" goes down the levels.</summary>
         public Transform Find(string n)
         {
@@ -350,7 +318,6 @@ namespace UnityEngine
             Vector3 q = m_LocalPosition + m_LocalRotation * Vector3.Scale(m_LocalScale, p);
             return m_Parent == null ? q : m_Parent.TransformPoint(q);
         }
-        public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             Vector3 q = m_Parent == null ? p : m_Parent.InverseTransformPoint(p);
@@ -358,7 +325,6 @@ namespace UnityEngine
             return new Vector3(q.x / m_LocalScale.x, q.y / m_LocalScale.y, q.z / m_LocalScale.z);
         }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 TransformDirection(float x, float y, float z) { return TransformDirection(new Vector3(x, y, z)); }
         public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
         public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
@@ -367,7 +333,6 @@ namespace UnityEngine
             Vector3 d = worldPosition - position;
             if (d != Vector3.zero) rotation = Quaternion.LookRotation(d, worldUp);
         }
-        public void LookAt(Transform target) { LookAt(target.position); }
 
         public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
         {
@@ -375,13 +340,7 @@ namespace UnityEngine
             if (relativeTo == Space.Self) m_LocalRotation = m_LocalRotation * q;
             else rotation = q * rotation;
         }
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
 
-        public void Translate(Vector3 translation, Space relativeTo = Space.Self)
-        {
-            position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
-        }
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
     }
 
     public static class Debug
@@ -389,9 +348,6 @@ namespace UnityEngine
         public static void Log(object message) { Host.Logs.Add("" + message); }
         public static void LogWarning(object message) { Host.Logs.Add("Warning: " + message); }
         public static void LogError(object message) { Host.Logs.Add("Error: " + message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
     }
 
     public class PropertyAttribute : Attribute { }

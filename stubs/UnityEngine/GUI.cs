@@ -91,7 +91,6 @@ namespace UnityEngine
         public static void DrawCube(Vector3 center, Vector3 size) { Record("Cube", center, center, size, 0); }
         public static void DrawWireCube(Vector3 center, Vector3 size) { Record("WireCube", center, center, size, 0); }
         public static void DrawSphere(Vector3 center, float radius) { Record("Sphere", center, center, Vector3.zero, radius); }
-        public static void DrawWireSphere(Vector3 center, float radius) { Record("WireSphere", center, center, Vector3.zero, radius); }
     }
 
     public class GUIElement : Behaviour { }
@@ -118,19 +117,10 @@ namespace UnityEngine
 
 namespace UnityEngine.Events
 {
-    public class UnityEvent
-    {
-        readonly List<Action> m_Calls = new List<Action>();
-        public void AddListener(Action call) { m_Calls.Add(call); }
-        public void RemoveAllListeners() { m_Calls.Clear(); }
-        public void Invoke() { foreach (Action a in m_Calls.ToArray()) a(); }
-    }
-
     public class UnityEvent<T0>
     {
         readonly List<Action<T0>> m_Calls = new List<Action<T0>>();
         public void AddListener(Action<T0> call) { m_Calls.Add(call); }
-        public void RemoveAllListeners() { m_Calls.Clear(); }
         public void Invoke(T0 arg) { foreach (Action<T0> a in m_Calls.ToArray()) a(arg); }
     }
 }
@@ -153,13 +143,6 @@ namespace UnityEngine.UI
     public class Image : Graphic
     {
         public Sprite sprite;
-        public float fillAmount = 1f;
-    }
-
-    public class Button : MonoBehaviour
-    {
-        public UnityEvent onClick = new UnityEvent();
-        public bool interactable = true;
     }
 
     /// <summary>Setting isOn to a new value fires onValueChanged, as a wired toggle does.</summary>
@@ -185,6 +168,5 @@ namespace UnityEngine.EventSystems
         public GameObject currentSelectedGameObject;
 
         void OnEnable() { current = this; }
-        public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
     }
 }

@@ -8,14 +8,12 @@ namespace UnityEngine
 {
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
     public enum TextureWrapMode { Repeat, Clamp }
-    public enum FilterMode { Point, Bilinear, Trilinear }
 
     public class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
         public TextureWrapMode wrapMode;
-        public FilterMode filterMode = FilterMode.Bilinear;
     }
 
     /// <summary>Pixels kept in memory, row by row from the bottom; GetPixel and SetPixel clamp or repeat by wrapMode.</summary>
@@ -56,15 +54,6 @@ namespace UnityEngine
 
         public Color GetPixel(int x, int y) { return m_Pixels[Index(x, y)]; }
         public void SetPixel(int x, int y, Color color) { m_Pixels[Index(x, y)] = color; }
-        public Color GetPixelBilinear(float u, float v)
-        {
-            float x = u * m_Width - 0.5f, y = v * m_Height - 0.5f;
-            int x0 = Mathf.FloorToInt(x), y0 = Mathf.FloorToInt(y);
-            float fx = x - x0, fy = y - y0;
-            Color a = Color.Lerp(GetPixel(x0, y0), GetPixel(x0 + 1, y0), fx);
-            Color b = Color.Lerp(GetPixel(x0, y0 + 1), GetPixel(x0 + 1, y0 + 1), fx);
-            return Color.Lerp(a, b, fy);
-        }
         public Color[] GetPixels() { return (Color[])m_Pixels.Clone(); }
         public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
         {
@@ -79,12 +68,6 @@ namespace UnityEngine
             for (int j = 0; j < blockHeight; j++)
                 for (int i = 0; i < blockWidth; i++) SetPixel(x + i, y + j, colors[j * blockWidth + i]);
         }
-        public void Resize(int width, int height)
-        {
-            m_Width = width;
-            m_Height = height;
-            m_Pixels = new Color[width * height];
-        }
         public void Apply() { applied++; }
         public void Apply(bool updateMipmaps) { Apply(); }
     }
@@ -98,7 +81,6 @@ namespace UnityEngine
     {
         public Color color = Color.white;
         public int renderQueue = 2000;
-        public Texture mainTexture;
         public Shader shader;
 
         public Material(Shader shader) { this.shader = shader; }
@@ -106,7 +88,6 @@ namespace UnityEngine
         {
             color = source.color;
             renderQueue = source.renderQueue;
-            mainTexture = source.mainTexture;
             shader = source.shader;
         }
     }
@@ -121,8 +102,6 @@ namespace UnityEngine
             get { return materials.Length > 0 ? materials[0] : null; }
             set { if (materials.Length > 0) materials[0] = value; else materials = new[] { value }; }
         }
-        public Material sharedMaterial { get { return material; } set { material = value; } }
-        public Material[] sharedMaterials { get { return materials; } set { materials = value; } }
         public Bounds bounds
         {
             get
@@ -148,7 +127,6 @@ namespace UnityEngine
         public Vector2[] uv = new Vector2[0];
         public Vector3[] normals = new Vector3[0];
         public Vector4[] tangents = new Vector4[0];
-        public Color[] colors = new Color[0];
         public Bounds bounds;
 
         public Vector3[] vertices
@@ -156,7 +134,6 @@ namespace UnityEngine
             get { return m_Vertices; }
             set { m_Vertices = value; RecalculateBounds(); }
         }
-        public int vertexCount { get { return m_Vertices.Length; } }
 
         public void RecalculateBounds()
         {

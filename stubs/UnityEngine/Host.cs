@@ -16,7 +16,7 @@ namespace UnityEngine
         static bool s_Building;
         static int s_MakingPrefab;
 
-        class Invocation { public MonoBehaviour target; public string method; public float time; public float repeat; }
+        class Invocation { public MonoBehaviour target; public string method; public float time; }
         class Routine { public MonoBehaviour owner; public Stack<IEnumerator> stack = new Stack<IEnumerator>(); public Coroutine handle; public Func<bool> wait; public int resumeFrame; }
         static readonly List<Invocation> s_Invokes = new List<Invocation>();
         static readonly List<Routine> s_Routines = new List<Routine>();
@@ -381,19 +381,19 @@ namespace UnityEngine
 
         // ---- Invoke ----
 
-        internal static void Invoke(MonoBehaviour b, string method, float time, float repeat)
+        internal static void Invoke(MonoBehaviour b, string method, float time)
         {
-            s_Invokes.Add(new Invocation { target = b, method = method, time = Time.time + time, repeat = repeat });
+            s_Invokes.Add(new Invocation { target = b, method = method, time = Time.time + time });
         }
 
-        internal static void CancelInvoke(MonoBehaviour b, string method)
+        internal static void CancelInvoke(MonoBehaviour b)
         {
-            s_Invokes.RemoveAll(i => i.target == (object)b && (method == null || i.method == method));
+            s_Invokes.RemoveAll(i => i.target == (object)b);
         }
 
-        internal static bool IsInvoking(MonoBehaviour b, string method)
+        internal static bool IsInvoking(MonoBehaviour b)
         {
-            return s_Invokes.Any(i => i.target == (object)b && (method == null || i.method == method));
+            return s_Invokes.Any(i => i.target == (object)b);
         }
 
         static void RunInvokes()
@@ -401,7 +401,7 @@ namespace UnityEngine
             foreach (Invocation i in s_Invokes.OrderBy(i => i.time).ToList())
             {
                 if (!s_Invokes.Contains(i) || i.time > Time.time + 1e-4f) continue;
-                if (i.repeat > 0) i.time += i.repeat; else s_Invokes.Remove(i);
+                s_Invokes.Remove(i);
                 if (i.target) Call(i.target, Find(i.target.GetType(), i.method, 0), null);
             }
         }
@@ -417,9 +417,9 @@ namespace UnityEngine
             return r.handle;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, Coroutine handle)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
-            foreach (Routine r in s_Routines.Where(r => r.owner == (object)owner && (handle == null || r.handle == handle)).ToList())
+            foreach (Routine r in s_Routines.Where(r => r.owner == (object)owner).ToList())
             {
                 r.handle.m_Done = true;
                 s_Routines.Remove(r);

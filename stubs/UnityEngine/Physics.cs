@@ -13,9 +13,8 @@ namespace UnityEngine
 
     public class Rigidbody : Component
     {
-        public Vector3 velocity, angularVelocity;
-        public float mass = 1f, drag, angularDrag = 0.05f;
-        public bool useGravity = true, isKinematic;
+        public Vector3 velocity;
+        public float mass = 1f;
 
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
         public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
@@ -40,15 +39,12 @@ namespace UnityEngine
         public Vector3 point, normal;
         public float distance;
         public Collider collider;
-        public int triangleIndex;
         public Transform transform { get { return collider == null ? null : collider.transform; } }
-        public Rigidbody rigidbody { get { return collider == null ? null : collider.GetComponent<Rigidbody>(); } }
     }
 
     public class Collision
     {
         public readonly Collider collider;
-        public Vector3 relativeVelocity;
         public Collision(Collider other) { collider = other; }
         public GameObject gameObject { get { return collider.gameObject; } }
         public Transform transform { get { return collider.transform; } }
@@ -148,7 +144,6 @@ namespace UnityEngine
     public class MeshCollider : Collider
     {
         public Mesh sharedMesh;
-        public bool convex;
 
         internal override bool LocalHit(Ray ray, out float distance, out Vector3 normal)
         {
@@ -217,8 +212,6 @@ namespace UnityEngine
     public static class Physics
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
-        public const int AllLayers = ~0;
-        public static Vector3 gravity = new Vector3(0, -9.81f, 0);
 
         /// <summary>The nearest hit among the scene's enabled colliders on the layers of layerMask.</summary>
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
@@ -260,24 +253,19 @@ namespace UnityEngine
         }
     }
 
-    public class AnimationClip : Object
-    {
-        public float length = 1f;
-    }
+    public class AnimationClip : Object { }
 
     public class AnimationState
     {
         public string name;
-        public float time, speed = 1f, weight, length;
+        public float time, speed = 1f;
         public bool enabled;
-        public AnimationClip clip;
     }
 
     /// <summary>Legacy animation: its states keep their time and speed; Play and CrossFade record the clip that plays.</summary>
     public class Animation : Behaviour
     {
         readonly Dictionary<string, AnimationState> m_States = new Dictionary<string, AnimationState>();
-        public AnimationClip clip;
         /// <summary>The clip that Play or CrossFade started last.</summary>
         public string playing;
 
@@ -285,22 +273,19 @@ namespace UnityEngine
 
         public void AddClip(AnimationClip clip, string newName)
         {
-            m_States[newName] = new AnimationState { name = newName, clip = clip, length = clip.length };
+            m_States[newName] = new AnimationState { name = newName };
         }
 
-        public bool Play() { return clip != null && Play(clip.name); }
         public bool Play(string animation)
         {
             if (!m_States.TryGetValue(animation, out AnimationState s)) return false;
             foreach (AnimationState o in m_States.Values) o.enabled = false;
             s.enabled = true;
-            s.weight = 1f;
             playing = animation;
             return true;
         }
         public void CrossFade(string animation, float fadeLength = 0.3f) { Play(animation); }
         public void Stop() { foreach (AnimationState o in m_States.Values) o.enabled = false; playing = null; }
-        public bool IsPlaying(string name) { return playing == name; }
         public bool isPlaying { get { return playing != null; } }
     }
 

@@ -15,11 +15,9 @@ namespace UnityEngine
         public static float fixedDeltaTime = 0.02f;
         public static float time { get; private set; }
         public static float realtimeSinceStartup { get { return time; } }
-        public static float timeSinceLevelLoad { get { return time; } }
         public static int frameCount { get; private set; }
-        public static float timeScale = 1f;
 
-        internal static void Reset() { deltaTime = 0; time = 0; frameCount = 0; timeScale = 1f; fixedDeltaTime = 0.02f; }
+        internal static void Reset() { deltaTime = 0; time = 0; frameCount = 0; fixedDeltaTime = 0.02f; }
         internal static void Advance(float dt) { deltaTime = dt; time += dt; frameCount++; }
     }
 
@@ -41,10 +39,8 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) { return s_Held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return s_Up.Contains(key); }
-        public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-        public static bool anyKey { get { return s_Held.Count > 0; } }
 
         /// <summary>The key goes down for the next frame and stays held until Release.</summary>
         public static void Press(KeyCode key) { if (s_Held.Add(key)) s_Down.Add(key); }
@@ -57,7 +53,6 @@ namespace UnityEngine
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public static class Screen
@@ -67,7 +62,6 @@ namespace UnityEngine
         public static int sleepTimeout;
 
         internal static void Reset() { width = 1280; height = 720; dpi = 0; sleepTimeout = 0; }
-        public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; }
     }
 
     public enum RuntimePlatform { WindowsEditor, OSXEditor, LinuxEditor, WindowsPlayer, Android, IPhonePlayer, WebGLPlayer }
@@ -78,14 +72,10 @@ namespace UnityEngine
         public static RuntimePlatform platform = RuntimePlatform.Android;
         public static ThreadPriority backgroundLoadingPriority = ThreadPriority.Normal;
         public static int targetFrameRate = -1;
-        public static bool isEditor { get { return platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor || platform == RuntimePlatform.LinuxEditor; } }
-        public static string dataPath { get { return AppContext.BaseDirectory; } }
-        public static string persistentDataPath { get { return AppContext.BaseDirectory; } }
 
         public static void OpenURL(string url) { Host.OpenedUrls.Add(url); }
         public static void Quit() { Host.QuitCalled = true; }
         public static AsyncOperation LoadLevelAsync(string name) { return new AsyncOperation(name); }
-        public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
     }
 
     /// <summary>A scene load in the background: it holds at 0.9 until activation is allowed.</summary>
@@ -93,7 +83,6 @@ namespace UnityEngine
     {
         readonly string m_Scene;
         bool m_Allow = true;
-        public int priority;
 
         internal AsyncOperation(string scene) { m_Scene = scene; }
 
@@ -117,7 +106,6 @@ namespace UnityEngine
         public static void SetFloat(string key, float value) { s_Values[key] = value; }
         public static void SetString(string key, string value) { s_Values[key] = value; }
         public static bool HasKey(string key) { return s_Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { s_Values.Remove(key); }
         public static void DeleteAll() { s_Values.Clear(); }
         public static void Save() { }
         /// <summary>The saved keys, for the host to show.</summary>
@@ -151,34 +139,22 @@ namespace UnityEngine
     {
         internal static int level;
         public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = index; }
-        public static int GetQualityLevel() { return level; }
-    }
-
-    public class AudioClip : Object
-    {
-        public float length;
     }
 
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
         public float time;
-        public float volume = 1f;
-        public bool loop, mute, playOnAwake = true;
         public bool isPlaying { get; private set; }
         /// <summary>How many times Play or PlayOneShot was called, for the host to read.</summary>
         public int playCount;
 
         public void Play() { isPlaying = true; playCount++; }
-        public void PlayOneShot(AudioClip c) { playCount++; }
         public void Stop() { isPlaying = false; time = 0; }
-        public void Pause() { isPlaying = false; }
     }
 
     public static class AudioListener
     {
         public static bool pause;
-        public static float volume = 1f;
     }
 
     /// <summary>A web request. There is no network: it completes at once with an error, unless Host.WebAnswers holds its URL.</summary>
@@ -229,16 +205,9 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name;
-    }
-
     public static class SceneManager
     {
         public static void LoadScene(string sceneName) { Host.ActiveScene = sceneName; }
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return Application.LoadLevelAsync(sceneName); }
-        public static Scene GetActiveScene() { return new Scene { name = Host.ActiveScene }; }
     }
 }
 

@@ -12,7 +12,6 @@ namespace UnityEngine
     {
         public Texture2D texture, normalMap;
         public Vector2 tileSize = new Vector2(15, 15), tileOffset;
-        public float metallic, smoothness;
     }
 
     public class TreePrototype
@@ -57,8 +56,6 @@ namespace UnityEngine
         public Color wavingGrassTint = new Color(0.7f, 0.6f, 0.5f);
 
         public Vector3 size { get { return m_Size; } set { m_Size = value; } }
-        public Vector3 heightmapScale { get { return new Vector3(m_Size.x / (heightmapResolution - 1), m_Size.y, m_Size.z / (heightmapResolution - 1)); } }
-        public int treeInstanceCount { get { return treeInstances.Length; } }
 
         // ---- heights: stored 0..1 as [y, x], scaled by size.y when read as world heights ----
 
@@ -67,8 +64,6 @@ namespace UnityEngine
             get { return m_Heights.GetLength(0); }
             set { m_Heights = new float[value, value]; }
         }
-        public int heightmapWidth { get { return heightmapResolution; } }
-        public int heightmapHeight { get { return heightmapResolution; } }
 
         public float GetHeight(int x, int y)
         {
@@ -126,8 +121,6 @@ namespace UnityEngine
             get { return m_Alphamaps.GetLength(0); }
             set { m_Alphamaps = new float[value, value, alphamapLayers]; m_AlphamapTextures = null; }
         }
-        public int alphamapWidth { get { return alphamapResolution; } }
-        public int alphamapHeight { get { return alphamapResolution; } }
         public int alphamapLayers { get { return m_Alphamaps.GetLength(2); } }
 
         public float[,,] GetAlphamaps(int x, int y, int width, int height)
@@ -185,8 +178,6 @@ namespace UnityEngine
         }
         public int detailResolution { get { return m_DetailResolution; } }
         public int detailResolutionPerPatch { get { return m_DetailPerPatch; } }
-        public int detailWidth { get { return m_DetailResolution; } }
-        public int detailHeight { get { return m_DetailResolution; } }
 
         public void SetDetailResolution(int detailResolution, int resolutionPerPatch)
         {
@@ -209,7 +200,6 @@ namespace UnityEngine
                 for (int x = 0; x < details.GetLength(1); x++) m_Details[layer][yBase + y, xBase + x] = details[y, x];
         }
 
-        public void RefreshPrototypes() { }
     }
 
     public class Terrain : Behaviour
@@ -218,7 +208,7 @@ namespace UnityEngine
         public float heightmapPixelError = 5, basemapDistance = 1000, treeDistance = 5000, detailObjectDistance = 80, detailObjectDensity = 1;
         public float treeBillboardDistance = 50, treeCrossFadeLength = 5;
         public int heightmapMaximumLOD, treeMaximumFullLODCount = 50;
-        public bool castShadows = true, drawHeightmap = true, drawTreesAndFoliage = true;
+        public bool castShadows = true;
         public Material materialTemplate;
         /// <summary>How many times Flush was called.</summary>
         public int flushed;
@@ -228,8 +218,6 @@ namespace UnityEngine
         public Terrain rightNeighbor { get; private set; }
         public Terrain bottomNeighbor { get; private set; }
 
-        public static Terrain activeTerrain { get { return FindObjectOfType<Terrain>(); } }
-        public static Terrain[] activeTerrains { get { return FindObjectsOfType<Terrain>(); } }
 
         public void SetNeighbors(Terrain left, Terrain top, Terrain right, Terrain bottom)
         {
@@ -240,12 +228,6 @@ namespace UnityEngine
         }
 
         public void Flush() { flushed++; }
-
-        public float SampleHeight(Vector3 worldPosition)
-        {
-            Vector3 p = worldPosition - transform.position;
-            return terrainData.GetInterpolatedHeight(p.x / terrainData.size.x, p.z / terrainData.size.z);
-        }
 
         public static GameObject CreateTerrainGameObject(TerrainData assignTerrain)
         {
