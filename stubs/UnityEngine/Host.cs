@@ -336,8 +336,8 @@ namespace UnityEngine
 
         internal static void SendMessage(GameObject g, string method, object value)
         {
-            foreach (MonoBehaviour b in Behaviours(g))
-                if (b.isActiveAndEnabled || method.StartsWith("OnTrigger") == false) Message(b, method, value);
+            if (!g.activeInHierarchy) return;
+            foreach (MonoBehaviour b in Behaviours(g)) Message(b, method, value);
         }
 
         // ---- messages by name ----
