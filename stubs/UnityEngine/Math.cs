@@ -25,42 +25,16 @@ public struct Vector2 : IEquatable<Vector2>
     public Vector2(float x, float y) { this.x = x; this.y = y; }
 
     public static Vector2 zero => new Vector2(0f, 0f);
-    public static Vector2 one => new Vector2(1f, 1f);
-    public static Vector2 up => new Vector2(0f, 1f);
-    public static Vector2 down => new Vector2(0f, -1f);
-    public static Vector2 left => new Vector2(-1f, 0f);
-    public static Vector2 right => new Vector2(1f, 0f);
-
-    public float this[int index]
-    {
-        get => index switch { 0 => x, 1 => y, _ => throw new IndexOutOfRangeException("Invalid Vector2 index!") };
-        set { if (index == 0) x = value; else if (index == 1) y = value; else throw new IndexOutOfRangeException("Invalid Vector2 index!"); }
-    }
 
     public float sqrMagnitude => x * x + y * y;
     public float magnitude => MathF.Sqrt(x * x + y * y);
     public Vector2 normalized { get { float m = magnitude; return m > kEpsilon ? this / m : zero; } }
-    public void Normalize() { this = normalized; }
-    public void Set(float newX, float newY) { x = newX; y = newY; }
 
-    public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
-    public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
-    public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { t = Mathf.Clamp01(t); return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t); }
-    public static Vector2 LerpUnclamped(Vector2 a, Vector2 b, float t) => new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
-
-    public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
     public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-    public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
-    public static Vector2 operator *(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
-    public static Vector2 operator /(Vector2 a, Vector2 b) => new Vector2(a.x / b.x, a.y / b.y);
     public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-    public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
     public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
     public static bool operator ==(Vector2 a, Vector2 b) => (a - b).sqrMagnitude < kEpsilon * kEpsilon;
     public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
-
-    public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-    public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0f);
 
     public bool Equals(Vector2 o) => x.Equals(o.x) && y.Equals(o.y);
     public override bool Equals(object other) => other is Vector2 v && Equals(v);
@@ -75,16 +49,13 @@ public struct Vector3 : IEquatable<Vector3>
     public float x, y, z;
 
     public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-    public Vector3(float x, float y) { this.x = x; this.y = y; z = 0f; }
 
     public static Vector3 zero => new Vector3(0f, 0f, 0f);
     public static Vector3 one => new Vector3(1f, 1f, 1f);
     public static Vector3 up => new Vector3(0f, 1f, 0f);
     public static Vector3 down => new Vector3(0f, -1f, 0f);
     public static Vector3 forward => new Vector3(0f, 0f, 1f);
-    public static Vector3 back => new Vector3(0f, 0f, -1f);
     public static Vector3 right => new Vector3(1f, 0f, 0f);
-    public static Vector3 left => new Vector3(-1f, 0f, 0f);
 
     public float this[int index]
     {
@@ -105,15 +76,11 @@ public struct Vector3 : IEquatable<Vector3>
     public float magnitude => MathF.Sqrt(x * x + y * y + z * z);
     public Vector3 normalized => Normalize(this);
     public void Normalize() { this = Normalize(this); }
-    public void Set(float newX, float newY, float newZ) { x = newX; y = newY; z = newZ; }
-    public void Scale(Vector3 s) { x *= s.x; y *= s.y; z *= s.z; }
 
     public static Vector3 Normalize(Vector3 v) { float m = v.magnitude; return m > kEpsilon ? v / m : zero; }
     public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
     public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
     public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
-    public static float Magnitude(Vector3 v) => v.magnitude;
-    public static float SqrMagnitude(Vector3 v) => v.sqrMagnitude;
 
     // Angle in degrees between the two vectors; 0 when either is (near) zero.
     public static float Angle(Vector3 from, Vector3 to)
@@ -124,40 +91,9 @@ public struct Vector3 : IEquatable<Vector3>
         return MathF.Acos(dot) * Mathf.Rad2Deg;
     }
 
-    public static float SignedAngle(Vector3 from, Vector3 to, Vector3 axis)
-    {
-        float a = Angle(from, to);
-        return Dot(axis, Cross(from, to)) < 0f ? -a : a;
-    }
-
-    public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
-    public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) => new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
     public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
     public static Vector3 Min(Vector3 a, Vector3 b) => new Vector3(MathF.Min(a.x, b.x), MathF.Min(a.y, b.y), MathF.Min(a.z, b.z));
     public static Vector3 Max(Vector3 a, Vector3 b) => new Vector3(MathF.Max(a.x, b.x), MathF.Max(a.y, b.y), MathF.Max(a.z, b.z));
-
-    public static Vector3 Project(Vector3 v, Vector3 onNormal)
-    {
-        float sqr = Dot(onNormal, onNormal);
-        return sqr < Mathf.Epsilon ? zero : onNormal * (Dot(v, onNormal) / sqr);
-    }
-
-    public static Vector3 ProjectOnPlane(Vector3 v, Vector3 planeNormal) => v - Project(v, planeNormal);
-    public static Vector3 Reflect(Vector3 dir, Vector3 normal) => dir - 2f * Dot(normal, dir) * normal;
-
-    public static Vector3 ClampMagnitude(Vector3 v, float maxLength)
-    {
-        float sqr = v.sqrMagnitude;
-        return sqr > maxLength * maxLength ? v * (maxLength / MathF.Sqrt(sqr)) : v;
-    }
-
-    public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
-    {
-        Vector3 d = target - current;
-        float sqr = d.sqrMagnitude;
-        if (sqr == 0f || (maxDistanceDelta >= 0f && sqr <= maxDistanceDelta * maxDistanceDelta)) return target;
-        return current + d / MathF.Sqrt(sqr) * maxDistanceDelta;
-    }
 
     public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
     public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
@@ -181,44 +117,15 @@ public struct Vector4 : IEquatable<Vector4>
     public float x, y, z, w;
 
     public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-    public Vector4(float x, float y, float z) : this(x, y, z, 0f) { }
 
     public static Vector4 zero => new Vector4(0f, 0f, 0f, 0f);
-    public static Vector4 one => new Vector4(1f, 1f, 1f, 1f);
-
-    public float this[int index]
-    {
-        get => index switch { 0 => x, 1 => y, 2 => z, 3 => w, _ => throw new IndexOutOfRangeException("Invalid Vector4 index!") };
-        set
-        {
-            switch (index)
-            {
-                case 0: x = value; break;
-                case 1: y = value; break;
-                case 2: z = value; break;
-                case 3: w = value; break;
-                default: throw new IndexOutOfRangeException("Invalid Vector4 index!");
-            }
-        }
-    }
 
     public float sqrMagnitude => x * x + y * y + z * z + w * w;
     public float magnitude => MathF.Sqrt(sqrMagnitude);
     public Vector4 normalized { get { float m = magnitude; return m > kEpsilon ? this / m : zero; } }
-    public static float Dot(Vector4 a, Vector4 b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-    public static Vector4 Lerp(Vector4 a, Vector4 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
 
-    public static Vector4 operator +(Vector4 a, Vector4 b) => new Vector4(a.x + b.x, a.y + b.y, a.z + b.z, a.w + b.w);
     public static Vector4 operator -(Vector4 a, Vector4 b) => new Vector4(a.x - b.x, a.y - b.y, a.z - b.z, a.w - b.w);
-    public static Vector4 operator -(Vector4 a) => new Vector4(-a.x, -a.y, -a.z, -a.w);
-    public static Vector4 operator *(Vector4 a, float d) => new Vector4(a.x * d, a.y * d, a.z * d, a.w * d);
-    public static Vector4 operator *(float d, Vector4 a) => new Vector4(a.x * d, a.y * d, a.z * d, a.w * d);
     public static Vector4 operator /(Vector4 a, float d) => new Vector4(a.x / d, a.y / d, a.z / d, a.w / d);
-    public static bool operator ==(Vector4 a, Vector4 b) => (a - b).sqrMagnitude < kEpsilon * kEpsilon;
-    public static bool operator !=(Vector4 a, Vector4 b) => !(a == b);
-
-    public static implicit operator Vector4(Vector3 v) => new Vector4(v.x, v.y, v.z, 0f);
-    public static implicit operator Vector3(Vector4 v) => new Vector3(v.x, v.y, v.z);
 
     public bool Equals(Vector4 o) => x.Equals(o.x) && y.Equals(o.y) && z.Equals(o.z) && w.Equals(o.w);
     public override bool Equals(object other) => other is Vector4 v && Equals(v);
@@ -228,30 +135,11 @@ public struct Vector4 : IEquatable<Vector4>
 
 public struct Quaternion : IEquatable<Quaternion>
 {
-    public const float kEpsilon = 1e-6f;
     public float x, y, z, w;
 
     public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
     public static Quaternion identity => new Quaternion(0f, 0f, 0f, 1f);
-
-    public float this[int index]
-    {
-        get => index switch { 0 => x, 1 => y, 2 => z, 3 => w, _ => throw new IndexOutOfRangeException("Invalid Quaternion index!") };
-        set
-        {
-            switch (index)
-            {
-                case 0: x = value; break;
-                case 1: y = value; break;
-                case 2: z = value; break;
-                case 3: w = value; break;
-                default: throw new IndexOutOfRangeException("Invalid Quaternion index!");
-            }
-        }
-    }
-
-    public void Set(float newX, float newY, float newZ, float newW) { x = newX; y = newY; z = newZ; w = newW; }
 
     public static Quaternion AngleAxis(float angle, Vector3 axis)
     {
@@ -350,18 +238,6 @@ public struct Quaternion : IEquatable<Quaternion>
         return Normalize(new Quaternion(c.x, c.y, c.z, 1f + d));
     }
 
-    public void SetFromToRotation(Vector3 fromDirection, Vector3 toDirection) { this = FromToRotation(fromDirection, toDirection); }
-    public void SetLookRotation(Vector3 view, Vector3 up) { this = LookRotation(view, up); }
-
-    public void ToAngleAxis(out float angle, out Vector3 axis)
-    {
-        Quaternion q = Normalize(this);
-        if (q.w < 0f) q = new Quaternion(-q.x, -q.y, -q.z, -q.w);
-        angle = 2f * MathF.Acos(Mathf.Clamp(q.w, -1f, 1f)) * Mathf.Rad2Deg;
-        float s = MathF.Sqrt(MathF.Max(0f, 1f - q.w * q.w));
-        axis = s < 1e-6f ? Vector3.right : new Vector3(q.x / s, q.y / s, q.z / s);
-    }
-
     public static Quaternion Inverse(Quaternion q)
     {
         float n = Dot(q, q);
@@ -371,12 +247,6 @@ public struct Quaternion : IEquatable<Quaternion>
 
     public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
 
-    public static float Angle(Quaternion a, Quaternion b)
-    {
-        float d = MathF.Min(MathF.Abs(Dot(a, b)), 1f);
-        return d > 1f - kEpsilon ? 0f : MathF.Acos(d) * 2f * Mathf.Rad2Deg;
-    }
-
     public static Quaternion Lerp(Quaternion a, Quaternion b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
 
     public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t)
@@ -385,33 +255,11 @@ public struct Quaternion : IEquatable<Quaternion>
         return Normalize(new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t));
     }
 
-    public static Quaternion Slerp(Quaternion a, Quaternion b, float t) => SlerpUnclamped(a, b, Mathf.Clamp01(t));
-
-    public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
-    {
-        a = Normalize(a); b = Normalize(b);
-        float d = Dot(a, b);
-        if (d < 0f) { b = new Quaternion(-b.x, -b.y, -b.z, -b.w); d = -d; }
-        if (d > 0.9995f) return LerpUnclamped(a, b, t);
-        float theta = MathF.Acos(d), sinT = MathF.Sin(theta);
-        float wa = MathF.Sin((1f - t) * theta) / sinT, wb = MathF.Sin(t * theta) / sinT;
-        return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
-    }
-
-    public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-    {
-        float angle = Angle(from, to);
-        return angle == 0f ? to : SlerpUnclamped(from, to, MathF.Min(1f, maxDegreesDelta / angle));
-    }
-
     public static Quaternion Normalize(Quaternion q)
     {
         float m = MathF.Sqrt(Dot(q, q));
         return m < Mathf.Epsilon ? identity : new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
     }
-
-    public void Normalize() { this = Normalize(this); }
-    public Quaternion normalized => Normalize(this);
 
     public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
         a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
@@ -427,14 +275,9 @@ public struct Quaternion : IEquatable<Quaternion>
         return v + q.w * t + Vector3.Cross(u, t);
     }
 
-    public static bool operator ==(Quaternion a, Quaternion b) => Dot(a, b) > 1f - kEpsilon;
-    public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
-
     public bool Equals(Quaternion o) => x.Equals(o.x) && y.Equals(o.y) && z.Equals(o.z) && w.Equals(o.w);
     public override bool Equals(object other) => other is Quaternion q && Equals(q);
     public override int GetHashCode() => HashCode.Combine(x, y, z, w);
-    public override string ToString() => ToString("F1");
-    public string ToString(string f) => "(" + MathFormat.F(x, f) + ", " + MathFormat.F(y, f) + ", " + MathFormat.F(z, f) + ", " + MathFormat.F(w, f) + ")";
 }
 
 public struct Matrix4x4 : IEquatable<Matrix4x4>
@@ -442,7 +285,6 @@ public struct Matrix4x4 : IEquatable<Matrix4x4>
     // mRC: row R, column C.
     public float m00, m10, m20, m30, m01, m11, m21, m31, m02, m12, m22, m32, m03, m13, m23, m33;
 
-    public static Matrix4x4 zero => new Matrix4x4();
     public static Matrix4x4 identity => new Matrix4x4 { m00 = 1f, m11 = 1f, m22 = 1f, m33 = 1f };
 
     // Column-major index like Unity: index = row + column * 4.
@@ -490,14 +332,6 @@ public struct Matrix4x4 : IEquatable<Matrix4x4>
         return w == 0f ? v : v / w;
     }
 
-    public Vector3 MultiplyVector(Vector3 v) => new Vector3(
-        m00 * v.x + m01 * v.y + m02 * v.z,
-        m10 * v.x + m11 * v.y + m12 * v.z,
-        m20 * v.x + m21 * v.y + m22 * v.z);
-
-    public static Matrix4x4 Translate(Vector3 v) { var m = identity; m.m03 = v.x; m.m13 = v.y; m.m23 = v.z; return m; }
-    public static Matrix4x4 Scale(Vector3 v) => new Matrix4x4 { m00 = v.x, m11 = v.y, m22 = v.z, m33 = 1f };
-
     public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
     {
         q = Quaternion.Normalize(q);
@@ -511,40 +345,6 @@ public struct Matrix4x4 : IEquatable<Matrix4x4>
             m33 = 1f
         };
     }
-
-    // Gauss-Jordan inverse with partial pivoting; zero matrix when singular.
-    public Matrix4x4 inverse
-    {
-        get
-        {
-            var a = new double[4, 8];
-            for (int i = 0; i < 4; i++)
-                for (int j = 0; j < 4; j++) { a[i, j] = this[i, j]; a[i, j + 4] = i == j ? 1 : 0; }
-            for (int c = 0; c < 4; c++)
-            {
-                int p = c;
-                for (int r = c + 1; r < 4; r++) if (Math.Abs(a[r, c]) > Math.Abs(a[p, c])) p = r;
-                if (Math.Abs(a[p, c]) < 1e-12) return zero;
-                for (int j = 0; j < 8; j++) (a[c, j], a[p, j]) = (a[p, j], a[c, j]);
-                double d = a[c, c];
-                for (int j = 0; j < 8; j++) a[c, j] /= d;
-                for (int r = 0; r < 4; r++)
-                {
-                    if (r == c) continue;
-                    double f = a[r, c];
-                    for (int j = 0; j < 8; j++) a[r, j] -= f * a[c, j];
-                }
-            }
-            var m = new Matrix4x4();
-            for (int i = 0; i < 4; i++) for (int j = 0; j < 4; j++) m[i, j] = (float)a[i, j + 4];
-            return m;
-        }
-    }
-
-    public bool isIdentity => this == identity;
-
-    public static bool operator ==(Matrix4x4 a, Matrix4x4 b) => a.Equals(b);
-    public static bool operator !=(Matrix4x4 a, Matrix4x4 b) => !a.Equals(b);
 
     public bool Equals(Matrix4x4 o)
     {
@@ -568,34 +368,20 @@ public struct Matrix4x4 : IEquatable<Matrix4x4>
 public static class Mathf
 {
     public const float PI = MathF.PI;
-    public const float Infinity = float.PositiveInfinity;
-    public const float NegativeInfinity = float.NegativeInfinity;
     public const float Deg2Rad = MathF.PI / 180f;
     public const float Rad2Deg = 180f / MathF.PI;
     public static readonly float Epsilon = float.Epsilon;
 
     public static float Sin(float f) => MathF.Sin(f);
     public static float Cos(float f) => MathF.Cos(f);
-    public static float Tan(float f) => MathF.Tan(f);
-    public static float Asin(float f) => MathF.Asin(f);
-    public static float Acos(float f) => MathF.Acos(f);
     public static float Atan(float f) => MathF.Atan(f);
     public static float Atan2(float y, float x) => MathF.Atan2(y, x);
     public static float Sqrt(float f) => MathF.Sqrt(f);
     public static float Abs(float f) => MathF.Abs(f);
-    public static int Abs(int value) => Math.Abs(value);
     public static float Min(float a, float b) => a < b ? a : b;
     public static int Min(int a, int b) => a < b ? a : b;
     public static float Max(float a, float b) => a > b ? a : b;
     public static int Max(int a, int b) => a > b ? a : b;
-
-    public static float Min(params float[] values)
-    {
-        if (values == null || values.Length == 0) return 0f;
-        float m = values[0];
-        for (int i = 1; i < values.Length; i++) if (values[i] < m) m = values[i];
-        return m;
-    }
 
     public static float Max(params float[] values)
     {
@@ -605,31 +391,10 @@ public static class Mathf
         return m;
     }
 
-    public static int Min(params int[] values)
-    {
-        if (values == null || values.Length == 0) return 0;
-        int m = values[0];
-        for (int i = 1; i < values.Length; i++) if (values[i] < m) m = values[i];
-        return m;
-    }
-
-    public static int Max(params int[] values)
-    {
-        if (values == null || values.Length == 0) return 0;
-        int m = values[0];
-        for (int i = 1; i < values.Length; i++) if (values[i] > m) m = values[i];
-        return m;
-    }
-
     public static float Pow(float f, float p) => MathF.Pow(f, p);
-    public static float Exp(float power) => MathF.Exp(power);
-    public static float Log(float f) => MathF.Log(f);
-    public static float Log(float f, float p) => MathF.Log(f, p);
-    public static float Log10(float f) => MathF.Log10(f);
     public static float Ceil(float f) => MathF.Ceiling(f);
     public static float Floor(float f) => MathF.Floor(f);
     public static float Round(float f) => MathF.Round(f); // banker's rounding (to even)
-    public static int CeilToInt(float f) => (int)MathF.Ceiling(f);
     public static int FloorToInt(float f) => (int)MathF.Floor(f);
     public static int RoundToInt(float f) => (int)MathF.Round(f);
     public static float Sign(float f) => f >= 0f ? 1f : -1f;
@@ -639,61 +404,16 @@ public static class Mathf
     public static float Clamp01(float value) => value < 0f ? 0f : value > 1f ? 1f : value;
     public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
     public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
-    public static float InverseLerp(float a, float b, float value) => a != b ? Clamp01((value - a) / (b - a)) : 0f;
 
     public static float MoveTowards(float current, float target, float maxDelta) =>
         MathF.Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
 
-    public static float MoveTowardsAngle(float current, float target, float maxDelta)
-    {
-        float delta = DeltaAngle(current, target);
-        if (-maxDelta < delta && delta < maxDelta) return target;
-        return MoveTowards(current, current + delta, maxDelta);
-    }
-
     public static float Repeat(float t, float length) => Clamp(t - MathF.Floor(t / length) * length, 0f, length);
-
-    public static float PingPong(float t, float length)
-    {
-        t = Repeat(t, length * 2f);
-        return length - MathF.Abs(t - length);
-    }
 
     public static float DeltaAngle(float current, float target)
     {
         float d = Repeat(target - current, 360f);
         return d > 180f ? d - 360f : d;
-    }
-
-    public static float LerpAngle(float a, float b, float t) => a + DeltaAngle(a, b) * Clamp01(t);
-
-    public static bool Approximately(float a, float b) =>
-        MathF.Abs(b - a) < MathF.Max(1e-6f * MathF.Max(MathF.Abs(a), MathF.Abs(b)), Epsilon * 8f);
-
-    public static float SmoothStep(float from, float to, float t)
-    {
-        t = Clamp01(t);
-        t = -2f * t * t * t + 3f * t * t;
-        return to * t + from * (1f - t);
-    }
-
-    public static bool IsPowerOfTwo(int value) => value > 0 && (value & (value - 1)) == 0;
-
-    // Smallest power of two >= value (0 for value <= 0).
-    public static int NextPowerOfTwo(int value)
-    {
-        if (value <= 0) return 0;
-        value--;
-        value |= value >> 1; value |= value >> 2; value |= value >> 4; value |= value >> 8; value |= value >> 16;
-        return value + 1;
-    }
-
-    public static int ClosestPowerOfTwo(int value)
-    {
-        if (value <= 0) return 0;
-        int next = NextPowerOfTwo(value), prev = next >> 1;
-        if (prev == 0) return next;
-        return next - value < value - prev ? next : prev;
     }
 
     // Improved (2002) Perlin gradient noise in 2D, mapped to roughly [0,1].
@@ -747,14 +467,7 @@ public struct Color : IEquatable<Color>
     public static Color white => new Color(1f, 1f, 1f, 1f);
     public static Color black => new Color(0f, 0f, 0f, 1f);
     public static Color red => new Color(1f, 0f, 0f, 1f);
-    public static Color green => new Color(0f, 1f, 0f, 1f);
-    public static Color blue => new Color(0f, 0f, 1f, 1f);
-    public static Color yellow => new Color(1f, 0.92156863f, 0.015686275f, 1f);
-    public static Color cyan => new Color(0f, 1f, 1f, 1f);
     public static Color magenta => new Color(1f, 0f, 1f, 1f);
-    public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1f);
-    public static Color grey => new Color(0.5f, 0.5f, 0.5f, 1f);
-    public static Color clear => new Color(0f, 0f, 0f, 0f);
 
     public float this[int index]
     {
@@ -772,9 +485,6 @@ public struct Color : IEquatable<Color>
         }
     }
 
-    public float grayscale => 0.299f * r + 0.587f * g + 0.114f * b;
-    public float maxColorComponent => MathF.Max(r, MathF.Max(g, b));
-
     public static Color Lerp(Color a, Color b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
     public static Color LerpUnclamped(Color a, Color b, float t) =>
         new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
@@ -782,14 +492,7 @@ public struct Color : IEquatable<Color>
     public static Color operator +(Color a, Color b) => new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a);
     public static Color operator -(Color a, Color b) => new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a);
     public static Color operator *(Color a, Color b) => new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a);
-    public static Color operator *(Color a, float d) => new Color(a.r * d, a.g * d, a.b * d, a.a * d);
-    public static Color operator *(float d, Color a) => new Color(a.r * d, a.g * d, a.b * d, a.a * d);
     public static Color operator /(Color a, float d) => new Color(a.r / d, a.g / d, a.b / d, a.a / d);
-    public static bool operator ==(Color a, Color b) => (Vector4)a == (Vector4)b;
-    public static bool operator !=(Color a, Color b) => !(a == b);
-
-    public static implicit operator Vector4(Color c) => new Vector4(c.r, c.g, c.b, c.a);
-    public static implicit operator Color(Vector4 v) => new Color(v.x, v.y, v.z, v.w);
 
     public bool Equals(Color o) => r.Equals(o.r) && g.Equals(o.g) && b.Equals(o.b) && a.Equals(o.a);
     public override bool Equals(object other) => other is Color c && Equals(c);
@@ -802,23 +505,9 @@ public struct Color32 : IEquatable<Color32>
 {
     public byte r, g, b, a;
 
-    public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-
-    static byte ToByte(float f) => (byte)MathF.Round(Mathf.Clamp01(f) * 255f);
-
-    public static implicit operator Color32(Color c) => new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
-    public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
-
-    public static Color32 Lerp(Color32 a, Color32 b, float t)
-    {
-        t = Mathf.Clamp01(t);
-        return new Color32((byte)(a.r + (b.r - a.r) * t), (byte)(a.g + (b.g - a.g) * t), (byte)(a.b + (b.b - a.b) * t), (byte)(a.a + (b.a - a.a) * t));
-    }
-
     public bool Equals(Color32 o) => r == o.r && g == o.g && b == o.b && a == o.a;
     public override bool Equals(object other) => other is Color32 c && Equals(c);
     public override int GetHashCode() => HashCode.Combine(r, g, b, a);
-    public override string ToString() => "RGBA(" + r + ", " + g + ", " + b + ", " + a + ")";
 }
 
 public struct Rect : IEquatable<Rect>
@@ -826,13 +515,8 @@ public struct Rect : IEquatable<Rect>
     float m_X, m_Y, m_Width, m_Height;
 
     public Rect(float x, float y, float width, float height) { m_X = x; m_Y = y; m_Width = width; m_Height = height; }
-    public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
-    public Rect(Rect source) : this(source.m_X, source.m_Y, source.m_Width, source.m_Height) { }
 
-    public static Rect zero => new Rect(0f, 0f, 0f, 0f);
     public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax) => new Rect(xmin, ymin, xmax - xmin, ymax - ymin);
-
-    public void Set(float x, float y, float width, float height) { m_X = x; m_Y = y; m_Width = width; m_Height = height; }
 
     public float x { get => m_X; set => m_X = value; }
     public float y { get => m_Y; set => m_Y = value; }
@@ -844,22 +528,14 @@ public struct Rect : IEquatable<Rect>
     public float xMax { get => m_X + m_Width; set => m_Width = value - m_X; }
     public float yMax { get => m_Y + m_Height; set => m_Height = value - m_Y; }
 
-    public Vector2 position { get => new Vector2(m_X, m_Y); set { m_X = value.x; m_Y = value.y; } }
-    public Vector2 size { get => new Vector2(m_Width, m_Height); set { m_Width = value.x; m_Height = value.y; } }
     public Vector2 center
     {
         get => new Vector2(m_X + m_Width / 2f, m_Y + m_Height / 2f);
         set { m_X = value.x - m_Width / 2f; m_Y = value.y - m_Height / 2f; }
     }
-    public Vector2 min { get => new Vector2(xMin, yMin); set { xMin = value.x; yMin = value.y; } }
-    public Vector2 max { get => new Vector2(xMax, yMax); set { xMax = value.x; yMax = value.y; } }
 
     public bool Contains(Vector2 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
     public bool Contains(Vector3 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
-    public bool Overlaps(Rect o) => o.xMax > xMin && o.xMin < xMax && o.yMax > yMin && o.yMin < yMax;
-
-    public static bool operator ==(Rect a, Rect b) => a.Equals(b);
-    public static bool operator !=(Rect a, Rect b) => !a.Equals(b);
 
     public bool Equals(Rect o) => m_X.Equals(o.m_X) && m_Y.Equals(o.m_Y) && m_Width.Equals(o.m_Width) && m_Height.Equals(o.m_Height);
     public override bool Equals(object other) => other is Rect r && Equals(r);
@@ -888,20 +564,7 @@ public struct Bounds : IEquatable<Bounds>
         return p.x >= lo.x && p.x <= hi.x && p.y >= lo.y && p.y <= hi.y && p.z >= lo.z && p.z <= hi.z;
     }
 
-    public bool Intersects(Bounds o)
-    {
-        Vector3 aMin = min, aMax = max, bMin = o.min, bMax = o.max;
-        return aMin.x <= bMax.x && aMax.x >= bMin.x && aMin.y <= bMax.y && aMax.y >= bMin.y && aMin.z <= bMax.z && aMax.z >= bMin.z;
-    }
-
     public void Encapsulate(Vector3 point) { SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point)); }
-    public void Encapsulate(Bounds b) { Encapsulate(b.center - b.extents); Encapsulate(b.center + b.extents); }
-    public void Expand(float amount) { amount *= 0.5f; m_Extents += new Vector3(amount, amount, amount); }
-    public void Expand(Vector3 amount) { m_Extents += amount * 0.5f; }
-
-    public Vector3 ClosestPoint(Vector3 p) => Vector3.Min(Vector3.Max(p, min), max);
-
-    public bool IntersectRay(Ray ray) => IntersectRay(ray, out _);
 
     // Slab test; distance is 0 when the origin is inside.
     public bool IntersectRay(Ray ray, out float distance)
@@ -926,13 +589,9 @@ public struct Bounds : IEquatable<Bounds>
         return true;
     }
 
-    public static bool operator ==(Bounds a, Bounds b) => a.m_Center == b.m_Center && a.m_Extents == b.m_Extents;
-    public static bool operator !=(Bounds a, Bounds b) => !(a == b);
-
     public bool Equals(Bounds o) => m_Center.Equals(o.m_Center) && m_Extents.Equals(o.m_Extents);
     public override bool Equals(object other) => other is Bounds b && Equals(b);
     public override int GetHashCode() => HashCode.Combine(m_Center, m_Extents);
-    public override string ToString() => "Center: " + m_Center.ToString() + ", Extents: " + m_Extents.ToString();
 }
 
 public struct Ray
@@ -945,7 +604,6 @@ public struct Ray
     public Vector3 direction { get => m_Direction; set => m_Direction = value.normalized; }
 
     public Vector3 GetPoint(float distance) => m_Origin + m_Direction * distance;
-    public override string ToString() => "Origin: " + m_Origin.ToString() + ", Dir: " + m_Direction.ToString();
 }
 
 // UnityEngine.Random: own xorshift128 generator. Deterministic default seed (0) unless a seed is set.
@@ -995,39 +653,6 @@ public static class Random
         ulong span = (ulong)((long)max - min);
         return (int)(min + (long)(NextUInt() % span));
     }
-
-    public static Vector2 insideUnitCircle
-    {
-        get
-        {
-            float ang = value * 2f * MathF.PI, r = MathF.Sqrt(value);
-            return new Vector2(MathF.Cos(ang) * r, MathF.Sin(ang) * r);
-        }
-    }
-
-    public static Vector3 onUnitSphere
-    {
-        get
-        {
-            float z = Range(-1f, 1f), ang = value * 2f * MathF.PI, r = MathF.Sqrt(MathF.Max(0f, 1f - z * z));
-            return new Vector3(MathF.Cos(ang) * r, MathF.Sin(ang) * r, z);
-        }
-    }
-
-    public static Vector3 insideUnitSphere => onUnitSphere * MathF.Cbrt(value);
-
-    // Uniformly distributed rotation (Shoemake).
-    public static Quaternion rotation
-    {
-        get
-        {
-            float u1 = value, u2 = value * 2f * MathF.PI, u3 = value * 2f * MathF.PI;
-            float a = MathF.Sqrt(1f - u1), b = MathF.Sqrt(u1);
-            return new Quaternion(a * MathF.Sin(u2), a * MathF.Cos(u2), b * MathF.Sin(u3), b * MathF.Cos(u3));
-        }
-    }
-
-    public static Quaternion rotationUniform => rotation;
 }
 
 public struct Keyframe
@@ -1058,9 +683,6 @@ public class AnimationCurve
             Sort();
         }
     }
-
-    public int length => m_Keys.Count;
-    public Keyframe this[int index] => m_Keys[index];
 
     void Sort()
     {
@@ -1097,31 +719,12 @@ public class AnimationCurve
         return index;
     }
 
-    // Replaces the key at index; keeps the old time if another key already sits at key.time. Returns the new index.
-    public int MoveKey(int index, Keyframe key)
-    {
-        Keyframe old = m_Keys[index];
-        m_Keys.RemoveAt(index);
-        foreach (var k in m_Keys) if (k.time == key.time) { key.time = old.time; break; }
-        return Insert(key);
-    }
-
-    public void RemoveKey(int index) { m_Keys.RemoveAt(index); }
-
     public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
     {
         if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
         float slope = (valueEnd - valueStart) / (timeEnd - timeStart);
         return new AnimationCurve(new Keyframe(timeStart, valueStart, slope, slope), new Keyframe(timeEnd, valueEnd, slope, slope));
     }
-
-    public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-    {
-        if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
-        return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
-    }
-
-    public static AnimationCurve Constant(float timeStart, float timeEnd, float value) => EaseInOut(timeStart, value, timeEnd, value);
 
     // Cubic Hermite between the surrounding keys; clamps outside the key range. Infinite tangents step.
     public float Evaluate(float time)
