@@ -265,12 +265,9 @@ public class TerrainFilterObjectTests
 		Assert.Equal(y, tc.position.y, 3);
 	}
 
-	// The rock owns an 8 x 8 area about itself, turned with it by 90 degrees, where moss grows.
-	[Fact]
-	public void AnObjectOwningAnAreaScattersItsChildrenThereBeforeItsRowGoesOn()
+	// An 8 x 8 area owned by the rock, with an object layer of its own.
+	static prelayer_class ChildArea(terraincomposer_save tc, object_class rock)
 	{
-		object_class rock = Rock(out terraincomposer_save tc);
-		rock.rotation_start = rock.rotation_end = new Vector3(0, 90, 0);
 		(rock.prelayer_created, rock.prelayer_index) = (true, 1);
 		tc.settings.area_max = new Rect(-4, -4, 8, 8);
 		tc.add_prelayer(true);
@@ -278,6 +275,16 @@ public class TerrainFilterObjectTests
 		area.prearea.active = true;
 		tc.add_layer(area, 0, layer_output_enum.@object, 0, 0, true, true, false);
 		tc.add_object(area.layer[0].object_output, 0);
+		return area;
+	}
+
+	// The rock owns an 8 x 8 area about itself, turned with it by 90 degrees, where moss grows.
+	[Fact]
+	public void AnObjectOwningAnAreaScattersItsChildrenThereBeforeItsRowGoesOn()
+	{
+		object_class rock = Rock(out terraincomposer_save tc);
+		rock.rotation_start = rock.rotation_end = new Vector3(0, 90, 0);
+		prelayer_class area = ChildArea(tc, rock);
 		object_class moss = area.layer[0].object_output.@object[0];
 		moss.scale_end = new Vector3(2, 2, 2);
 		tc.get_terrain_settings(tc.terrains[0], "(all)");
@@ -301,13 +308,7 @@ public class TerrainFilterObjectTests
 	public void RowsAfterADescentIntoAChildAreaStartAtTheirBeginning()
 	{
 		object_class rock = Rock(out terraincomposer_save tc);
-		(rock.prelayer_created, rock.prelayer_index) = (true, 1);
-		tc.settings.area_max = new Rect(-4, -4, 8, 8);
-		tc.add_prelayer(true);
-		prelayer_class area = tc.prelayers[1];
-		area.prearea.active = true;
-		tc.add_layer(area, 0, layer_output_enum.@object, 0, 0, true, true, false);
-		tc.add_object(area.layer[0].object_output, 0);
+		ChildArea(tc, rock);
 		object_output_class output = tc.prelayers[0].layer[0].object_output;
 		tc.add_object(output, 1);
 		output.@object[1].object1 = new GameObject("Pebble");
