@@ -43,30 +43,19 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original) { return Host.Instantiate(original, null, null); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Host.Instantiate(original, position, rotation); }
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            Object copy = Host.Instantiate(original, null, null);
-            Host.TransformOf(copy).SetParent(parent, false);
-            return copy;
-        }
-        public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
 
         public static void Destroy(Object obj) { Host.Destroy(obj); }
-        public static void Destroy(Object obj, float t) { Host.Destroy(obj); }
         public static void DestroyImmediate(Object obj) { Host.Destroy(obj); }
         public static void DontDestroyOnLoad(Object target) { Host.TransformOf(target).root.gameObject.m_Kept = true; }
 
         public static Object[] FindObjectsOfType(Type type)
         {
-            List<Object> found = Host.SceneObjects(type, false);
+            List<Object> found = Host.SceneObjects(type);
             Array result = Array.CreateInstance(type, found.Count);
             for (int i = 0; i < found.Count; i++) result.SetValue(found[i], i);
             return (Object[])result;
         }
         public static T[] FindObjectsOfType<T>() where T : Object { return (T[])FindObjectsOfType(typeof(T)); }
-        public static Object FindObjectOfType(Type type) { return Host.SceneObjects(type, false).FirstOrDefault(); }
-        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
     }
 
     public sealed class GameObject : Object
@@ -206,21 +195,10 @@ namespace UnityEngine
         public bool isActiveAndEnabled { get { return m_Enabled && !m_Destroyed && gameObject.activeInHierarchy; } }
     }
 
-    public class Coroutine : YieldInstruction
-    {
-        internal bool m_Done;
-    }
+    public class Coroutine : YieldInstruction { }
 
     public class YieldInstruction { }
 
-    public sealed class WaitForSeconds : YieldInstruction
-    {
-        internal float m_Seconds;
-        public WaitForSeconds(float seconds) { m_Seconds = seconds; }
-    }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {

@@ -17,7 +17,7 @@ namespace UnityEngine
         static int s_MakingPrefab;
 
         class Invocation { public MonoBehaviour target; public string method; public float time; }
-        class Routine { public MonoBehaviour owner; public Stack<IEnumerator> stack = new Stack<IEnumerator>(); public Coroutine handle; public Func<bool> wait; public int resumeFrame; }
+        class Routine { public MonoBehaviour owner; public Stack<IEnumerator> stack = new Stack<IEnumerator>(); public Func<bool> wait; public int resumeFrame; }
         static readonly List<Invocation> s_Invokes = new List<Invocation>();
         static readonly List<Routine> s_Routines = new List<Routine>();
         static readonly Dictionary<string, MethodInfo> s_Methods = new Dictionary<string, MethodInfo>();
@@ -104,12 +104,12 @@ namespace UnityEngine
 
         internal static IEnumerable<GameObject> Objects() { return s_Objects.Where(g => g.m_InScene && !g.m_Destroyed).ToList(); }
 
-        internal static List<Object> SceneObjects(Type type, bool includeInactive)
+        internal static List<Object> SceneObjects(Type type)
         {
             var found = new List<Object>();
             foreach (GameObject g in Objects())
             {
-                if (!includeInactive && !g.activeInHierarchy) continue;
+                if (!g.activeInHierarchy) continue;
                 if (type.IsInstanceOfType(g)) found.Add(g);
                 found.AddRange(g.GetComponents(type));
             }
@@ -410,20 +410,16 @@ namespace UnityEngine
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            var r = new Routine { owner = owner, handle = new Coroutine() };
+            var r = new Routine { owner = owner };
             r.stack.Push(routine);
             s_Routines.Add(r);
             Step(r);
-            return r.handle;
+            return new Coroutine();
         }
 
         internal static void StopCoroutines(MonoBehaviour owner)
         {
-            foreach (Routine r in s_Routines.Where(r => r.owner == (object)owner).ToList())
-            {
-                r.handle.m_Done = true;
-                s_Routines.Remove(r);
-            }
+            s_Routines.RemoveAll(r => r.owner == (object)owner);
         }
 
         static void RunRoutines()
@@ -431,7 +427,7 @@ namespace UnityEngine
             foreach (Routine r in s_Routines.ToList())
             {
                 if (!s_Routines.Contains(r)) continue;
-                if (!r.owner || !r.owner.gameObject.activeInHierarchy) { r.handle.m_Done = true; s_Routines.Remove(r); continue; }
+                if (!r.owner || !r.owner.gameObject.activeInHierarchy) { s_Routines.Remove(r); continue; }
                 if (Time.frameCount < r.resumeFrame || (r.wait != null && r.wait())) continue;
                 Step(r);
             }
@@ -446,14 +442,10 @@ namespace UnityEngine
                 if (!top.MoveNext()) { r.stack.Pop(); continue; }
                 object y = top.Current;
                 r.resumeFrame = Time.frameCount + 1;
-                if (y is WaitForSeconds w) { float end = Time.time + w.m_Seconds; r.wait = () => Time.time < end - 1e-4f; }
-                else if (y is Coroutine c) r.wait = () => !c.m_Done;
-                else if (y is CustomYieldInstruction cy) r.wait = () => cy.keepWaiting;
-                else if (y is AsyncOperation op) r.wait = () => !op.isDone;
+                if (y is CustomYieldInstruction cy) r.wait = () => cy.keepWaiting;
                 else if (y is IEnumerator e) { r.stack.Push(e); continue; }
                 return;
             }
-            r.handle.m_Done = true;
             s_Routines.Remove(r);
         }
     }

@@ -218,7 +218,7 @@ namespace UnityEngine
         {
             hitInfo = default(RaycastHit);
             bool any = false;
-            foreach (Collider c in Host.SceneObjects(typeof(Collider), false).Cast<Collider>())
+            foreach (Collider c in Host.SceneObjects(typeof(Collider)).Cast<Collider>())
             {
                 if (!c.enabled || ((1 << c.gameObject.layer) & layerMask) == 0) continue;
                 if (c.Raycast(ray, out RaycastHit hit, maxDistance) && (!any || hit.distance < hitInfo.distance))
