@@ -9,6 +9,11 @@ public class ManageMission : MonoBehaviour {
     /// <summary>The saved stars of each mission, by its position in Config.AllMissions.</summary>
     public int[] tabStar;
 
+    /// <summary>The running mission's objects, its root named "Mission".</summary>
+    private GameObject mission;
+    private HelicopterController heli;
+    private Collider pad;
+
     void Awake()
     {
         tabStar = new int[Config.AllMissions.Count];
@@ -18,16 +23,49 @@ public class ManageMission : MonoBehaviour {
         }
     }
 
-    /// <summary>Starts the mission with this ID: it becomes the current mission and Step 1 runs it.</summary>
-    public void LaunchMission(int id)
+    /// <summary>
+    /// Starts the mission with this ID, unless one runs: it becomes the current mission, Step 1
+    /// runs it, and a copy of its objects comes into the scene. The prefab is saved inactive, so
+    /// that its scripts wake once the copy has the name "Mission" that they look up.
+    /// </summary>
+    public void LaunchMission(int id, GameObject missionPrefab)
     {
+        if (Config.Step != 0) return;
         Config.currentMISSION = Config.AllMissions[GarnonoUtils.MissionGetPosFromId(id)];
         Config.Step = 1;
+        heli = GameObject.Find("Player").GetComponent<HelicopterController>();
+        pad = GameObject.Find("EndMission").GetComponent<Collider>();
+        mission = (GameObject)Instantiate(missionPrefab);
+        mission.name = "Mission";
+        mission.SetActive(true);
     }
 
-    /// <summary>Ends the current mission as lost.</summary>
+    /// <summary>The player wins the running mission by landing on the pad: inside it and on the ground.</summary>
+    void FixedUpdate()
+    {
+        if (Config.Step != 0 && mission && heli.IsOnGround && pad.bounds.Contains(heli.transform.position))
+        {
+            WinMission();
+        }
+    }
+
+    /// <summary>The running mission gives its stars, saved when more than the saved ones, and ends.</summary>
+    public void WinMission()
+    {
+        mission.SendMessage("MissionOK");
+        int pos = GarnonoUtils.MissionGetPosFromId(Config.currentMISSION.Id);
+        if (Config.winNbStar > tabStar[pos])
+        {
+            tabStar[pos] = Config.winNbStar;
+            PlayerPrefs.SetInt("mission_" + Config.currentMISSION.Id, Config.winNbStar);
+        }
+        LostMission();
+    }
+
+    /// <summary>Ends the current mission: Step 0 and its objects go.</summary>
     public void LostMission()
     {
         Config.Step = 0;
+        Destroy(mission);
     }
 }

@@ -3,7 +3,11 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The flight scene as it holds a mission: the objects that the missions look up by name.</summary>
+/// <summary>
+/// The flight scene as it holds a mission: the objects that the missions look up by name, the
+/// ground, the landing pad "EndMission" at (50, 0, 50), the Player in the air, and a marker whose
+/// mission prefab (saved inactive) the build fills. Launch brings in its copy, read back into the fields.
+/// </summary>
 class Flight
 {
     public GameObject player, mission, skyNorm, skyRain, controls, beacon, pad, colis, camPos;
@@ -23,9 +27,13 @@ class Flight
         InitMissions.setAllMissions();
         Host.BeginScene();
         player = new GameObject("Player") { layer = 8 };
+        player.transform.position = new Vector3(0, 50, 0);
         heli = player.AddComponent<HelicopterController>();
         player.AddComponent<Rigidbody>();
         body = player.AddComponent<BoxCollider>();
+        BoxCollider ground = (BoxCollider)Other("Ground", 0);
+        ground.center = new Vector3(0, -0.5f, 0);
+        ground.size = new Vector3(2000, 1, 2000);
         GameObject camera = new GameObject("Main Camera");
         write = camera.AddComponent<Write>();
         cam = camera.AddComponent<CameraMove>();
@@ -34,12 +42,18 @@ class Flight
         marker = Child("Start", missions).AddComponent<StartMission>();
         controls = new GameObject("AllControls");
         new GameObject("GuiControl").AddComponent<ManageGUI>().AllControls = controls;
-        warn = new GameObject("EndMission").AddComponent<Clignote>();
+        pad = Child("EndMission", null, new Vector3(50, 0, 50));
+        warn = pad.AddComponent<Clignote>();
+        pad.AddComponent<MeshRenderer>();
+        BoxCollider padBox = pad.AddComponent<BoxCollider>();
+        padBox.isTrigger = true;
+        padBox.size = new Vector3(10, 4, 10);
         GameObject sky = new GameObject("SkyBox");
         skyNorm = Child("SkyNorm", sky);
         skyRain = Child("SkyRain", sky);
         skyRain.SetActive(false);
-        mission = new GameObject("Mission");
+        marker.missionPrefab = mission = Host.Prefab("Mission");
+        mission.SetActive(false);
         mission.AddComponent<AudioSource>();
         build(this);
         Host.EndScene();
@@ -57,22 +71,38 @@ class Flight
     public void Storm()
     {
         storm = mission.AddComponent<TempestMain>();
-        storm.audioOk = new GameObject("Ok").AddComponent<AudioSource>();
-        storm.myBeacon = beacon = new GameObject("Beacon");
-        storm.beaconPos2 = (pad = Child("Pad", null, new Vector3(50, 0, 50))).transform;
-        storm.Colis = colis = Child("Colis", mission, new Vector3(10, 0, 10));
-        storm.CameraFirstPos = (camPos = Child("CamPos", null, new Vector3(0, 5, -10))).transform;
-        zone = Child("Zone", mission).AddComponent<TempestSlowmode>();
-        stars = new GameObject[3];
-        for (int i = 0; i < 3; i++) stars[i] = Child("Star" + i, mission).AddComponent<TempestStar>().gameObject;
-        storm.Star2 = stars[1];
+        storm.audioOk = Child("Ok", mission).AddComponent<AudioSource>();
+        storm.myBeacon = Child("Beacon", mission);
+        storm.beaconPos2 = Child("BeaconPos2", mission, pad.transform.position).transform;
+        storm.Colis = Child("Colis", mission, new Vector3(10, 0, 10));
+        storm.CameraFirstPos = Child("CamPos", mission, new Vector3(0, 5, -10)).transform;
+        Child("Zone", mission).AddComponent<TempestSlowmode>();
+        for (int i = 0; i < 3; i++) Child("Star" + i, mission).AddComponent<TempestStar>();
+        storm.Star2 = mission.transform.Find("Star1").gameObject;
     }
 
-    /// <summary>The player enters the marker of the mission with this ID.</summary>
+    /// <summary>The player enters the marker of the mission with this ID; the fields then hold the mission's copy.</summary>
     public void Launch(int id)
     {
         marker.ID = id;
         Host.TriggerEnter(marker.gameObject, body);
+        mission = GameObject.Find("Mission");
+        storm = mission.GetComponent<TempestMain>();
+        if (storm == null) return;
+        zone = mission.GetComponentInChildren<TempestSlowmode>();
+        beacon = Part("Beacon");
+        colis = Part("Colis");
+        camPos = Part("CamPos");
+        stars = new[] { Part("Star0"), Part("Star1"), Part("Star2") };
+    }
+
+    public GameObject Part(string name) { return mission.transform.Find(name).gameObject; }
+
+    /// <summary>The helicopter set down at this place, half a metre above the ground; a frame lets it see the ground.</summary>
+    public void SetDown(Vector3 at)
+    {
+        player.transform.position = new Vector3(at.x, 0.5f, at.z);
+        Host.Frame();
     }
 
     public static Collider Other(string name, int layer)
@@ -83,7 +113,7 @@ class Flight
 
 public class BoarStormTests
 {
-    static SanglierOne Boar(Flight f, int id, Vector3 position, Action<SanglierOne> set = null)
+    internal static SanglierOne Boar(Flight f, int id, Vector3 position, Action<SanglierOne> set = null)
     {
         GameObject g = Flight.Child("Boar" + id, f.mission, position);
         Animation anim = g.AddComponent<Animation>();
@@ -96,7 +126,7 @@ public class BoarStormTests
         return boar;
     }
 
-    static Flight Hunt(Action<Flight> boars)
+    internal static Flight Hunt(Action<Flight> boars)
     {
         Flight f = new Flight(s => { s.mission.AddComponent<SanglierMain>(); boars(s); });
         f.Launch(3);
@@ -116,6 +146,7 @@ public class BoarStormTests
         Assert.False(f.write.hasFailedExplication);
         Host.Run(30f);
         Assert.Equal(0, Config.Step);
+        Assert.Null(GameObject.Find("Mission"));
         Assert.True(f.write.hasFailedExplication);
         Assert.Equal("Time is up...", f.write.failedExplication);
         Assert.Equal("0.0", Config.winScore);
@@ -127,8 +158,8 @@ public class BoarStormTests
     [InlineData(3, 1)]
     public void FewerHitsEarnMoreStars(int hits, int stars)
     {
-        var boars = new List<SanglierOne>();
-        Flight f = Hunt(s => { for (int i = 0; i < 3; i++) boars.Add(Boar(s, i, new Vector3(0, 0, 500))); });
+        Flight f = Hunt(s => { for (int i = 0; i < 3; i++) Boar(s, i, new Vector3(0, 0, 500)); });
+        SanglierOne[] boars = f.mission.GetComponentsInChildren<SanglierOne>();
         for (int i = 0; i < hits; i++) Host.CollisionEnter(boars[i].gameObject, f.body);
         Assert.Equal(hits, f.mission.GetComponent<AudioSource>().playCount);
         Host.Call(f.mission.GetComponent<SanglierMain>(), "MissionOK");
@@ -139,8 +170,8 @@ public class BoarStormTests
     [Fact]
     public void ABoarIsCountedOnceAndOnlyByThePlayerWhileTheMissionRuns()
     {
-        var boars = new List<SanglierOne>();
-        Flight f = Hunt(s => { for (int i = 0; i < 3; i++) boars.Add(Boar(s, i, new Vector3(0, 0, 500))); });
+        Flight f = Hunt(s => { for (int i = 0; i < 3; i++) Boar(s, i, new Vector3(0, 0, 500)); });
+        SanglierOne[] boars = f.mission.GetComponentsInChildren<SanglierOne>();
         SanglierOne a = boars[0], b = boars[1], c = boars[2];
         Host.CollisionEnter(a.gameObject, f.body);
         Host.CollisionEnter(a.gameObject, f.body);
@@ -160,20 +191,17 @@ public class BoarStormTests
     [InlineData(true, "run")]
     public void ABoarShowsNearThePlayerAndRunsItsCourseOnce(bool fast, string clip)
     {
-        SanglierOne near = null, far = null;
-        Flight f = new Flight(s =>
+        Flight f = Hunt(s =>
         {
-            s.mission.AddComponent<SanglierMain>();
-            near = Boar(s, 4, new Vector3(0, 0, 50), o => { o.typeMoveSlow = !fast; o.typeMoveFast = fast; });
-            far = Boar(s, 7, new Vector3(0, 0, 250));
+            Boar(s, 4, new Vector3(0, 0, 50), o => { o.typeMoveSlow = !fast; o.typeMoveFast = fast; });
+            Boar(s, 7, new Vector3(0, 0, 250));
         });
+        SanglierOne near = f.Part("Boar4").GetComponent<SanglierOne>(), far = f.Part("Boar7").GetComponent<SanglierOne>();
         Animation farAnim = far.GetComponent<Animation>();
         Assert.Equal(7f, farAnim["idle1"].time);
         Assert.Equal("idle1", farAnim.playing);
         SkinnedMeshRenderer mesh = far.GetComponentInChildren<SkinnedMeshRenderer>();
         Assert.False(mesh.enabled);
-        f.Launch(3);
-        Host.Frame();
         Assert.Equal(clip, near.GetComponent<Animation>().playing);
         Assert.Equal(51f, near.transform.position.z, 3);
         Assert.False(mesh.enabled);
@@ -195,8 +223,8 @@ public class BoarStormTests
     [InlineData(false, 50f, 3f)]
     public void ATurningBoarKeepsTurning(bool circle, float accRot, float aRot)
     {
-        SanglierOne boar = null;
-        Hunt(s => boar = Boar(s, 1, new Vector3(0, 0, 50), o => { o.typeTurnCircle = circle; o.typeTurnZigZag = !circle; o.accRot = accRot; o.aRot = aRot; }));
+        Flight f = Hunt(s => Boar(s, 1, new Vector3(0, 0, 50), o => { o.typeTurnCircle = circle; o.typeTurnZigZag = !circle; o.accRot = accRot; o.aRot = aRot; }));
+        SanglierOne boar = f.mission.GetComponentInChildren<SanglierOne>();
         Host.Frames(29);
         float y = 0;
         for (int k = 1; k <= 30; k++) y += circle ? accRot : Mathf.Sin(0.02f * k * accRot) * aRot;
@@ -204,7 +232,7 @@ public class BoarStormTests
         Assert.Equal(50f, boar.transform.position.z);
     }
 
-    static Flight Storm()
+    internal static Flight Storm()
     {
         Flight f = new Flight(s => s.Storm());
         f.Launch(20);
@@ -212,7 +240,7 @@ public class BoarStormTests
         return f;
     }
 
-    static void EndIntro(Flight f)
+    internal static void EndIntro(Flight f)
     {
         Host.Run(2.1f);
         Input.Press(KeyCode.Mouse0);
@@ -286,7 +314,7 @@ public class BoarStormTests
         Flight f = Storm();
         EndIntro(f);
         Gusts(f, () => f.storm.isForceForce, () => f.storm.isForceForceUP, () => f.storm.isForceRoll, 4400, 40f, 0.7f, 2.7f);
-        f.heli.IsOnGround = true;
+        f.SetDown(Vector3.zero);
         Vector3 v = f.player.GetComponent<Rigidbody>().velocity;
         float r = f.heli.tempestRight;
         Host.Run(8f);
@@ -302,8 +330,8 @@ public class BoarStormTests
         Assert.True(f.storm.SlowMode && f.heli.ForceStopEngine);
         Assert.Equal("Land in the low-oxygen zone", f.write.topLeftMsg);
         Assert.Equal(FPLocalization.Instance.ArrayStrings["level_help_message_tempest"][1], f.write.instructionMsg);
-        f.heli.IsOnGround = true;
-        Host.Run(2.96f);
+        f.SetDown(Vector3.zero);
+        Host.Run(2.94f);
         Assert.True(f.colis.activeSelf);
         Assert.False(f.warn.isWarning);
         Host.Run(3f);
@@ -391,7 +419,7 @@ public class BoarStormTests
     {
         TempestSimple t = null;
         Flight f = new Flight(s => t = Rescue());
-        f.heli.IsOnGround = why == "ground";
+        if (why == "ground") f.SetDown(Vector3.zero);
         t.myMission.Step = why == "step5" ? 5 : 1;
         t.findMission = why == "findMission";
         Host.Run(20f);

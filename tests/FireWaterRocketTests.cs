@@ -7,7 +7,7 @@ public class FireWaterRocketTests
     // ---- the water-bomber's fire ----
 
     [Fact]
-    public void TheWaterDroppedOnTheFireBurnsItsLifeDownOver2Point6Seconds()
+    public void TheWaterDroppedWhileTheDropControlIsHeldBurnsTheFiresLifeDownOver2Point6Seconds()
     {
         Fresh.Process();
         Host.BeginScene();
@@ -29,17 +29,17 @@ public class FireWaterRocketTests
         Host.Frame();
 
         Host.TriggerEnter(fireObject, body);
-        main.isVidange = true;
+        main.onVidangeDown();
         Host.Run(1f);
         Assert.False(fire.isPlayerIn);
         Assert.Equal(1f, fire.isLife);
 
         Host.TriggerEnter(fireObject, water);
-        main.isVidange = false;
+        main.onVidangeUp();
         Host.Run(1f);
         Assert.Equal(1f, fire.isLife);
 
-        main.isVidange = true;
+        main.onVidangeDown();
         Host.Run(1.3f);
         Assert.Equal(0.5f, fire.isLife, 2);
         Host.TriggerExit(fireObject, water);

@@ -10,6 +10,7 @@ using System.Linq;
 namespace UnityEngine
 {
     public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
+    public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
 
     public class Rigidbody : Component
     {
@@ -55,6 +56,9 @@ namespace UnityEngine
         public bool enabled = true;
         public bool isTrigger;
 
+        /// <summary>The world box around the collider.</summary>
+        public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+
         /// <summary>The nearest hit of the world ray within maxDistance, if any.</summary>
         public bool Raycast(Ray ray, out RaycastHit hit, float maxDistance)
         {
@@ -92,6 +96,17 @@ namespace UnityEngine
     public class BoxCollider : Collider
     {
         public Vector3 center, size = Vector3.one;
+
+        public override Bounds bounds
+        {
+            get
+            {
+                Bounds b = new Bounds(transform.TransformPoint(center), Vector3.zero);
+                for (int i = 0; i < 8; i++)
+                    b.Encapsulate(transform.TransformPoint(center + Vector3.Scale(size, new Vector3((i & 1) - 0.5f, (i >> 1 & 1) - 0.5f, (i >> 2) - 0.5f))));
+                return b;
+            }
+        }
 
         internal override bool LocalHit(Ray ray, out float distance, out Vector3 normal)
         {
@@ -214,13 +229,13 @@ namespace UnityEngine
         public const int DefaultRaycastLayers = ~(1 << 2);
 
         /// <summary>The nearest hit among the scene's enabled colliders on the layers of layerMask.</summary>
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
             hitInfo = default(RaycastHit);
             bool any = false;
             foreach (Collider c in Host.SceneObjects(typeof(Collider)).Cast<Collider>())
             {
-                if (!c.enabled || ((1 << c.gameObject.layer) & layerMask) == 0) continue;
+                if (!c.enabled || ((1 << c.gameObject.layer) & layerMask) == 0 || (c.isTrigger && queryTriggerInteraction == QueryTriggerInteraction.Ignore)) continue;
                 if (c.Raycast(ray, out RaycastHit hit, maxDistance) && (!any || hit.distance < hitInfo.distance))
                 {
                     hitInfo = hit;
@@ -233,9 +248,9 @@ namespace UnityEngine
         {
             return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
         }
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
-            return Raycast(new Ray(origin, direction), out RaycastHit hit, maxDistance, layerMask);
+            return Raycast(new Ray(origin, direction), out RaycastHit hit, maxDistance, layerMask, queryTriggerInteraction);
         }
         public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
