@@ -1,5 +1,7 @@
 // Missions from their marker to their end on the flight scene that Flight builds: the start that
-// brings in the mission's objects, the win on the landing pad that saves its stars, the loss.
+// brings in the mission's objects, the win on the landing pad that saves its stars, the loss;
+// and what the scene shows: the mission texts, the pad's blinking, the camera.
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -79,5 +81,75 @@ public class MissionTests
             Assert.Equal(best, levels.stars1);
             Assert.Equal(1, levels.completeMap1);
         }
+    }
+
+    static Drawn Drawn(string kind, string text) { return Host.GUI.SingleOrDefault(d => d.kind == kind && d.text == text); }
+
+    static void Near(Rect expected, Rect actual)
+    {
+        Assert.True(Mathf.Abs(expected.x - actual.x) + Mathf.Abs(expected.y - actual.y) + Mathf.Abs(expected.width - actual.width) + Mathf.Abs(expected.height - actual.height) < 1e-3f, actual.ToString());
+    }
+
+    [Fact]
+    public void TheScreenShowsTheObjectiveTheInstructionBoxForItsSecondsAndTheFailureReason()
+    {
+        Flight f = BoarStormTests.Storm();
+        Screen.width = 800;
+        Screen.height = 480;
+        string[] help = FPLocalization.Instance.ArrayStrings["level_help_message_tempest"];
+        Host.Run(1f);
+        Near(new Rect(16, 9.6f, 400, 48), Drawn("Label", "Fly to the top of the mountain").rect);
+        Assert.NotNull(Drawn("Box", help[0]));
+        BoarStormTests.EndIntro(f);
+        Assert.Null(Drawn("Box", help[0]));
+        Host.TriggerEnter(f.zone.gameObject, f.body);
+        Host.Run(5.9f);
+        Near(new Rect(160, 96, 480, 96), Drawn("Box", help[1]).rect);
+        Host.Run(0.2f);
+        Assert.DoesNotContain(Host.GUI, d => d.kind == "Box");
+
+        f = BoarStormTests.Hunt(s => { });
+        Host.Run(59.9f);
+        Assert.NotNull(Drawn("Label", "Drive quickly & safely to the goal"));
+        Assert.Null(Drawn("Label", "Time is up..."));
+        Host.Run(1f);
+        Assert.NotNull(Drawn("Label", "Time is up..."));
+    }
+
+    [Fact]
+    public void AfterTheStormsSlowModeLandingThePadBlinksUntilTheWarningGoesOff()
+    {
+        Flight f = BoarStormTests.Storm();
+        Renderer pad = f.pad.GetComponent<Renderer>();
+        Host.TriggerEnter(f.zone.gameObject, f.body);
+        f.SetDown(Vector3.zero);
+        Host.Run(2.9f);
+        while (!f.warn.isWarning) Host.Frame();
+        Host.Run(0.1f);
+        var shown = new bool[8];
+        for (int i = 0; i < 8; i++)
+        {
+            shown[i] = pad.enabled;
+            Host.Run(0.25f);
+        }
+        Assert.Equal(new[] { true, true, false, false, true, true, false, false }, shown);
+        Host.Run(0.25f);
+        f.warn.setWarning(false);
+        Host.Run(1f);
+        Assert.True(pad.enabled);
+    }
+
+    [Fact]
+    public void AfterTheStormsIntroTheCameraFollowsTheHelicopterFromBehindAndAbove()
+    {
+        Flight f = BoarStormTests.Storm();
+        Host.Run(1f);
+        Assert.Equal(f.camPos.transform.position, f.cam.transform.position);
+        BoarStormTests.EndIntro(f);
+        f.player.transform.rotation = Quaternion.Euler(0, 90, 0);
+        f.player.transform.position = new Vector3(5, 30, 5);
+        Host.Frame();
+        Assert.True(Vector3.Distance(new Vector3(-5, 34, 5), f.cam.transform.position) < 1e-3f);
+        Assert.True(Vector3.Distance(new Vector3(10, -4, 0).normalized, f.cam.transform.forward) < 1e-3f);
     }
 }

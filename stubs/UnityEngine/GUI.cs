@@ -66,6 +66,7 @@ namespace UnityEngine
         }
         public static void Label(Rect position, string text) { Record("Label", position, null, text, skin.label, default(Rect)); }
         public static void Label(Rect position, string text, GUIStyle style) { Record("Label", position, null, text, style, default(Rect)); }
+        public static void Box(Rect position, string text) { Record("Box", position, null, text, null, default(Rect)); }
     }
 
     public static class GUIUtility
