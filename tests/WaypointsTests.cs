@@ -226,4 +226,34 @@ public class WaypointsTests
         Assert.Same(routes[1], car.GetComponent<TrafficCar>().wayHolder);
         Assert.Equal(2, car.GetComponent<TrafficCar>().CurrentWayPoint);
     }
+
+    [Fact]
+    public void ACarSetOnARouteDrivesToEachWaypointAtItsScaledSpeedAndAfterTheLastToTheFirst()
+    {
+        Waypoints_Holder holder = Route(Vector3.zero, new Vector3(0, 0, 0), new Vector3(0, 0, 40), new Vector3(30, 0, 40));
+        foreach (Waypoint w in holder.waypoints) w.changedist = 1.1f;
+        holder.waypoints[1].percentspeed = 50;
+        holder.useInreaseSpeed = true;
+        holder.increaseX = 2;
+        new GameObject("QuavobexFastTraffisys").AddComponent<JalreviaFastTraffic>().wayholders = new[] { holder };
+        GameObject car = new GameObject("Car", typeof(TrafficCar));
+        car.GetComponent<TrafficCar>().speed = 10;
+        SetMissionWay set = car.AddComponent<SetMissionWay>();
+        set.wayhold = 1;
+        set.way = 1;
+        Host.EndScene();
+        TrafficCar driver = car.GetComponent<TrafficCar>();
+        float Reach(int next) { while (driver.CurrentWayPoint != next && Time.time < 20) Host.Frame(); return Time.time; }
+
+        // 39 units at 50% x 2 of 10 a second; the car turns to w3 and does 29 at 100% x 2.
+        Assert.InRange(Reach(1), 0.01f, 0.03f);
+        Assert.InRange(Reach(2), 3.9f, 3.94f);
+        Near(new Vector3(0, 0, 39) + new Vector3(30, 0, 1).normalized * 0.4f, car.transform.position);
+        Assert.InRange(Reach(0), 5.36f, 5.4f);
+        Vector3 at = car.transform.position;
+        Assert.InRange(Vector3.Distance(at, new Vector3(30, 0, 40)), 1f, 1.3f);
+        Near(-at.normalized, car.transform.forward);
+        Host.Frame();
+        Near(at - at.normalized * 0.4f, car.transform.position);
+    }
 }
