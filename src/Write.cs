@@ -40,7 +40,7 @@ public class Write : MonoBehaviour {
 
     void Update()
     {
-        if (instructionMsg != null && instructionA > 0f && Time.time >= instructionClose)
+        if (!string.IsNullOrEmpty(instructionMsg) && instructionA > 0f && Time.time >= instructionClose)
         {
             InstructionEnd();
         }
@@ -50,11 +50,11 @@ public class Write : MonoBehaviour {
     {
         GUI.skin = Config.guiskin;
         float w = Screen.width, h = Screen.height;
-        if (topLeftMsg != null)
+        if (!string.IsNullOrEmpty(topLeftMsg))
         {
             GUI.Label(new Rect(w * 0.02f, h * 0.02f, w * 0.5f, h * 0.1f), topLeftMsg);
         }
-        if (instructionMsg != null)
+        if (!string.IsNullOrEmpty(instructionMsg))
         {
             GUI.Box(new Rect(w * 0.2f, h * (instructionB - 0.1f), w * 0.6f, h * 0.2f), instructionMsg);
         }
