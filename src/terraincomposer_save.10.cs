@@ -930,18 +930,18 @@ public partial class terraincomposer_save : MonoBehaviour
         FinalNormal = (FinalNormal) / 8;
         FinalNormal = FinalNormal.normalized;
 
-        // The y component is flipped, so the normal points up for this winding.
-        FinalNormal.y = FinalNormal.y * -1;
+        // The faces' winding makes the sum point down, so the whole vector is turned.
+        FinalNormal = -FinalNormal;
 
         return_value.normal = FinalNormal;
 
         L1 = vertex.vertices[pos - 1].y;
         R2 = vertex.vertices[pos + 1].y;
 
-        // The tangent follows the x direction, using the height difference between the left and
-        // right neighbours.
-        Result = new Vector4(-space, (R2 - L1), 0.0f, -space);
-        return_value.tangent = Result.normalized;
+        // The tangent follows the surface in +x, using the height difference between the left and
+        // right neighbours two steps apart; w = -1 makes the bitangent run along +z.
+        Result = new Vector4(2 * space, (R2 - L1), 0.0f, 0.0f).normalized - new Vector4(0, 0, 0, 1);
+        return_value.tangent = Result;
 
         return return_value;
     }
@@ -1058,7 +1058,7 @@ public partial class terraincomposer_save : MonoBehaviour
         FinalNormal = FinalNormal / counter;
         FinalNormal = FinalNormal.normalized;
 
-        FinalNormal.y = FinalNormal.y * -1;
+        FinalNormal = -FinalNormal;
 
         return_value.normal = FinalNormal;
 
@@ -1067,9 +1067,10 @@ public partial class terraincomposer_save : MonoBehaviour
 
         R2 = R.y;
 
-        Result = new Vector4(-space, (R2 - L1), 0.0f, -space);
+        // Without a left tile the difference spans one step.
+        Result = new Vector4((left ? 2 : 1) * space, (R2 - L1), 0.0f, 0.0f).normalized - new Vector4(0, 0, 0, 1);
 
-        return_value.tangent = Result.normalized;
+        return_value.tangent = Result;
 
         return return_value;
     }

@@ -131,8 +131,8 @@ public partial class terraincomposer_save:MonoBehaviour
 			Vector3 normal1 = ssss/d;			
 			normal1=(normal1.normalized);
 			
-			// The y flip comes after normalizing, so the length stays 1.
-			normal1.y*=-1;
+			// The faces' winding makes the sum point down, so the whole vector is turned.
+			normal1 = -normal1;
 			normal.normal=(normal1);
 
 			rightside = vert4.y;
@@ -146,9 +146,9 @@ public partial class terraincomposer_save:MonoBehaviour
 				// side only.
 				leftside = vert1.y;
 			}
-			// Vector4.normalized scales all four components, w included. Example: space 2 and a
-			// height difference of 0 give (-0.707, 0, 0, -0.707).
-			normal.tangent = new Vector4(-space,leftside-rightside,0,-space).normalized;
+			// Along the surface in +x over the steps the heights span; w = -1 makes the bitangent
+			// run along +z.
+			normal.tangent = new Vector4((s6 ? 2 : 1)*space,leftside-rightside,0,0).normalized-new Vector4(0,0,0,1);
 			
 			return normal;
 		}
@@ -381,7 +381,7 @@ public partial class terraincomposer_save:MonoBehaviour
 			
 			Vector3 normal1 = ssss/c;
 			normal1=(normal1.normalized);
-			normal1.y*=-1;	
+			normal1 = -normal1;
 			
 			normal.normal=(normal1);
 			
@@ -406,7 +406,7 @@ public partial class terraincomposer_save:MonoBehaviour
 			}
 			
 
-			normal.tangent = new Vector4(-space,leftside-rightside,0,-space).normalized;
+			normal.tangent = new Vector4((s3&&s4 ? 2 : 1)*space,leftside-rightside,0,0).normalized-new Vector4(0,0,0,1);
 			
 			
 			return normal;
@@ -653,7 +653,7 @@ public partial class terraincomposer_save:MonoBehaviour
 			
 			normal1=(normal1.normalized);
 			
-			normal1.y *=-1;	
+			normal1 = -normal1;
 			
 			normal.normal=(normal1);
 			
@@ -675,7 +675,7 @@ public partial class terraincomposer_save:MonoBehaviour
 				leftside = vert4.y;
 			}
 
-			normal.tangent = new Vector4(-space,leftside-rightside,0,-space).normalized;
+			normal.tangent = new Vector4((s7&&s9 ? 2 : 1)*space,leftside-rightside,0,0).normalized-new Vector4(0,0,0,1);
 			
 			
 			return normal;

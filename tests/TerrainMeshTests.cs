@@ -10,6 +10,7 @@ public class TerrainMeshTests
 {
     static float Hill(float x, float z) { return 0.5f + 0.2f * Mathf.Sin(x * 0.3f) * Mathf.Cos(z * 0.2f) + 0.004f * x - 0.003f * z; }
     static float Plane(float x, float z) { return 0.5f + 0.01f * x + 0.02f * z; }
+    static float Rise30(float x, float z) { return (x + 16) / Mathf.Sqrt(3) / 20; }   // tan 30° = 1 / √3
 
     // n × n terrains of res² heights and size × 20 × size, fitted as tiles; heights from world x, z.
     static terraincomposer_save Tiles(int n, int res, float size, Func<float, float, float> height)
@@ -97,6 +98,27 @@ public class TerrainMeshTests
                 Assert.True((tile.mesh.tangents[i] - big.mesh.tangents[j]).magnitude < 1e-4f, tile.name + " tangent " + i);
             }
         }
+    }
+
+    // On a plane rising 30 degrees along +x every vertex, inside a tile, at a border between tiles
+    // or at an outer edge, has the upward normal and the tangent along the surface in +x with w -1.
+    [Theory]
+    [InlineData(-1)]
+    public void NormalsAndTangentsOfATiltedPlaneAreThePlanesOwn(int inactive)
+    {
+        Fresh.Process();
+        terraincomposer_save tc = Tiles(2, 9, 16, Rise30);
+        if (inactive >= 0) tc.terrains[inactive].active = false;
+        MeshFilter[] tiles = Convert(tc);
+        Assert.Equal(tc.terrains.Where(t => t.active).Select(t => t.name), tiles.Select(m => m.name));
+        Vector3 normal = new Vector3(-0.5f, Mathf.Sqrt(3) / 2, 0);
+        Vector4 tangent = new Vector4(Mathf.Sqrt(3) / 2, 0.5f, 0, -1);
+        foreach (MeshFilter tile in tiles)
+            for (int i = 0; i < 81; i++)
+            {
+                Assert.True((tile.mesh.normals[i] - normal).magnitude < 1e-4f, tile.name + " normal " + i + ": " + tile.mesh.normals[i]);
+                Assert.True((tile.mesh.tangents[i] - tangent).magnitude < 1e-4f, tile.name + " tangent " + i + ": " + tile.mesh.tangents[i]);
+            }
     }
 
     [Theory]
