@@ -172,10 +172,8 @@ public partial class terraincomposer_save : MonoBehaviour
                 // example, round_angle 91 gives steps of 0.1, and round_angle 100 gives whole
                 // units. A round_angle of 101 divides by zero.
                 float height = Mathf.Round((max - min) * (101 - settings.round_angle)) / (101 - settings.round_angle);
-                // This is the horizontal span of 2*smooth+1 samples. It uses size.x / res rather
-                // than the conv_x spacing above, so it comes out slightly narrower. For example,
-                // smooth 1 gives 3 samples.
-                float width = (size.x / res) * ((smooth * 2) + 1);
+                // The horizontal span between the corners: 2*smooth steps of conv_x.
+                float width = conv_x * (smooth * 2);
 
                 return Mathf.Atan(height / width) * Rad2Deg;
         }

@@ -121,6 +121,14 @@ public class TerrainMeshTests
             }
     }
 
+    [Fact]
+    public void SlopeOfAPlaneIsItsAngle()
+    {
+        Fresh.Process();
+        terraincomposer_save tc = Tiles(2, 9, 16, Rise30);
+        Assert.Equal(30, tc.calc_terrain_angle(tc.terrains[0], 8, 8, 2), 1);
+    }
+
     [Theory]
     [InlineData(false, 257, "Can only convert 33, 65 and 129 heightmap resolution at the moment")]
     [InlineData(false, 9, "Please activate at least 1 terrain")]
@@ -155,7 +163,7 @@ public class TerrainMeshTests
         terrain_class tile = tc.terrains.Single(t => t.tile_x == tile_x && t.tile_z == tile_z);
         float inside = tc.calc_terrain_angle(tile, 8, 8, 2);
 
-        Assert.Equal(Mathf.Atan(Mathf.Round(4 * 2 * 0.6f * 101) / 101 / (16 / 9f * 5)) * tc.Rad2Deg, inside, 3);
+        Assert.Equal(Mathf.Atan(Mathf.Round(4 * 2 * 0.6f * 101) / 101 / 8) * tc.Rad2Deg, inside, 3);
         Assert.Equal(inside, tc.calc_terrain_angle(tile, x, y, 2), 3);
     }
 

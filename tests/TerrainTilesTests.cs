@@ -162,7 +162,7 @@ public class TerrainTilesTests
         float[,] raised = new float[33, 33];
         for (int i = 0; i < 33 * 33; i++) raised[i / 33, i % 33] = 0.2f;
         t[1].terrainData.SetHeights(0, 0, raised);
-        Assert.Equal(Mathf.Atan(100 / (1000f / 33 * 3)) * Mathf.Rad2Deg, tc.calc_terrain_angle(tc.terrains[0], 1000, 500, 1), 3);
+        Assert.Equal(Mathf.Atan(100 / (1000f / 32 * 2)) * Mathf.Rad2Deg, tc.calc_terrain_angle(tc.terrains[0], 1000, 500, 1), 3);
         Assert.Equal(0, tc.calc_terrain_angle(tc.terrains[0], 0, 500, 1));
     }
 
