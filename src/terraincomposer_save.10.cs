@@ -742,6 +742,8 @@ public partial class terraincomposer_save : MonoBehaviour
 
             for (int pc = 0; pc < terrains.Count; pc++)
             {
+                // An inactive terrain keeps an empty entry, so the list follows the terrains' order.
+                vertices.Add(new vertex_class());
                 if (terrains[pc].active)
                 {
                     width = terrains[pc].terrain.terrainData.heightmapResolution;
@@ -752,12 +754,11 @@ public partial class terraincomposer_save : MonoBehaviour
                     offset.y = t.terrain.terrainData.size.y;
 
                     // index is later used to look up this terrain's vertex list, which is built in
-                    // the same order as the meshes.
+                    // the terrains' order.
                     terrains[pc].index = pc;
 
                     meshes.Add(convert_terrain_to_mesh(terrains[pc], parent));
-                    vertices.Add(new vertex_class());
-                    vertices[count].vertices = meshes[count].vertices;
+                    vertices[pc].vertices = meshes[count].vertices;
 
                     count++;
                 }
@@ -782,7 +783,7 @@ public partial class terraincomposer_save : MonoBehaviour
                     else if (y == width - 1) normal = calc_normal_border_top(terrains[pc], offset.x, vertices, x, width, terrainsize);
                     else if (x == 0) normal = calc_normal_border_left(terrains[pc], offset.x, vertices, y, width, terrainsize);
                     else if (x == width - 1) normal = calc_normal_border_right(terrains[pc], offset.x, vertices, y, width, terrainsize);
-                    else normal = calc_normal(offset.x, vertices[count], i, width);
+                    else normal = calc_normal(offset.x, vertices[pc], i, width);
                     normals[i] = normal.normal;
                     tangents[i] = normal.tangent;
                 }

@@ -686,7 +686,7 @@ public partial class terraincomposer_save:MonoBehaviour
 		
 	/// <summary>
 	/// Stores the list position of each of the eight surrounding tiles, or -1 when search_tile
-	/// finds none, so no index from an earlier layout survives. top is tile_z+1 and bottom is
+	/// finds none or an inactive one, so no index from an earlier layout survives. top is tile_z+1 and bottom is
 	/// tile_z-1 (+z and -z, as calc_normal_border_top and _bottom read them). Entries without a
 	/// terrain are skipped and keep their old values.
 	/// </summary>
@@ -699,7 +699,7 @@ public partial class terraincomposer_save:MonoBehaviour
 			if (terrains[t].terrain)
 			{
 				find_neighbor_2 = search_tile((int)(terrains[t].tile_x-1),(int)terrains[t].tile_z);
-				if (find_neighbor_2!=-1)
+				if (find_neighbor_2!=-1 && terrains[find_neighbor_2].active)
 				{
 					terrains[t].neighbor.left = find_neighbor_2;
 				}
@@ -709,7 +709,7 @@ public partial class terraincomposer_save:MonoBehaviour
 				}
 				
 				find_neighbor_2 = search_tile((int)terrains[t].tile_x,(int)(terrains[t].tile_z+1));
-				if (find_neighbor_2!=-1)
+				if (find_neighbor_2!=-1 && terrains[find_neighbor_2].active)
 				{
 					terrains[t].neighbor.top = find_neighbor_2;
 				}
@@ -719,7 +719,7 @@ public partial class terraincomposer_save:MonoBehaviour
 				}				
 				
 				find_neighbor_2 = search_tile((int)(terrains[t].tile_x+1),(int)terrains[t].tile_z);
-				if (find_neighbor_2!=-1)
+				if (find_neighbor_2!=-1 && terrains[find_neighbor_2].active)
 				{
 					terrains[t].neighbor.right = find_neighbor_2;
 				}
@@ -729,7 +729,7 @@ public partial class terraincomposer_save:MonoBehaviour
 				}
 						
 				find_neighbor_2 = search_tile((int)terrains[t].tile_x,(int)(terrains[t].tile_z-1));
-				if (find_neighbor_2!=-1)
+				if (find_neighbor_2!=-1 && terrains[find_neighbor_2].active)
 				{
 					terrains[t].neighbor.bottom = find_neighbor_2;
 				}
@@ -739,7 +739,7 @@ public partial class terraincomposer_save:MonoBehaviour
 				}
 																
 				find_neighbor_2 = search_tile((int)(terrains[t].tile_x+1),(int)(terrains[t].tile_z-1));
-				if (find_neighbor_2!=-1)
+				if (find_neighbor_2!=-1 && terrains[find_neighbor_2].active)
 				{
 					terrains[t].neighbor.bottom_right = find_neighbor_2;
 				}
@@ -749,7 +749,7 @@ public partial class terraincomposer_save:MonoBehaviour
 				}
 
 				find_neighbor_2 = search_tile((int)(terrains[t].tile_x-1),(int)(terrains[t].tile_z-1));
-				if (find_neighbor_2!=-1)
+				if (find_neighbor_2!=-1 && terrains[find_neighbor_2].active)
 				{
 					terrains[t].neighbor.bottom_left = find_neighbor_2;
 				}
@@ -759,7 +759,7 @@ public partial class terraincomposer_save:MonoBehaviour
 				}
 
 				find_neighbor_2 = search_tile((int)(terrains[t].tile_x+1),(int)(terrains[t].tile_z+1));
-				if (find_neighbor_2!=-1)
+				if (find_neighbor_2!=-1 && terrains[find_neighbor_2].active)
 				{
 					terrains[t].neighbor.top_right = find_neighbor_2;
 				}
@@ -769,7 +769,7 @@ public partial class terraincomposer_save:MonoBehaviour
 				}
 
 				find_neighbor_2 = search_tile((int)(terrains[t].tile_x-1),(int)(terrains[t].tile_z+1));
-				if (find_neighbor_2!=-1)
+				if (find_neighbor_2!=-1 && terrains[find_neighbor_2].active)
 				{
 					terrains[t].neighbor.top_left = find_neighbor_2;
 				}

@@ -101,9 +101,11 @@ public class TerrainMeshTests
     }
 
     // On a plane rising 30 degrees along +x every vertex, inside a tile, at a border between tiles
-    // or at an outer edge, has the upward normal and the tangent along the surface in +x with w -1.
+    // or at an outer edge, has the upward normal and the tangent along the surface in +x with w -1;
+    // an inactive tile is left out, and its neighbours' borders treat it as no tile.
     [Theory]
     [InlineData(-1)]
+    [InlineData(0)]
     public void NormalsAndTangentsOfATiltedPlaneAreThePlanesOwn(int inactive)
     {
         Fresh.Process();
