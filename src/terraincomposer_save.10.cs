@@ -172,10 +172,8 @@ public partial class terraincomposer_save : MonoBehaviour
                 // example, round_angle 91 gives steps of 0.1, and round_angle 100 gives whole
                 // units. A round_angle of 101 divides by zero.
                 float height = Mathf.Round((max - min) * (101 - settings.round_angle)) / (101 - settings.round_angle);
-                // This is the horizontal span of 2*smooth+1 samples. It uses size.x / res rather
-                // than the conv_x spacing above, so it comes out slightly narrower. For example,
-                // smooth 1 gives 3 samples.
-                float width = (size.x / res) * ((smooth * 2) + 1);
+                // The horizontal span between the corners: 2*smooth steps of conv_x.
+                float width = conv_x * (smooth * 2);
 
                 return Mathf.Atan(height / width) * Rad2Deg;
         }
@@ -744,6 +742,8 @@ public partial class terraincomposer_save : MonoBehaviour
 
             for (int pc = 0; pc < terrains.Count; pc++)
             {
+                // An inactive terrain keeps an empty entry, so the list follows the terrains' order.
+                vertices.Add(new vertex_class());
                 if (terrains[pc].active)
                 {
                     width = terrains[pc].terrain.terrainData.heightmapResolution;
@@ -754,12 +754,11 @@ public partial class terraincomposer_save : MonoBehaviour
                     offset.y = t.terrain.terrainData.size.y;
 
                     // index is later used to look up this terrain's vertex list, which is built in
-                    // the same order as the meshes.
+                    // the terrains' order.
                     terrains[pc].index = pc;
 
                     meshes.Add(convert_terrain_to_mesh(terrains[pc], parent));
-                    vertices.Add(new vertex_class());
-                    vertices[count].vertices = meshes[count].vertices;
+                    vertices[pc].vertices = meshes[count].vertices;
 
                     count++;
                 }
@@ -784,7 +783,7 @@ public partial class terraincomposer_save : MonoBehaviour
                     else if (y == width - 1) normal = calc_normal_border_top(terrains[pc], offset.x, vertices, x, width, terrainsize);
                     else if (x == 0) normal = calc_normal_border_left(terrains[pc], offset.x, vertices, y, width, terrainsize);
                     else if (x == width - 1) normal = calc_normal_border_right(terrains[pc], offset.x, vertices, y, width, terrainsize);
-                    else normal = calc_normal(offset.x, vertices[count], i, width);
+                    else normal = calc_normal(offset.x, vertices[pc], i, width);
                     normals[i] = normal.normal;
                     tangents[i] = normal.tangent;
                 }
@@ -930,18 +929,18 @@ public partial class terraincomposer_save : MonoBehaviour
         FinalNormal = (FinalNormal) / 8;
         FinalNormal = FinalNormal.normalized;
 
-        // The y component is flipped, so the normal points up for this winding.
-        FinalNormal.y = FinalNormal.y * -1;
+        // The faces' winding makes the sum point down, so the whole vector is turned.
+        FinalNormal = -FinalNormal;
 
         return_value.normal = FinalNormal;
 
         L1 = vertex.vertices[pos - 1].y;
         R2 = vertex.vertices[pos + 1].y;
 
-        // The tangent follows the x direction, using the height difference between the left and
-        // right neighbours.
-        Result = new Vector4(-space, (R2 - L1), 0.0f, -space);
-        return_value.tangent = Result.normalized;
+        // The tangent follows the surface in +x, using the height difference between the left and
+        // right neighbours two steps apart; w = -1 makes the bitangent run along +z.
+        Result = new Vector4(2 * space, (R2 - L1), 0.0f, 0.0f).normalized - new Vector4(0, 0, 0, 1);
+        return_value.tangent = Result;
 
         return return_value;
     }
@@ -1058,7 +1057,7 @@ public partial class terraincomposer_save : MonoBehaviour
         FinalNormal = FinalNormal / counter;
         FinalNormal = FinalNormal.normalized;
 
-        FinalNormal.y = FinalNormal.y * -1;
+        FinalNormal = -FinalNormal;
 
         return_value.normal = FinalNormal;
 
@@ -1067,9 +1066,10 @@ public partial class terraincomposer_save : MonoBehaviour
 
         R2 = R.y;
 
-        Result = new Vector4(-space, (R2 - L1), 0.0f, -space);
+        // Without a left tile the difference spans one step.
+        Result = new Vector4((left ? 2 : 1) * space, (R2 - L1), 0.0f, 0.0f).normalized - new Vector4(0, 0, 0, 1);
 
-        return_value.tangent = Result.normalized;
+        return_value.tangent = Result;
 
         return return_value;
     }

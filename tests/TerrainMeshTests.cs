@@ -10,6 +10,7 @@ public class TerrainMeshTests
 {
     static float Hill(float x, float z) { return 0.5f + 0.2f * Mathf.Sin(x * 0.3f) * Mathf.Cos(z * 0.2f) + 0.004f * x - 0.003f * z; }
     static float Plane(float x, float z) { return 0.5f + 0.01f * x + 0.02f * z; }
+    static float Rise30(float x, float z) { return (x + 16) / Mathf.Sqrt(3) / 20; }   // tan 30° = 1 / √3
 
     // n × n terrains of res² heights and size × 20 × size, fitted as tiles; heights from world x, z.
     static terraincomposer_save Tiles(int n, int res, float size, Func<float, float, float> height)
@@ -99,6 +100,37 @@ public class TerrainMeshTests
         }
     }
 
+    // On a plane rising 30 degrees along +x every vertex, inside a tile, at a border between tiles
+    // or at an outer edge, has the upward normal and the tangent along the surface in +x with w -1;
+    // an inactive tile is left out, and its neighbours' borders treat it as no tile.
+    [Theory]
+    [InlineData(-1)]
+    [InlineData(0)]
+    public void NormalsAndTangentsOfATiltedPlaneAreThePlanesOwn(int inactive)
+    {
+        Fresh.Process();
+        terraincomposer_save tc = Tiles(2, 9, 16, Rise30);
+        if (inactive >= 0) tc.terrains[inactive].active = false;
+        MeshFilter[] tiles = Convert(tc);
+        Assert.Equal(tc.terrains.Where(t => t.active).Select(t => t.name), tiles.Select(m => m.name));
+        Vector3 normal = new Vector3(-0.5f, Mathf.Sqrt(3) / 2, 0);
+        Vector4 tangent = new Vector4(Mathf.Sqrt(3) / 2, 0.5f, 0, -1);
+        foreach (MeshFilter tile in tiles)
+            for (int i = 0; i < 81; i++)
+            {
+                Assert.True((tile.mesh.normals[i] - normal).magnitude < 1e-4f, tile.name + " normal " + i + ": " + tile.mesh.normals[i]);
+                Assert.True((tile.mesh.tangents[i] - tangent).magnitude < 1e-4f, tile.name + " tangent " + i + ": " + tile.mesh.tangents[i]);
+            }
+    }
+
+    [Fact]
+    public void SlopeOfAPlaneIsItsAngle()
+    {
+        Fresh.Process();
+        terraincomposer_save tc = Tiles(2, 9, 16, Rise30);
+        Assert.Equal(30, tc.calc_terrain_angle(tc.terrains[0], 8, 8, 2), 1);
+    }
+
     [Theory]
     [InlineData(false, 257, "Can only convert 33, 65 and 129 heightmap resolution at the moment")]
     [InlineData(false, 9, "Please activate at least 1 terrain")]
@@ -133,7 +165,7 @@ public class TerrainMeshTests
         terrain_class tile = tc.terrains.Single(t => t.tile_x == tile_x && t.tile_z == tile_z);
         float inside = tc.calc_terrain_angle(tile, 8, 8, 2);
 
-        Assert.Equal(Mathf.Atan(Mathf.Round(4 * 2 * 0.6f * 101) / 101 / (16 / 9f * 5)) * tc.Rad2Deg, inside, 3);
+        Assert.Equal(Mathf.Atan(Mathf.Round(4 * 2 * 0.6f * 101) / 101 / 8) * tc.Rad2Deg, inside, 3);
         Assert.Equal(inside, tc.calc_terrain_angle(tile, x, y, 2), 3);
     }
 
