@@ -26,8 +26,6 @@ public class GarageTests
         GameObject cam = Obj("Main Camera");
         cam.AddComponent<AudioSource>();
         CamGarage g = cam.AddComponent<CamGarage>();
-        g.allCars = new List<GameObject>();
-        g.allPoints = new List<Image>();
         for (int i = 0; i < 15; i++)
         {
             CarInfo c = Obj("Heli" + (i + 1)).AddComponent<CarInfo>();

@@ -37,8 +37,6 @@ public class TerrainGenerationTests
         tc.splat_output = outputs.Contains(O.splat);
         tc.tree_output = outputs.Contains(O.tree);
         tc.grass_output = outputs.Contains(O.grass);
-        // As a saved scene holds it: the engine's serializer leaves no serializable field null.
-        tc.preterrain = new terrain_class();
         return tc;
     }
 

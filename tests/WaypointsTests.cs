@@ -46,7 +46,6 @@ public class WaypointsTests
     public void PointsAreAddedAtTheHolderTheLastPointOrAGivenPlaceAndAllDeleted()
     {
         Waypoints_Holder holder = Route(new Vector3(1, 2, 3));
-        holder.waypoints = new Waypoint[0];
         Host.EndScene();
 
         holder.addwaypoint(true);
@@ -78,7 +77,6 @@ public class WaypointsTests
     public void TheFirstPointOfAnEmptyRouteIsAtTheHolderOrTheGivenPlace(bool byRay)
     {
         Waypoints_Holder holder = Route(new Vector3(1, 2, 3));
-        holder.waypoints = new Waypoint[0];
         Host.EndScene();
 
         if (byRay) holder.checkRay(new Vector3(7, 8, 9)); else holder.addwaypoint(false);

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (not Unity itself): what the engine does that no script calls.
-// The scene's objects, the player loop that calls the scripts' messages through reflection,
-// Invoke and coroutines, the prefab and resource registry, and the input, screen, network and
+// The scene's objects, the serializer's filling of a new script's fields, the player loop that
+// calls the scripts' messages through reflection, Invoke and
+// coroutines, the prefab and resource registry, and the input, screen, network and
 // Android state that the host program (the example or a test) sets. The host drives it.
 using System;
 using System.Collections;
@@ -123,12 +124,47 @@ namespace UnityEngine
         internal static void Added(Component c)
         {
             GameObject g = c.gameObject;
+            if (c is MonoBehaviour) Serialize(c, 0);
             if (c is MonoBehaviour b && !Waiting(g) && g.activeInHierarchy)
             {
                 b.m_Awoken = true;
                 Message(b, "Awake");
                 if (b.isActiveAndEnabled) { b.m_OnEnabled = true; Message(b, "OnEnable"); }
             }
+        }
+
+        /// <summary>What the engine's serializer leaves on a new script: in each field that it fills (public or
+        /// [SerializeField]), a new instance of a [System.Serializable] class, nested up to 7 levels, and an
+        /// empty array or list, where the field was null. References to engine objects stay as they are.</summary>
+        static void Serialize(object o, int depth)
+        {
+            for (Type t = o.GetType(); t != null; t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField)))) continue;
+                    Type type = f.FieldType;
+                    bool list = type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>);
+                    Type element = type.IsArray && type.GetArrayRank() == 1 ? type.GetElementType() : list ? type.GetGenericArguments()[0] : null;
+                    if (element != null && f.GetValue(o) == null && Serialized(element))
+                        f.SetValue(o, list ? Activator.CreateInstance(type) : Array.CreateInstance(element, 0));
+                    else if (SerializableClass(type) && depth < 7)
+                    {
+                        // A class with no constructor that takes nothing is made without running one.
+                        object v = f.GetValue(o) ?? (type.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(type) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type));
+                        Serialize(v, depth + 1);
+                        f.SetValue(o, v);
+                    }
+                }
+        }
+
+        static bool Serialized(Type t)
+        {
+            return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || (t.IsValueType && t.Namespace == "UnityEngine") || SerializableClass(t);
+        }
+
+        static bool SerializableClass(Type t)
+        {
+            return t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericType && !t.IsArray && t.Assembly != typeof(object).Assembly;
         }
 
         static void Activate(GameObject g)
