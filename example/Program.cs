@@ -3,6 +3,7 @@
 //   dotnet run --project example -- onClickOption onClickOptionSound onClickBack
 // A handler takes an argument after a colon (onClickLoading:1); "Escape" presses the Escape key;
 // "answer=2/3" gives the stats request an answer (its lines split by "/") before the menu starts.
+// An exception that a script throws is logged, as the engine does, and its first line printed.
 // The Android side answers nothing: its callbacks are not played from here.
 // "terrain" as the first argument runs the terrain generator's example instead (TerrainExample).
 using System;
@@ -66,5 +67,7 @@ public static class Program
         if (Host.AndroidCalls.Count > 0) Console.WriteLine("android: " + string.Join(", ", Host.AndroidCalls));
         if (Host.OpenedUrls.Count > 0) Console.WriteLine("opened: " + string.Join(", ", Host.OpenedUrls));
         if (Host.QuitCalled) Console.WriteLine("quit");
+        foreach (string log in Host.Logs.Where(l => l.StartsWith("Error: "))) Console.WriteLine(log.Split('\n')[0]);
+        Host.Logs.Clear();
     }
 }

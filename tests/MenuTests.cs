@@ -334,6 +334,22 @@ public class MenuTests
         Assert.Equal(provider == 0 ? 0 : provider, PlayerPrefs.GetInt("pubprovider"));
     }
 
+    // The README's run with a bad answer: the script's exception is logged and play goes on.
+    [Fact]
+    public void ABadStatsAnswerIsLoggedAndTheMenuStillAnswers()
+    {
+        Fresh.Process();
+        System.IO.TextWriter console = System.Console.Out;
+        var output = new System.IO.StringWriter();
+        System.Console.SetOut(output);
+        try { Assert.Equal(0, Program.Main(new[] { "answer=abc", "onClickOption" })); }
+        finally { System.Console.SetOut(console); }
+        string n = System.Environment.NewLine;
+        Assert.Contains(n + "Error: System.FormatException", output.ToString());
+        Assert.Contains("== after onClickOption" + n + "shown: uiOption" + n, output.ToString());
+        Assert.Equal((0, 0, false), (Config.PubProvider, Config.PubHz, PlayerPrefs.HasKey("pubprovider")));
+    }
+
     [Fact]
     public void AStatsErrorLeavesTheAdSettings()
     {

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (not Unity itself): what the engine does that no script calls.
 // The scene's objects, the serializer's filling of a new script's fields, the player loop that
-// calls the scripts' messages through reflection, Invoke and
+// calls the scripts' messages through reflection (logging what they throw), Invoke and
 // coroutines, the prefab and resource registry, and the input, screen, network and
 // Android state that the host program (the example or a test) sets. The host drives it.
 using System;
@@ -404,10 +404,13 @@ namespace UnityEngine
         static object Call(object target, MethodInfo m, object[] args)
         {
             try { return m.Invoke(target, args); }
-            catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
+            catch (TargetInvocationException e) { LogException(e.InnerException); return null; }
         }
 
-        /// <summary>Calls a method by name, public or not, as a UI button or the Android side would.</summary>
+        /// <summary>The engine's error log of an exception that a script threw; the frame goes on.</summary>
+        static void LogException(Exception e) { Logs.Add("Error: " + e); }
+
+        /// <summary>Calls a method by name, public or not, as a UI button or the Android side would: an exception is logged.</summary>
         public static object Call(Object target, string method, params object[] args)
         {
             MethodInfo m = Find(target.GetType(), method, args.Length);
@@ -475,7 +478,10 @@ namespace UnityEngine
             while (r.stack.Count > 0)
             {
                 IEnumerator top = r.stack.Peek();
-                if (!top.MoveNext()) { r.stack.Pop(); continue; }
+                bool more;
+                try { more = top.MoveNext(); }
+                catch (Exception e) { LogException(e); break; }
+                if (!more) { r.stack.Pop(); continue; }
                 object y = top.Current;
                 r.resumeFrame = Time.frameCount + 1;
                 if (y is CustomYieldInstruction cy) r.wait = () => cy.keepWaiting;
