@@ -152,6 +152,8 @@ public class StartUp : MonoBehaviour {
             else
                 Config.forceLOWFPS = true;
             LoadPub();
+            // The analytics session runs from the game's start; the garage ends it when left for the menu.
+            GarageAnalytics.startSession = true;
 
             // "as" yields null if the resource is missing or is not a GUISkin.
             Config.guiskin = Resources.Load("MainGui") as GUISkin;

@@ -367,7 +367,6 @@ public class GarageTests
     public void LeavingKeepsTheMusicTimeAndLoadsTheNextScene(string how, string scene)
     {
         Fresh.Process();
-        GarageAnalytics.startSession = true;
         CamGarage g = Garage();
         AudioSource music = g.GetComponent<AudioSource>();
         music.time = 30f;
@@ -379,6 +378,19 @@ public class GarageTests
         Assert.False(music.isPlaying);
         Assert.Equal(scene == "Menu", Host.Logs.Contains("Analytics: garage exit"));
         Assert.Equal(scene != "Menu", GarageAnalytics.startSession);
+    }
+
+    // The session starts with the game: the first garage left for the menu sends the exit event, a later one not.
+    [Fact]
+    public void TheGarageSendsItsExitEventOncePerSession()
+    {
+        Fresh.Process();
+        for (int visit = 0; visit < 2; visit++)
+        {
+            Host.UnloadScene();
+            Garage().clickBack();
+        }
+        Assert.Single(Host.Logs.Where(l => l == "Analytics: garage exit"));
     }
 
     [Fact]
