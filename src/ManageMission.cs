@@ -62,10 +62,14 @@ public class ManageMission : MonoBehaviour {
         LostMission();
     }
 
-    /// <summary>Ends the current mission: Step 0 and its objects go.</summary>
+    /// <summary>Ends the current mission: Step 0, its objects go and the pad's warning goes off.</summary>
     public void LostMission()
     {
         Config.Step = 0;
-        Destroy(mission);
+        if (mission)
+        {
+            Destroy(mission);
+            pad.GetComponent<Clignote>().setWarning(false);
+        }
     }
 }

@@ -76,7 +76,10 @@ class Flight
         storm.beaconPos2 = Child("BeaconPos2", mission, pad.transform.position).transform;
         storm.Colis = Child("Colis", mission, new Vector3(10, 0, 10));
         storm.CameraFirstPos = Child("CamPos", mission, new Vector3(0, 5, -10)).transform;
-        Child("Zone", mission).AddComponent<TempestSlowmode>();
+        GameObject zoneObject = Child("Zone", mission);
+        zoneObject.AddComponent<TempestSlowmode>();
+        zoneObject.AddComponent<BoxCollider>().isTrigger = true;
+        zoneObject.GetComponent<BoxCollider>().size = new Vector3(10, 10, 10);
         for (int i = 0; i < 3; i++) Child("Star" + i, mission).AddComponent<TempestStar>();
         storm.Star2 = mission.transform.Find("Star1").gameObject;
     }
@@ -330,6 +333,9 @@ public class BoarStormTests
         Assert.True(f.storm.SlowMode && f.heli.ForceStopEngine);
         Assert.Equal("Land in the low-oxygen zone", f.write.topLeftMsg);
         Assert.Equal(FPLocalization.Instance.ArrayStrings["level_help_message_tempest"][1], f.write.instructionMsg);
+        f.player.transform.position = new Vector3(0, 5.5f, 0);
+        Host.Run(4f);
+        Assert.True(f.colis.activeSelf);
         f.SetDown(Vector3.zero);
         Host.Run(2.94f);
         Assert.True(f.colis.activeSelf);

@@ -117,7 +117,7 @@ public class MissionTests
     }
 
     [Fact]
-    public void AfterTheStormsSlowModeLandingThePadBlinksUntilTheWarningGoesOff()
+    public void AfterTheStormsSlowModeLandingThePadBlinksUntilTheLandingOnIt()
     {
         Flight f = BoarStormTests.Storm();
         Renderer pad = f.pad.GetComponent<Renderer>();
@@ -133,9 +133,9 @@ public class MissionTests
             Host.Run(0.25f);
         }
         Assert.Equal(new[] { true, true, false, false, true, true, false, false }, shown);
-        Host.Run(0.25f);
-        f.warn.setWarning(false);
-        Host.Run(1f);
+        f.SetDown(f.pad.transform.position);
+        Assert.Equal(0, Config.Step);
+        Host.Run(0.5f);
         Assert.True(pad.enabled);
     }
 
