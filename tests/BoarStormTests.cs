@@ -78,8 +78,9 @@ class Flight
         storm.CameraFirstPos = Child("CamPos", mission, new Vector3(0, 5, -10)).transform;
         GameObject zoneObject = Child("Zone", mission);
         zoneObject.AddComponent<TempestSlowmode>();
-        zoneObject.AddComponent<BoxCollider>().isTrigger = true;
-        zoneObject.GetComponent<BoxCollider>().size = new Vector3(10, 10, 10);
+        BoxCollider zoneBox = zoneObject.AddComponent<BoxCollider>();
+        zoneBox.isTrigger = true;
+        zoneBox.size = new Vector3(10, 10, 10);
         for (int i = 0; i < 3; i++) Child("Star" + i, mission).AddComponent<TempestStar>();
         storm.Star2 = mission.transform.Find("Star1").gameObject;
     }

@@ -404,11 +404,8 @@ namespace UnityEngine
         static object Call(object target, MethodInfo m, object[] args)
         {
             try { return m.Invoke(target, args); }
-            catch (TargetInvocationException e) { LogException(e.InnerException); return null; }
+            catch (TargetInvocationException e) { Debug.LogError(e.InnerException); return null; }
         }
-
-        /// <summary>The engine's error log of an exception that a script threw; the frame goes on.</summary>
-        static void LogException(Exception e) { Logs.Add("Error: " + e); }
 
         /// <summary>Calls a method by name, public or not, as a UI button or the Android side would: an exception is logged.</summary>
         public static object Call(Object target, string method, params object[] args)
@@ -480,7 +477,7 @@ namespace UnityEngine
                 IEnumerator top = r.stack.Peek();
                 bool more;
                 try { more = top.MoveNext(); }
-                catch (Exception e) { LogException(e); break; }
+                catch (Exception e) { Debug.LogError(e); break; }
                 if (!more) { r.stack.Pop(); continue; }
                 object y = top.Current;
                 r.resumeFrame = Time.frameCount + 1;
