@@ -25,14 +25,17 @@ public class ManageMission : MonoBehaviour {
 
     /// <summary>
     /// Starts the mission with this ID, unless one runs: it becomes the current mission, Step 1
-    /// runs it, and a copy of its objects comes into the scene. The prefab is saved inactive, so
-    /// that its scripts wake once the copy has the name "Mission" that they look up.
+    /// runs it with no stars won and no failure shown, and a copy of its objects comes into the
+    /// scene. The prefab is saved inactive, so that its scripts wake once the copy has the name
+    /// "Mission" that they look up.
     /// </summary>
     public void LaunchMission(int id, GameObject missionPrefab)
     {
         if (Config.Step != 0) return;
         Config.currentMISSION = Config.AllMissions[GarnonoUtils.MissionGetPosFromId(id)];
         Config.Step = 1;
+        Config.winNbStar = 0;
+        GameObject.Find("Main Camera").GetComponent<Write>().hasFailedExplication = false;
         heli = GameObject.Find("Player").GetComponent<HelicopterController>();
         pad = GameObject.Find("EndMission").GetComponent<Collider>();
         mission = (GameObject)Instantiate(missionPrefab);

@@ -85,7 +85,6 @@ public class Menu46 : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        PlayerPrefs.DeleteAll();
         KMtext.text = FPLocalization.Instance.GetTS("total_dist") + " " + FPLocalization.Instance.NumberToLocalizedString(Config.DistanceKM.ToString("F1")) + " " + FPLocalization.Instance.GetTS("km");
         Speedtext.text = FPLocalization.Instance.GetTS("max_speed_tips") + " " + FPLocalization.Instance.NumberToLocalizedString((Config.MaxSpeed * Config.SpeedAdjust).ToString("F0")) + " " + FPLocalization.Instance.GetTS("km/h");
         StarNbLabel.text = ": " + FPLocalization.Instance.NumberToLocalizedString(Config.STARS.ToString());

@@ -156,6 +156,18 @@ public class BoarStormTests
         Assert.Equal("0.0", Config.winScore);
     }
 
+    [Fact]
+    public void AHuntStartedAfterALostOneShowsNoFailureReason()
+    {
+        Flight f = Hunt(s => { });
+        Host.Run(61f);
+        Assert.Contains(Host.GUI, d => d.text == "Time is up...");
+        f.Launch(3);
+        Host.Frame();
+        Assert.False(f.write.hasFailedExplication);
+        Assert.DoesNotContain(Host.GUI, d => d.text == "Time is up...");
+    }
+
     [Theory]
     [InlineData(0, 3)]
     [InlineData(2, 2)]

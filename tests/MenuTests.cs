@@ -358,7 +358,32 @@ public class MenuTests
         MenuScene.Build();
         Host.Frames(2);
         Assert.Equal(2, Config.PubProvider);
-        Assert.False(PlayerPrefs.HasKey("pubprovider"));
+        Assert.Equal(2, PlayerPrefs.GetInt("pubprovider"));
         Assert.True(Config.StatOnce);
+    }
+
+    [Fact]
+    public void AWonMissionsStarsAndTheBoughtThingsOutliveTheMenuAndANewStart()
+    {
+        Flight f = BoarStormTests.Hunt(h => { for (int i = 0; i < 3; i++) BoarStormTests.Boar(h, i, new Vector3(0, 0, 500)); });
+        Host.CollisionEnter(f.mission.GetComponentInChildren<SanglierOne>().gameObject, f.body);
+        f.SetDown(new Vector3(50, 0, 50));
+        PlayerPrefs.SetInt("mission_1", 3);
+        PlayerPrefs.SetInt("mission_2", 2);
+        PlayerPrefs.SetInt("iap-heli2", 1);
+        MenuScene s = MenuScene.Build();
+        Host.Frame();
+        s.menu.addCoinsCallBack();
+        s.menu.lLockScenceCallBack();
+
+        s = MenuScene.Build();
+        Host.Frame();
+        Assert.Equal(": 3000", s.menu.StarNbLabel.text);
+        Assert.Equal(1, PlayerPrefs.GetInt("iap-heli2"));
+        Host.Call(s.menu, "SelectUi", "Quit");
+        Assert.True(s.menu.uiPubQuitYNR.activeSelf);
+        s.menu.openChoose();
+        s.menu.clickMap2();
+        Assert.True(s.menu.uiLoading.activeSelf);
     }
 }

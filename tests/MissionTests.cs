@@ -83,6 +83,31 @@ public class MissionTests
         }
     }
 
+    [Fact]
+    public void AFireMissionLandedAfterABoarWinSavesNoStars()
+    {
+        StartMission fireMarker = null;
+        Flight f = BoarStormTests.Hunt(s =>
+        {
+            for (int i = 0; i < 3; i++) BoarStormTests.Boar(s, i, new Vector3(0, 0, 500));
+            fireMarker = Flight.Child("Start7", GameObject.Find("Missions")).AddComponent<StartMission>();
+            fireMarker.ID = 7;
+            fireMarker.missionPrefab = Host.Prefab("Canadair");
+            fireMarker.missionPrefab.SetActive(false);
+            fireMarker.missionPrefab.AddComponent<CanadairMain>();
+        });
+        Host.CollisionEnter(f.mission.GetComponentInChildren<SanglierOne>().gameObject, f.body);
+        f.SetDown(new Vector3(50, 0, 50));
+        Assert.Equal(2, PlayerPrefs.GetInt("mission_3"));
+
+        f.player.transform.position = new Vector3(0, 50, 0);
+        Host.TriggerEnter(fireMarker.gameObject, f.body);
+        Assert.Equal(7, Config.currentMISSION.Id);
+        f.SetDown(new Vector3(50, 0, 50));
+        Assert.Equal(0, Config.Step);
+        Assert.False(PlayerPrefs.HasKey("mission_7"));
+    }
+
     static Drawn Drawn(string kind, string text) { return Host.GUI.SingleOrDefault(d => d.kind == kind && d.text == text); }
 
     static void Near(Rect expected, Rect actual)
