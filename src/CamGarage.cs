@@ -337,8 +337,12 @@ public class CamGarage : MonoBehaviour
 			tmpCountSec=tmpCountSec+Time.deltaTime;
 			if(tmpCountSec>=1)
 			{
-				tmpCountSec=1-tmpCountSec;
+				tmpCountSec=tmpCountSec-1;
 				TimeLeft=TimeLeft-1;
+				if(TimeLeft<=0)
+				{
+					updateCarInfo();
+				}
 			}
 			TimeSpan timeSpan = TimeSpan.FromSeconds(TimeLeft);
 			txtTimeUnlock.text=FPLocalization.Instance.NumberToLocalizedString(string.Format ("{0:D2} : {1:D2} : {2:D2}", (int)timeSpan.TotalHours,timeSpan.Minutes,timeSpan.Seconds));

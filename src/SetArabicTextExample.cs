@@ -9,7 +9,7 @@ public class SetArabicTextExample : MonoBehaviour
 	void Start()
 	{
 		// The text is converted once in Start; later changes to text are not shown.
-		gameObject.GetComponent<GUIText>().text = ArabicFixer.Fix(text, true, true);
+		gameObject.GetComponent<GUIText>().text = ArabicFixer.Fix(text, tash, true);
 	}
 	
 	void Update()

@@ -138,7 +138,9 @@ public class SmallScriptsTests
 		Host.BeginScene();
 		GameObject label = new GameObject("Label");
 		GUIText shown = label.AddComponent<GUIText>();
-		label.AddComponent<SetArabicTextExample>().text = "\u0633\u064E\u0644\u0627\u0645 12";
+		SetArabicTextExample example = label.AddComponent<SetArabicTextExample>();
+		example.text = "\u0633\u064E\u0644\u0627\u0645 12";
+		example.tash = true;
 		Host.EndScene();
 		Host.Frame();
 		Assert.Equal("\u0661\u0662 \u0645\u0627\u0644\u0633\u064E", shown.text);
