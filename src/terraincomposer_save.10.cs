@@ -497,11 +497,10 @@ public partial class terraincomposer_save : MonoBehaviour
 
                             if (preobject.terrain_rotate)
                             {
-                                // The second coordinate uses random_placement.y where the height
-                                // lookup below uses .z, so the normal and the height may be
-                                // sampled at different points.
+                                // The normal is sampled at the same point as the height lookup
+                                // below.
                                 normal = preterrain.terrain.terrainData.GetInterpolatedNormal((local_x_rot + random_placement.x) / preterrain.size.x ,
-                                                                                                     (local_y_rot + random_placement.y) / preterrain.size.z);
+                                                                                                     (local_y_rot + random_placement.z) / preterrain.size.z);
                                 
                                 // Shrinking x and z tilts objects toward 2/3 of the slope rather
                                 // than the full slope.
@@ -530,13 +529,13 @@ public partial class terraincomposer_save : MonoBehaviour
                             // unlink_y and unlink_z widen the allowed band around that point,
                             // clamped to start/end. For example, X range 1..3 giving 2 makes
                             // percent 0.5. With Y range 1..5 and unlink_y 0, Y is exactly 3. A
-                            // zero X range divides by zero.
+                            // zero X range gives percent 0.
                             float range = (preobject.scale_end.x - preobject.scale_start.x);
                            
                             scale.x = UnityEngine.Random.Range(preobject.scale_start.x, preobject.scale_end.x);
 
                             float randompos = scale.x - preobject.scale_start.x;
-                            float percent = (randompos / range);
+                            float percent = range == 0 ? 0 : (randompos / range);
 
                             float range2 = preobject.scale_end.y - preobject.scale_start.y;
                             float scale_y_min = range2 * percent - (preobject.unlink_y * randompos) + preobject.scale_start.y;

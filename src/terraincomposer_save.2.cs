@@ -794,11 +794,10 @@ public partial class terraincomposer_save : MonoBehaviour
 	public virtual void add_terrain(int terrain_number)
 	{
 		terrains.Insert (terrain_number, new terrain_class ()); //auto add terrain
-		// The area is set on the last terrain in the list, which is the new one only when
-		// terrain_number is at the end.
-		terrains[terrains.Count-1].prearea.area.xMax = resolution;
-		terrains[terrains.Count-1].prearea.area.yMax = resolution;
-		terrains[terrains.Count-1].index = terrain_number;
+		// The area is set on the new terrain.
+		terrains[terrain_number].prearea.area.xMax = resolution;
+		terrains[terrain_number].prearea.area.yMax = resolution;
+		terrains[terrain_number].index = terrain_number;
 		set_smooth_tool_terrain_popup ();
 		set_terrain_text();
 	}
@@ -907,10 +906,11 @@ public partial class terraincomposer_save : MonoBehaviour
 		loop_raw_file(0, false, false, true); //set linked false in raw_files
 		
 		for (var i = 0; i < raw_files.Count; i++) {
-			// erase_raw_file moves the last entry into slot i, and i is not stepped back, so that
-			// moved entry is not checked in this pass.
+			// erase_raw_file moves the last entry into slot i, and i is stepped back, so that
+			// moved entry is checked in this pass.
 			if (!raw_files[i].linked) {
 				erase_raw_file(i);
+				i--;
 			}
 		}
 	}

@@ -14,7 +14,7 @@ public partial class terraincomposer_save : MonoBehaviour
             max = preterrain1.terrain.terrainData.heightmapResolution;
             prearea.resolution_mode = resolution_mode_enum.Heightmap;
         }
-        if (preterrain1.terrain.terrainData.alphamapResolution > max && color_output)
+        if (colormap_resolution > max && color_output)
         {
             max = colormap_resolution;
             prearea.resolution_mode = resolution_mode_enum.Colormap;
@@ -124,7 +124,7 @@ public partial class terraincomposer_save : MonoBehaviour
         ray.origin = new Vector3(position.x, premesh1.transform.position.y + 1000f, position.y);
         RaycastHit hit = new RaycastHit();
 
-        if (Physics.Raycast(ray, out hit, 2000f) && (hit.collider.gameObject.layer & meshes_layer) == meshes_layer)
+        if (Physics.Raycast(ray, out hit, 2000f) && hit.collider.gameObject.layer == meshes_layer)
         {
             mesh_measure.hit = true;
             mesh_measure.height = hit.point.y;
@@ -155,6 +155,6 @@ public partial class terraincomposer_save : MonoBehaviour
         select_image_prelayer();
 
         if (button_export && heightmap_output)
-            export_bytes = new byte[(int)(Mathf.Pow(preterrain.terrain.terrainData.heightmapResolution, 2) * 2)]; // *2 because UInt16 format
+            export_bytes = new byte[preterrain.terrain.terrainData.heightmapResolution * preterrain.terrain.terrainData.heightmapResolution * 2]; // *2 because UInt16 format
     }
 }

@@ -352,14 +352,14 @@ public partial class terraincomposer_save : MonoBehaviour
         }
         // A non-combined filter takes in the total gathered by the combine filters before it and
         // clears that total. A chain of combine filters therefore lands on the next non-combined
-        // filter.
+        // filter. The first combine filter of a chain records the value it starts from.
         if (!filter.combine)
         {
             filter_input += filter_combine;
             filter_combine = 0f;
             filter_combine_start = 0f;
         }
-        else if (filter_combine_start != 0f)
+        else if (filter_combine_start == 0f)
         {
             filter_combine_start = filter_value;
         }
@@ -841,9 +841,9 @@ public partial class terraincomposer_save : MonoBehaviour
                     count_value = 0;
                     while (count_value < current_layer.grass_output.grass.Count)
                     {
-                        if (current_layer.grass_output.grass_calc[current_layer.grass_output.grass[count_value].prototypeindex] * (current_layer.strength * subfilter_value) != 0f)
+                        if (current_layer.grass_output.grass_calc[count_value] * (current_layer.strength * subfilter_value) != 0f)
                         {
-                            preterrain.grass[count_value] = preterrain.grass[count_value] / current_layer.grass_output.grass_calc[count_value] * (current_layer.strength * subfilter_value);
+                            preterrain.grass[current_layer.grass_output.grass[count_value].prototypeindex] = preterrain.grass[current_layer.grass_output.grass[count_value].prototypeindex] / (current_layer.grass_output.grass_calc[count_value] * (current_layer.strength * subfilter_value));
                         }
                         count_value++;
                     }
@@ -870,7 +870,7 @@ public partial class terraincomposer_save : MonoBehaviour
                     count_value = 0;
                     while (count_value < 3)
                     {
-                        preterrain.color[count_value] = preterrain.color[count_value] + color2[0] * (current_layer.strength * filter_strength * subfilter_value) / (float)current_layer.prefilter.filter_index.Count;
+                        preterrain.color[count_value] = preterrain.color[count_value] + color2[count_value] * (current_layer.strength * filter_strength * subfilter_value) / (float)current_layer.prefilter.filter_index.Count;
                         count_value++;
                     }
                 }
@@ -928,7 +928,7 @@ public partial class terraincomposer_save : MonoBehaviour
                     count_value = 0;
                     while (count_value < 3)
                     {
-                        preterrain.color[count_value] = Mathf.Abs(preterrain.color[count_value] - color2[0] * (current_layer.strength * filter_strength * subfilter_value));
+                        preterrain.color[count_value] = Mathf.Abs(preterrain.color[count_value] - color2[count_value] * (current_layer.strength * filter_strength * subfilter_value));
                         count_value++;
                     }
                 }
@@ -952,7 +952,7 @@ public partial class terraincomposer_save : MonoBehaviour
                             break;
                         }
                         int num40 = current_layer.splat_output.splat[count_value];
-                        float num41 = (preterrain.splat[num40] = preterrain.splat[num40] + Mathf.Abs(preterrain.splat[count_value] - color3[count_value] * (current_layer.strength * filter_strength * subfilter_value)));
+                        float num41 = (preterrain.splat[num40] = Mathf.Abs(preterrain.splat[num40] - color3[count_value] * (current_layer.strength * filter_strength * subfilter_value)));
                         count_value++;
                     }
                     break;
@@ -962,7 +962,7 @@ public partial class terraincomposer_save : MonoBehaviour
                     count_value = 0;
                     while (count_value < current_layer.grass_output.grass.Count)
                     {
-                        preterrain.grass[current_layer.grass_output.grass[count_value].prototypeindex] = Mathf.Abs(preterrain.grass[count_value] - current_layer.grass_output.grass_calc[count_value] * (current_layer.strength * subfilter_value));
+                        preterrain.grass[current_layer.grass_output.grass[count_value].prototypeindex] = Mathf.Abs(preterrain.grass[current_layer.grass_output.grass[count_value].prototypeindex] - current_layer.grass_output.grass_calc[count_value] * (current_layer.strength * subfilter_value));
                         count_value++;
                     }
                 }

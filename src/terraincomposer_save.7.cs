@@ -481,6 +481,10 @@ public partial class terraincomposer_save : MonoBehaviour {
 			if (command.IndexOf("(siz)") != -1) siz = true;
 			if (command.IndexOf("(res)") != -1) res = true;
 			if (command.IndexOf("(all)") != -1) all = true;
+			// The old size is captured before any resize so the selected area can be scaled by
+			// the same ratio. Example: a width going from 500 to 1000 maps an area xMax of 250
+			// to 500. An old size of zero would give an infinite scale.
+			Vector3 oldSize = preterrain1.terrain.terrainData.size;
 				
 			if (res || all) {
 				if (preterrain1.terrain.terrainData.heightmapResolution != preterrain1.heightmap_resolution) {
@@ -499,10 +503,6 @@ public partial class terraincomposer_save : MonoBehaviour {
 				preterrain1.terrain.terrainData.SetDetailResolution((int)preterrain1.detail_resolution, (int)preterrain1.detail_resolution_per_patch);
 			}
 			if (siz || all) {
-				// The old size is captured before the resize so the selected area can be scaled by
-				// the same ratio. Example: a width going from 500 to 1000 maps an area xMax of 250
-				// to 500. An old size of zero would give an infinite scale.
-				Vector3 oldSize = preterrain1.terrain.terrainData.size;
 				if (preterrain1.terrain.terrainData.size != preterrain1.size) {			
 					preterrain1.terrain.terrainData.size = preterrain1.size;
 				}
@@ -679,8 +679,8 @@ public partial class terraincomposer_save : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Returns false when no search object is set. Index 0 of GetComponentsInChildren is the search
-	/// object itself, so children start at 1, and at least one child is needed.
+	/// Returns false when no search object is set or it has no child. Index 0 of
+	/// GetComponentsInChildren is the search object itself, so children start at 1.
 	/// </summary>
 	public virtual bool set_auto_object (object_output_class object_output) {
 	string preset;
@@ -688,6 +688,7 @@ public partial class terraincomposer_save : MonoBehaviour {
 		return false;
 	} else {	
 		Transform[] transform_folder = object_output.search_object.GetComponentsInChildren<Transform>();
+		if (transform_folder.Length < 2) return false;
 		add_object(object_output, object_output.@object.Count);
 		object_output.@object[object_output.@object.Count - 1].object1 = transform_folder[1].gameObject;
 		preset = transform_folder[1].name;

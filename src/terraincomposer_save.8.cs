@@ -463,9 +463,8 @@ public partial class terraincomposer_save : UnityEngine.MonoBehaviour
 
 			for(int i = 0; i<meshObjects.Length; i++)
 			{
-				// A mesh is taken only when its layer value has every bit of meshes_layer set. The
-				// test compares the layer number itself, not a mask bit.
-				if((meshObjects[i].gameObject.layer & meshes_layer) == meshes_layer)
+				// A mesh is taken only when it is on the layer meshes_layer.
+				if(meshObjects[i].gameObject.layer == meshes_layer)
 				{
 					meshes.Add(new mesh_class());
 					meshes[meshes.Count-1].gameObject = meshObjects[i].gameObject;
@@ -691,10 +690,9 @@ public partial class terraincomposer_save : UnityEngine.MonoBehaviour
 			detailPrototypes = grass_script.grass_save[terrain_index].details.Count;
 			terrainResolution = grass_script.grass_save[terrain_index].resolution;
 
-			// These are integer divisions before the conversion to float. For example, a saved
-			// resolution of 1024 against an output of 512 gives (2*2)=4, meaning index s reads
-			// saved cell s*4.
-			float proportion = ((terrainResolution/terrains[terrain_index].detail_resolution)*(terrainResolution/terrains[terrain_index].detail_resolution));//resolution of save map/current detail map (output)
+			// Saved cells per output cell on each axis. For example, a saved resolution of 1024
+			// against an output of 512 gives 2, meaning cell (x, y) reads saved cell (2x, 2y).
+			float proportion = (terrainResolution/terrains[terrain_index].detail_resolution);//resolution of save map/current detail map (output)
 
 			int temp_length=0;
 
@@ -712,7 +710,7 @@ public partial class terraincomposer_save : UnityEngine.MonoBehaviour
 
 				for (int s=0; s<temp_length; s++)
 				{
-						check = (int)(s*proportion);
+						check = (int)((s%localResolution)*proportion)+(int)((s/localResolution)*proportion)*terrainResolution;
 
 						// The flat index s is split into s%res and s/res. Saved density is added
 						// to the existing value, so several maps accumulate.

@@ -474,13 +474,12 @@ public partial class terraincomposer_save : MonoBehaviour {
 	}
 	public virtual void  set_terrain_trees( terrain_class preterrain1 ){
 		List<TreePrototype> treePrototypes = new List<TreePrototype>();
-		// Prototypes without a prefab are skipped. Indexing the new list by t assumes no earlier
-		// entry was skipped.
+		// Prototypes without a prefab are skipped, so each one found fills the last new entry.
 		for(int t = 0; t < preterrain1.treePrototypes.Count; t++){
 			if(preterrain1.treePrototypes[t].prefab){
 				treePrototypes.Add (new TreePrototype() );
-				treePrototypes[t].prefab = preterrain1.treePrototypes[t].prefab;
-				treePrototypes[t].bendFactor = preterrain1.treePrototypes[t].bendFactor;
+				treePrototypes[treePrototypes.Count-1].prefab = preterrain1.treePrototypes[t].prefab;
+				treePrototypes[treePrototypes.Count-1].bendFactor = preterrain1.treePrototypes[t].bendFactor;
 			}
 		}
 		preterrain1.terrain.terrainData.treePrototypes = treePrototypes.ToArray();
@@ -549,28 +548,28 @@ public partial class terraincomposer_save : MonoBehaviour {
 		for(int t = 0; t < preterrain1.detailPrototypes.Count; t++){
 			if(preterrain1.detailPrototypes[t].prototype || preterrain1.detailPrototypes[t].prototypeTexture){
 				detailPrototypes.Add (new DetailPrototype() );
-				detailPrototypes[t].renderMode = preterrain1.detailPrototypes[t].renderMode;
+				detailPrototypes[detailPrototypes.Count-1].renderMode = preterrain1.detailPrototypes[t].renderMode;
 				// For mesh details, minWidth and minHeight are set to -1 and the max values get 1
 				// added. get_terrain_details subtracts that 1 when reading back, so a stored
 				// maxWidth of 2 becomes 3 on the terrain and 2 again on read.
 				if(preterrain1.detailPrototypes[t].usePrototypeMesh){
-					detailPrototypes[t].usePrototypeMesh = true;
-					detailPrototypes[t].prototype = preterrain1.detailPrototypes[t].prototype;
-					detailPrototypes[t].minWidth = -1;
-					detailPrototypes[t].maxWidth = preterrain1.detailPrototypes[t].maxWidth+1;
-					detailPrototypes[t].minHeight = -1;
-					detailPrototypes[t].maxHeight = preterrain1.detailPrototypes[t].maxHeight+1;
+					detailPrototypes[detailPrototypes.Count-1].usePrototypeMesh = true;
+					detailPrototypes[detailPrototypes.Count-1].prototype = preterrain1.detailPrototypes[t].prototype;
+					detailPrototypes[detailPrototypes.Count-1].minWidth = -1;
+					detailPrototypes[detailPrototypes.Count-1].maxWidth = preterrain1.detailPrototypes[t].maxWidth+1;
+					detailPrototypes[detailPrototypes.Count-1].minHeight = -1;
+					detailPrototypes[detailPrototypes.Count-1].maxHeight = preterrain1.detailPrototypes[t].maxHeight+1;
 				}else{
-					detailPrototypes[t].prototypeTexture = preterrain1.detailPrototypes[t].prototypeTexture;						
-					detailPrototypes[t].minWidth = preterrain1.detailPrototypes[t].minWidth;
-					detailPrototypes[t].maxWidth = preterrain1.detailPrototypes[t].maxWidth;
-					detailPrototypes[t].minHeight = preterrain1.detailPrototypes[t].minHeight;
-					detailPrototypes[t].maxHeight = preterrain1.detailPrototypes[t].maxHeight;
+					detailPrototypes[detailPrototypes.Count-1].prototypeTexture = preterrain1.detailPrototypes[t].prototypeTexture;						
+					detailPrototypes[detailPrototypes.Count-1].minWidth = preterrain1.detailPrototypes[t].minWidth;
+					detailPrototypes[detailPrototypes.Count-1].maxWidth = preterrain1.detailPrototypes[t].maxWidth;
+					detailPrototypes[detailPrototypes.Count-1].minHeight = preterrain1.detailPrototypes[t].minHeight;
+					detailPrototypes[detailPrototypes.Count-1].maxHeight = preterrain1.detailPrototypes[t].maxHeight;
 				}
-				detailPrototypes[t].noiseSpread = preterrain1.detailPrototypes[t].noiseSpread;
-				detailPrototypes[t].healthyColor = preterrain1.detailPrototypes[t].healthyColor;
-				detailPrototypes[t].dryColor = preterrain1.detailPrototypes[t].dryColor;
-				detailPrototypes[t].bendFactor = preterrain1.detailPrototypes[t].bendFactor;
+				detailPrototypes[detailPrototypes.Count-1].noiseSpread = preterrain1.detailPrototypes[t].noiseSpread;
+				detailPrototypes[detailPrototypes.Count-1].healthyColor = preterrain1.detailPrototypes[t].healthyColor;
+				detailPrototypes[detailPrototypes.Count-1].dryColor = preterrain1.detailPrototypes[t].dryColor;
+				detailPrototypes[detailPrototypes.Count-1].bendFactor = preterrain1.detailPrototypes[t].bendFactor;
 			}
 		}
 		preterrain1.terrain.terrainData.detailPrototypes = detailPrototypes.ToArray();
@@ -613,14 +612,14 @@ public partial class terraincomposer_save : MonoBehaviour {
 		}
 	}
 	public virtual void  get_terrain_details( terrain_class preterrain1 ){
-		// Grows or shrinks the stored list by at most one entry per step while reading. It relies
-		// on usePrototypeMesh already being stored, because that flag decides whether the mesh or
-		// texture fields are read.
+		// Grows the stored list by one entry per step, or cuts the entries past the terrain's
+		// count, while reading. It relies on usePrototypeMesh already being stored, because that
+		// flag decides whether the mesh or texture fields are read.
 		for (int t = 0; t < preterrain1.terrain.terrainData.detailPrototypes.Length; t++) {
 			if (preterrain1.detailPrototypes.Count < preterrain1.terrain.terrainData.detailPrototypes.Length) {
 				preterrain1.detailPrototypes.Add (new detailPrototype_class ());
 			}else if (preterrain1.detailPrototypes.Count > preterrain1.terrain.terrainData.detailPrototypes.Length) {
-				preterrain1.detailPrototypes.RemoveAt(t);
+				preterrain1.detailPrototypes.RemoveRange(preterrain1.terrain.terrainData.detailPrototypes.Length, preterrain1.detailPrototypes.Count - preterrain1.terrain.terrainData.detailPrototypes.Length);
 			}	
 			if(preterrain1.detailPrototypes[t].usePrototypeMesh){
 				preterrain1.detailPrototypes[t].prototype = preterrain1.terrain.terrainData.detailPrototypes[t].prototype;

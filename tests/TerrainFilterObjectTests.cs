@@ -184,6 +184,68 @@ public class TerrainFilterObjectTests
 		Assert.Equal(sample, tc.heights[5, 3], 5);
 	}
 
+	// The first combine filter of a chain measures its move from the value it starts at.
+	[Fact]
+	public void ACombineFilterGathersOnlyItsOwnMove()
+	{
+		terraincomposer_save tc = Composer(layer_output_enum.heightmap, condition_type_enum.Always, out filter_class f);
+		f.combine = true;
+		Begin(tc);
+		tc.filter_value = 0.5f;
+		tc.calc_filter_value(f, 0, 0);
+		Assert.Equal(0.2f, tc.filter_combine, 5);
+	}
+
+	// Colour channels 0.2, 0.4, 0.6 on a colour of 1; grass entries for prototypes 1 and 0 give
+	// 0.5 and 0.25 on densities 2 and 4; an image splat map's red and green (0.5, 0.25) go to
+	// splats 1 and 0, both at 1.
+	[Theory]
+	[InlineData(layer_output_enum.color, condition_output_enum.average, new[] { 1.2f, 1.4f, 1.6f })]
+	[InlineData(layer_output_enum.color, condition_output_enum.difference, new[] { 0.8f, 0.6f, 0.4f })]
+	[InlineData(layer_output_enum.grass, condition_output_enum.divide, new[] { 8f, 8f })]
+	[InlineData(layer_output_enum.grass, condition_output_enum.difference, new[] { 1.75f, 3.5f })]
+	[InlineData(layer_output_enum.splat, condition_output_enum.difference, new[] { 0.75f, 0.5f })]
+	public void EachChannelAndEntryBlendsIntoItsOwnSlot(layer_output_enum output, condition_output_enum blend, float[] expected)
+	{
+		terraincomposer_save tc = Composer(output, condition_type_enum.Always, out filter_class f);
+		layer_class layer = tc.prelayers[0].layer[0];
+		f.output = blend;
+		Begin(tc);
+		terrain_class t = tc.preterrain;
+		float[] result = t.color = new float[] { 1, 1, 1, 1 };
+		if (output == layer_output_enum.color)
+		{
+			precolor_range_class range = layer.color_output.precolor_range[f.color_output_index];
+			(range.curve_red, range.curve_green, range.curve_blue) = (AnimationCurve.Linear(0, 0.2f, 1, 0.2f), AnimationCurve.Linear(0, 0.4f, 1, 0.4f), AnimationCurve.Linear(0, 0.6f, 1, 0.6f));
+		}
+		foreach (float amount in new[] { 0.5f, 0.25f })
+		{
+			layer.grass_output.grass.Add(new grass_class { prototypeindex = layer.grass_output.grass.Count == 0 ? 1 : 0 });
+			layer.grass_output.grass_calc.Add(0);
+			layer.grass_output.curves.Add(new animation_curve_class { curve = AnimationCurve.Linear(0, amount, 1, amount) });
+			layer.splat_output.splat.Add(layer.splat_output.splat.Count == 0 ? 1 : 0);
+			layer.splat_output.splat_custom.Add(new splat_custom_class());
+			layer.splat_output.curves.Add(new animation_curve_class());
+		}
+		if (output == layer_output_enum.grass) result = t.grass = new float[] { 2, 4 };
+		if (output == layer_output_enum.splat)
+		{
+			(f.type, f.preimage.splatmap) = (condition_type_enum.Image, true);
+			Texture2D image = new Texture2D(4, 4);
+			image.SetPixel(2, 1, new Color(0.5f, 0.25f, 0, 0));
+			f.preimage.image.Add(image);
+			(result, t.splat_calc) = (t.splat = new float[] { 1, 1 }, new float[2]);
+		}
+		tc.calc_filter_value(f, 30, 60);
+		Assert.Equal(expected, result[..expected.Length], new FloatEquality());
+	}
+
+	class FloatEquality : IEqualityComparer<float>
+	{
+		public bool Equals(float a, float b) { return Mathf.Abs(a - b) < 1e-5f; }
+		public int GetHashCode(float a) { return 0; }
+	}
+
 	[Theory]
 	[InlineData(0.5f, 0.4f, 0.3f, 0.5f, true)]
 	[InlineData(0.6f, 0.5f, 0.4f, 0.75f, true)]
@@ -248,6 +310,10 @@ public class TerrainFilterObjectTests
 		Assert.Equal((121, 121, true), (rock.placed, tc.prelayers[0].layer[0].object_output.placed, tc.generateDone));
 		Assert.Equal(new Vector3(100, 25, 0), tc.position);
 		Assert.Equal((tc.scale.x * 2, tc.scale.x), (tc.scale.y, tc.scale.z));
+		// A fixed x scale puts y and z at their start.
+		(rock.scale_start, rock.scale_end) = (new Vector3(2, 2, 1), new Vector3(2, 6, 3));
+		Generate(tc);
+		Assert.Equal(new Vector3(2, 2, 1), tc.scale);
 	}
 
 	// The box covers the 3 x 3 samples of the area.
@@ -348,6 +414,7 @@ public class TerrainFilterObjectTests
 		Assert.Equal(new[] { "Rock", "Tree" }, output.@object.ConvertAll(o => o.object1.name));
 		Assert.True(second == null);
 		Assert.False(tc.set_auto_object(new object_output_class()));
+		Assert.False(tc.set_auto_object(new object_output_class { search_object = new GameObject("Empty").transform }));
 		GameObject hidden = new GameObject("Placed");
 		hidden.SetActive(false);
 		tc.placedObjects.Add(hidden);

@@ -137,6 +137,17 @@ public class TerrainGenerationTests
     // The automatic step takes the finest output, the area moves onto the terrain and widens by
     // half a step. The terrain is found again by the name set_references kept.
     [Fact]
+    public void AHeightmapExportHoldsTwoBytesForEverySampleOfTheLargestHeightmap()
+    {
+        Fresh.Process();
+        terraincomposer_save tc = Composer(new[] { Tile() }, O.heightmap);
+        tc.terrains[0].terrain.terrainData.heightmapResolution = 4097;
+        (tc.button_export, tc.preterrain) = (true, tc.terrains[0]);
+        tc.generate_terrain_start();
+        Assert.Equal(4097 * 4097 * 2, tc.export_bytes.Length);
+    }
+
+    [Fact]
     public void GenerateBeginSizesTheBuffersSetsUpTheAreaAndStartsTheFirstTerrain()
     {
         Fresh.Process();

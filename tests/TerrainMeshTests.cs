@@ -187,8 +187,8 @@ public class TerrainMeshTests
         terraincomposer_save tc = new GameObject("TerrainComposer").AddComponent<terraincomposer_save>();
         tc.meshes_layer = 8;
         GameObject ramp = Quad("Ramp", 8, new Vector3(10, 5, 20), 10);
-        GameObject flat = Quad("Flat", 9, new Vector3(-30, 0, 0));
-        Quad("Other", 4, new Vector3(50, 0, 50));
+        GameObject flat = Quad("Flat", 8, new Vector3(-30, 0, 0));
+        Quad("Other", 9, new Vector3(50, 0, 50));
 
         tc.set_auto_mesh();
         Assert.Equal(new[] { "Ramp", "Flat" }, tc.meshes.Select(m => m.gameObject.name));

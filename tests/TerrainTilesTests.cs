@@ -75,6 +75,9 @@ public class TerrainTilesTests
         tc.erase_terrain(1);
         tc.erase_terrain(1);
         Assert.Equal(new[] { first }, tc.terrains);
+        tc.add_terrain(0);
+        Assert.Equal((tc.resolution, 0, new Rect(0, 0, 1000, 800)), (tc.terrains[0].prearea.area.xMax, tc.terrains[0].index, first.prearea.area));
+        tc.erase_terrain(0);
         tc.erase_terrain(0);
         Assert.Null(tc.terrains.Single().terrain);
         tc.clear_terrains();
@@ -190,6 +193,7 @@ public class TerrainTilesTests
         TerrainData data = t1.terrain.terrainData;
         Assert.Equal((new Vector3(800, 300, 800), 65, 32, 64, 128, 16, new Rect(0, 0, 800, 800), new Vector2(12.5f, 12.5f), 6), (data.size, data.heightmapResolution,
             data.alphamapResolution, data.baseMapResolution, data.detailResolution, data.detailResolutionPerPatch, t1.prearea.area_max, t1.heightmap_conversion, t1.heightmap_resolution_list));
+        Assert.Equal(new Rect(0, 0, 800, 800), t1.prearea.area);
 
         tc.heightmap_output = false; tc.color_output = false;
         tc.select_automatic_step_resolution(t0, t0.prearea);
@@ -212,6 +216,11 @@ public class TerrainTilesTests
         t0.heightmapMaximumLOD = 2;
         tc.set_terrain_heightmap_lod(t0, true);
         Assert.Equal((2, 0, 5f), (t1.terrain.GetComponent<TerrainDetail>().heightmapMaximumLOD, t1.terrain.heightmapMaximumLOD, t1.heightmapPixelError));
+
+        // The colour map's 2048 is finer than the heightmap's 65.
+        (tc.heightmap_output, tc.color_output, tc.splat_output, tc.grass_output, tc.tree_output, tc.object_output) = (true, true, false, false, false, false);
+        tc.select_automatic_step_resolution(t0, t0.prearea);
+        Assert.Equal(resolution_mode_enum.Colormap, t0.prearea.resolution_mode);
     }
 
     [Fact]
@@ -246,6 +255,25 @@ public class TerrainTilesTests
         tc.copy_terrain_splats(t0, t1);
         tc.check_synchronous_terrain_splat_textures(t1);
         Assert.True(t1.splat_synchronous);
+    }
+
+    [Fact]
+    public void PrototypesWithNothingToShowAreLeftOutAndSurplusStoredDetailsCut()
+    {
+        terraincomposer_save tc = TwoTerrains();
+        terrain_class t0 = tc.terrains[0];
+        GameObject pine = new GameObject("Pine"), bush = new GameObject("Bush");
+        t0.treePrototypes.AddRange(new[] { new treePrototype_class(), new treePrototype_class { prefab = pine } });
+        t0.detailPrototypes.AddRange(new[] { new detailPrototype_class(), new detailPrototype_class { prototype = bush, usePrototypeMesh = true, maxWidth = 4 } });
+        tc.set_terrain_trees(t0);
+        tc.set_terrain_details(t0);
+        TerrainData data = t0.terrain.terrainData;
+        Assert.Equal((pine, bush, 5f), (data.treePrototypes.Single().prefab, data.detailPrototypes.Single().prototype, data.detailPrototypes[0].maxWidth));
+        // Three stored entries for the terrain's one: the first keeps its mesh flag, the rest go.
+        t0.detailPrototypes.Clear();
+        t0.detailPrototypes.AddRange(new[] { new detailPrototype_class { usePrototypeMesh = true }, new detailPrototype_class(), new detailPrototype_class() });
+        tc.get_terrain_details(t0);
+        Assert.Equal((bush, 4f), (t0.detailPrototypes.Single().prototype, t0.detailPrototypes[0].maxWidth));
     }
 
     [Fact]
@@ -305,7 +333,7 @@ public class TerrainTilesTests
         Assert.True(tc.find_terrain(true));
         TreeInstance tree = tc.tree_instances.Single();
         Assert.Equal((0.5f, 4f, 1), (tree.position.y, tree.widthScale, tree.prototypeIndex));
-        // Cell s takes saved cell 4s (an 8 map into 4), doubled, at [s % 4, s / 4].
-        Assert.Equal((0, 8, 32), (tc.grass_detail[0].detail[0, 0], tc.grass_detail[0].detail[1, 0], tc.grass_detail[0].detail[0, 1]));
+        // Cell [x, y] takes saved cell (2x, 2y) (an 8 map into 4), doubled.
+        Assert.Equal((0, 4, 32), (tc.grass_detail[0].detail[0, 0], tc.grass_detail[0].detail[1, 0], tc.grass_detail[0].detail[0, 1]));
     }
 }
