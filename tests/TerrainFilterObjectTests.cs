@@ -237,13 +237,7 @@ public class TerrainFilterObjectTests
 			(result, t.splat_calc) = (t.splat = new float[] { 1, 1 }, new float[2]);
 		}
 		tc.calc_filter_value(f, 30, 60);
-		Assert.Equal(expected, result[..expected.Length], new FloatEquality());
-	}
-
-	class FloatEquality : IEqualityComparer<float>
-	{
-		public bool Equals(float a, float b) { return Mathf.Abs(a - b) < 1e-5f; }
-		public int GetHashCode(float a) { return 0; }
+		for (int i = 0; i < expected.Length; i++) Assert.Equal(expected[i], result[i], 5);
 	}
 
 	[Theory]
