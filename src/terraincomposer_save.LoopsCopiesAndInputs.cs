@@ -2,8 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Reflection;
 
-// The methods of terraincomposer_save that its other parts call and the first commit does not
-// hold: the preparation walk over the layer stacks, the deep copies, the values that filters read
+// The preparation walk over the layer stacks, the deep copies, the values that filters read
 // (images, raw files, subfilters, noise, rotation), smoothing, the smooth-tool popup, the images of
 // tiled terrains, the detail prototypes of all terrains and the float packing of the mesh capture.
 public partial class terraincomposer_save : MonoBehaviour
