@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using System.IO.Compression;
 
 /// <summary>
 /// Runs first in a scene to set up shared Config state, create the global helper objects and
@@ -77,7 +76,7 @@ public class StartUp : MonoBehaviour {
                 Config.Mini = true;
 
             if (Config.DEBUG) GarnonoUtils.Log("Mini : " + Config.Mini + " - Tablette : " + Config.Tablette + " - MiniTablette : " + Config.MiniTablette + " - DPI : " + Screen.dpi + "(" + Screen.width + ")");
-            float screenRatio = (float)widthScreen / (float)heightScreen;
+            float screenRatio = (float)widthScreen / heightScreen;
 
             // Must stay above the FictifWidth adjustment below, so this ratio uses the unadjusted
             // fictive width.
@@ -197,9 +196,9 @@ public class StartUp : MonoBehaviour {
             Vector3 myRot = new Vector3(PlayerPrefs.GetFloat("lastrotx" + MapN, 0f), PlayerPrefs.GetFloat("lastroty" + MapN, 0f), PlayerPrefs.GetFloat("lastrotz" + MapN, 0f));
             
             // Prefab path comes from the car index; CAR 1 loads "heli/Heli1".
-            GameObject blah = Instantiate(Resources.Load("heli/Heli" + Config.CAR), myPos, Quaternion.Euler(myRot)) as GameObject;
+            GameObject helicopter = Instantiate(Resources.Load("heli/Heli" + Config.CAR), myPos, Quaternion.Euler(myRot)) as GameObject;
             // The mission scripts look the helicopter up by this exact name.
-            blah.name = "Player";
+            helicopter.name = "Player";
             Config.refreshObjectQualityTime = 999f;
         }
     }
