@@ -94,7 +94,7 @@ public class WeaponSystem : MonoBehaviour
 
 
         GameObject MI = Instantiate(RocketT, pos, transform.rotation) as GameObject;
-        Rocket MS = MI.GetComponent<Rocket>() as Rocket;
+        Rocket MS = MI.GetComponent<Rocket>();
         if (isCarMission)
         {
             // In car missions top speed is doubled and both seek rates are tripled.

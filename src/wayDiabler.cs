@@ -32,9 +32,9 @@ public class wayDiabler : MonoBehaviour
             }
         }
 
-		Waypoint waypa = ways.GetComponent<Waypoint>() as Waypoint;
-		waypa.disabledForSpawn = true;
-		waypoints[count-1] = waypa;
+		Waypoint waypoint = ways.GetComponent<Waypoint>();
+		waypoint.disabledForSpawn = true;
+		waypoints[count-1] = waypoint;
 	}
     public void EnablingWaypointsOnSpawn()
     {
@@ -61,10 +61,10 @@ public class wayDiabler : MonoBehaviour
 			waypoints = new Waypoint[count];
 		
 			int v = 0;
-			Waypoint waypa = ways.GetComponent<Waypoint>() as Waypoint;
+			Waypoint waypoint = ways.GetComponent<Waypoint>();
 			foreach(Waypoint wa in copie)
 			{
-				if(waypa != wa)
+				if(waypoint != wa)
 				{
 					waypoints[v] = wa;
 					v++;
