@@ -4,10 +4,10 @@ using UnityEngine;
 /// Star pickup; must be a child of the TempestMain object.
 /// </summary>
 public class TempestStar : MonoBehaviour {
-    private TempestMain myWaterLand;
+    private TempestMain myMission;
 	// Use this for initialization
 	void Start () {
-        myWaterLand = (TempestMain)transform.parent.GetComponent(typeof(TempestMain));
+        myMission = (TempestMain)transform.parent.GetComponent(typeof(TempestMain));
 	}
 	
     void OnTriggerEnter(Collider check)
@@ -16,7 +16,7 @@ public class TempestStar : MonoBehaviour {
         {
             // Deactivated before scoring, so later triggers cannot count the same star again.
             gameObject.SetActive(false);
-            myWaterLand.getStar();
+            myMission.getStar();
         }
     }
 }
