@@ -686,26 +686,26 @@ public class Menu46 : MonoBehaviour
                 {
                     if (StepLoadingLabel == 1)
                     {
-                        Loading.text = Loading.text = FPLocalization.Instance.GetTS("loading") + ".";
+                        Loading.text = FPLocalization.Instance.GetTS("loading") + ".";
                     }
                     else if (StepLoadingLabel == 2)
                     {
-                        Loading.text = Loading.text = FPLocalization.Instance.GetTS("loading") + "..";
+                        Loading.text = FPLocalization.Instance.GetTS("loading") + "..";
 
                     }
                     else if (StepLoadingLabel == 3)
                     {
-                        Loading.text = Loading.text = FPLocalization.Instance.GetTS("loading") + "...";
+                        Loading.text = FPLocalization.Instance.GetTS("loading") + "...";
 
                     }
                     else if (StepLoadingLabel == 4)
                     {
-                        Loading.text = Loading.text = FPLocalization.Instance.GetTS("loading") + "..";
+                        Loading.text = FPLocalization.Instance.GetTS("loading") + "..";
 
                     }
                     else if (StepLoadingLabel == 5)
                     {
-                        Loading.text = Loading.text = FPLocalization.Instance.GetTS("loading") + ".";
+                        Loading.text = FPLocalization.Instance.GetTS("loading") + ".";
 
                     }
                 }

@@ -55,7 +55,7 @@ public class SanglierOne : MonoBehaviour {
 	}
 
 	void FixedUpdate(){
-		float tempDist = tempDist = GarnonoUtils.DistanceFast(thisTransform.position,player.position);
+		float tempDist = GarnonoUtils.DistanceFast(thisTransform.position,player.position);
 		if (tempDist < distActiveMesh && !meshActive) {
 			meshActive = true;
 			myRenderer.enabled = true;
