@@ -306,18 +306,18 @@ public class Menu46 : MonoBehaviour
 
     void setRateAndTabStar()
     {
-        int sumsoars = 0;
+        int sumStars = 0;
 
         // Sums the saved stars of every mission. The rate prompt appears once there are more than
         // 6 stars and no rating has been recorded.
         for (int i = 0; i < Config.AllMissions.Count; i++)
         {
             int nb = PlayerPrefs.GetInt("mission_" + Config.AllMissions[i].Id.ToString(), 0);
-            sumsoars += nb;
+            sumStars += nb;
         }
 
         showRate = false;
-        if ((PlayerPrefs.GetInt("already_rate", 0) == 0) && sumsoars > 6)
+        if ((PlayerPrefs.GetInt("already_rate", 0) == 0) && sumStars > 6)
         {
             showRate = true;
         }
