@@ -740,13 +740,13 @@ public class Menu46 : MonoBehaviour
 
     bool LoadAndDisplayInt(bool force)
     {
-        bool re;
+        bool shown;
         // Every second return to the menu shows the ads panel. menHangar steps 0 to 1 without it,
         // then resets to 0 when it shows. toMenu is cleared either way.
         if (Config.menHangar < 1)
         {
             Config.menHangar++;
-            re = false;
+            shown = false;
         }
         else
         {
@@ -756,10 +756,10 @@ public class Menu46 : MonoBehaviour
                 Debug.Log("---------------SHOW INT MENU-----------");
             }
             Config.menHangar = 0;
-            re = true;
+            shown = true;
         }
         Config.toMenu = false;
-        return re;
+        return shown;
     }
     /// <summary>
     /// With the toggle on, the Android activity is asked for coins. With it off, 1000 stars are

@@ -99,13 +99,13 @@ public class Waypoints_Holder : MonoBehaviour
     {
         if (waypoints.Length > 0)
         {
-            GameObject gaa = UnityEngine.Object.Instantiate(wayinst, transform.position, transform.rotation) as GameObject;
-            gaa.transform.parent = transform;
+            GameObject newPoint = UnityEngine.Object.Instantiate(wayinst, transform.position, transform.rotation) as GameObject;
+            newPoint.transform.parent = transform;
             // When false, the new point starts on the last waypoint instead of at the holder.
             if (!editorcamera)
             {
-                gaa.transform.position = waypoints[waypoints.Length - 1].transform.position;
-                gaa.transform.rotation = waypoints[waypoints.Length - 1].transform.rotation;
+                newPoint.transform.position = waypoints[waypoints.Length - 1].transform.position;
+                newPoint.transform.rotation = waypoints[waypoints.Length - 1].transform.rotation;
             }
 
 
@@ -117,18 +117,18 @@ public class Waypoints_Holder : MonoBehaviour
             {
                 waypoints[ca] = copie[ca];
             }
-            waypoints[waypoints.Length - 1] = gaa.GetComponent<Waypoint>();
-            gaa.name = "w" + waypoints.Length;
+            waypoints[waypoints.Length - 1] = newPoint.GetComponent<Waypoint>();
+            newPoint.name = "w" + waypoints.Length;
         }
         else
         {
             // The first point always spawns at the holder, whatever editorcamera says.
             waypoints = new Waypoint[waypoints.Length + 1];
 
-            GameObject gaa = UnityEngine.Object.Instantiate(wayinst, transform.position, transform.rotation) as GameObject;
-            gaa.name = "w" + waypoints.Length;
-            gaa.transform.parent = transform;
-            waypoints[0] = gaa.GetComponent<Waypoint>();
+            GameObject newPoint = UnityEngine.Object.Instantiate(wayinst, transform.position, transform.rotation) as GameObject;
+            newPoint.name = "w" + waypoints.Length;
+            newPoint.transform.parent = transform;
+            waypoints[0] = newPoint.GetComponent<Waypoint>();
 
         }
     }
@@ -141,8 +141,8 @@ public class Waypoints_Holder : MonoBehaviour
         posToSpawn = pos;
         if (waypoints.Length > 0)
         {
-            GameObject gaa = UnityEngine.Object.Instantiate(wayinst, posToSpawn, transform.rotation) as GameObject;
-            gaa.transform.parent = transform;
+            GameObject newPoint = UnityEngine.Object.Instantiate(wayinst, posToSpawn, transform.rotation) as GameObject;
+            newPoint.transform.parent = transform;
 
             Waypoint[] copie = waypoints;
             waypoints = new Waypoint[copie.Length + 1];
@@ -151,18 +151,18 @@ public class Waypoints_Holder : MonoBehaviour
             {
                 waypoints[ca] = copie[ca];
             }
-            waypoints[waypoints.Length - 1] = gaa.GetComponent<Waypoint>();
-            gaa.name = "w" + waypoints.Length;
+            waypoints[waypoints.Length - 1] = newPoint.GetComponent<Waypoint>();
+            newPoint.name = "w" + waypoints.Length;
         }
         else
         {
             waypoints = new Waypoint[waypoints.Length + 1];
 
-            GameObject gaa = UnityEngine.Object.Instantiate(wayinst, posToSpawn, transform.rotation) as GameObject;
+            GameObject newPoint = UnityEngine.Object.Instantiate(wayinst, posToSpawn, transform.rotation) as GameObject;
 
-            gaa.name = "w" + waypoints.Length;
-            gaa.transform.parent = transform;
-            waypoints[0] = gaa.GetComponent<Waypoint>();
+            newPoint.name = "w" + waypoints.Length;
+            newPoint.transform.parent = transform;
+            waypoints[0] = newPoint.GetComponent<Waypoint>();
 
         }
     }

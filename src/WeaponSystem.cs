@@ -93,26 +93,26 @@ public class WeaponSystem : MonoBehaviour
         }
 
 
-        GameObject MI = Instantiate(RocketT, pos, transform.rotation) as GameObject;
-        Rocket MS = MI.GetComponent<Rocket>();
+        GameObject rocketObject = Instantiate(RocketT, pos, transform.rotation) as GameObject;
+        Rocket rocket = rocketObject.GetComponent<Rocket>();
         if (isCarMission)
         {
             // In car missions top speed is doubled and both seek rates are tripled.
-            MS.MAX_VITESSE = MS.MAX_VITESSE * 2;
-            MS.VitesseChercheuseY = MS.VitesseChercheuseY * 3;
-            MS.VitesseChercheuseX = MS.VitesseChercheuseX * 3;
+            rocket.MAX_VITESSE = rocket.MAX_VITESSE * 2;
+            rocket.VitesseChercheuseY = rocket.VitesseChercheuseY * 3;
+            rocket.VitesseChercheuseX = rocket.VitesseChercheuseX * 3;
         }
 
-        MS.SetInit(myHeli.SpeedForward);
+        rocket.SetInit(myHeli.SpeedForward);
 
         if (currentTarget != null)
         {
-            MS.currentTarget = currentTarget;
+            rocket.currentTarget = currentTarget;
         }
         else
         {
             // With no target the rocket does not home.
-            MS.isTeteChercheuse = false ;
+            rocket.isTeteChercheuse = false ;
         }
         
 
