@@ -1,4 +1,4 @@
-// The centre of a map region in latitude and longitude; nothing reads its values yet.
+// The centre of a map region in latitude and longitude.
 [System.Serializable] public class latlong_class
 {
 }

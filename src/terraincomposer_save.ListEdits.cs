@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic; 
 
-//SAVE CLASS
 public partial class terraincomposer_save : MonoBehaviour
 {
 	public virtual void add_animation_curve (List<animation_curve_class> precurve_list, int curve_number, bool copy)

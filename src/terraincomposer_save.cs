@@ -815,8 +815,8 @@ public partial class terraincomposer_save : MonoBehaviour
         // erased and the text refreshed.
         if (prelayer1.layer.Count > 0)
         {
-            // Walks the layer with -1 before removal; the shown code does not say what the walker
-            // does with that value.
+            // Runs the current loop command over the layer before it goes; loop_layer does not
+            // read the prelayer index, so -1 stands for none.
             if (loop_layer) this.loop_layer(prelayer1.layer[layer_number], -1);
 
             // Filters live in the shared filter list and are referenced by index, so they must be
