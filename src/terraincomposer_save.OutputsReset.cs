@@ -575,96 +575,89 @@ public partial class terraincomposer_save : MonoBehaviour
         }
         else
         {
-            MeshFilter[] array = this.meshcapture_tool_object.GetComponentsInChildren<MeshFilter>();
+            MeshFilter[] mesh_filters = this.meshcapture_tool_object.GetComponentsInChildren<MeshFilter>();
             // A new texture is allocated on every call and replaces the previous one.
             this.meshcapture_tool_image = new Texture2D(this.meshcapture_tool_image_width, this.meshcapture_tool_image_height);
-            Vector3[] array2 = new Vector3[3];
-            Vector3 vector = default(Vector3);
+            Vector3[] points = new Vector3[3];
+            Vector3 pivot = default(Vector3);
             this.meshcapture_tool_image.wrapMode = TextureWrapMode.Clamp;
             if (this.meshcapture_tool_pivot)
             {
-                vector = this.meshcapture_tool_pivot.position;
+                pivot = this.meshcapture_tool_pivot.position;
             }
             else
             {
-                vector = this.meshcapture_tool_object.transform.position;
+                pivot = this.meshcapture_tool_object.transform.position;
             }
-            if (array != null)
+            if (mesh_filters != null)
             {
                 // The whole image is cleared to the background colour before any edges are drawn.
-                Color[] array3 = new Color[this.meshcapture_tool_image_width * this.meshcapture_tool_image_height];
+                Color[] pixels = new Color[this.meshcapture_tool_image_width * this.meshcapture_tool_image_height];
                 int i = 0;
-                Color[] array4 = array3;
-                int num = array4.Length;
-                while (i < num)
+                while (i < pixels.Length)
                 {
-                    array4[i] = this.meshcapture_background_color;
+                    pixels[i] = this.meshcapture_background_color;
                     i++;
                 }
-                this.meshcapture_tool_image.SetPixels(array3);
+                this.meshcapture_tool_image.SetPixels(pixels);
                 int j = 0;
-                MeshFilter[] array5 = array;
-                int num2 = array5.Length;
-                while (j < num2)
+                while (j < mesh_filters.Length)
                 {
-                    Mesh sharedMesh = ((MeshFilter)((Component)array5[j]).GetComponent(typeof(MeshFilter))).sharedMesh;
+                    Mesh sharedMesh = ((MeshFilter)mesh_filters[j].GetComponent(typeof(MeshFilter))).sharedMesh;
                     if (sharedMesh)
                     {
                         Vector3[] vertices = sharedMesh.vertices;
                         int[] triangles = sharedMesh.triangles;
-                        Transform transform = ((Component)array5[j]).gameObject.transform;
+                        Transform mesh_transform = mesh_filters[j].gameObject.transform;
                         Vector3[] normals = sharedMesh.normals;
                         // Each group of three indices forms one triangle. Its three edges are
                         // drawn as lines, projected onto the x/z plane relative to the pivot.
                         for (int k = 0; k < triangles.Length / 3; k++)
                         {
-                            int num3 = triangles[k * 3];
-                            int num4 = triangles[k * 3 + 1];
-                            int num5 = triangles[k * 3 + 2];
-                            array2[0] = transform.TransformPoint(vertices[num3]) - vector;
-                            array2[1] = transform.TransformPoint(vertices[num4]) - vector;
-                            array2[2] = transform.TransformPoint(vertices[num5]) - vector;
-                            Vector3 vector3 = array2[0];
-                            Vector3 vector4 = normals[num3];
-                            vector4.Normalize();
-                            vector3.Normalize();
+                            int index0 = triangles[k * 3];
+                            int index1 = triangles[k * 3 + 1];
+                            int index2 = triangles[k * 3 + 2];
+                            points[0] = mesh_transform.TransformPoint(vertices[index0]) - pivot;
+                            points[1] = mesh_transform.TransformPoint(vertices[index1]) - pivot;
+                            points[2] = mesh_transform.TransformPoint(vertices[index2]) - pivot;
+                            Vector3 vertex_normal = normals[index0];
+                            vertex_normal.Normalize();
                             this.color1 = this.meshcapture_tool_color;
                             if (this.meshcapture_tool_shadows)
                             {
                                 // With shadows on, brightness is the absolute mean of the first
                                 // vertex normal's components, tinted by the tool colour.
-                                this.color1.r = Mathf.Abs((vector4.x + vector4.y + vector4.z) / 3f);
-                                this.color1.g = Mathf.Abs((vector4.x + vector4.y + vector4.z) / 3f);
-                                this.color1.b = Mathf.Abs((vector4.x + vector4.y + vector4.z) / 3f);
+                                this.color1.r = Mathf.Abs((vertex_normal.x + vertex_normal.y + vertex_normal.z) / 3f);
+                                this.color1.g = Mathf.Abs((vertex_normal.x + vertex_normal.y + vertex_normal.z) / 3f);
+                                this.color1.b = Mathf.Abs((vertex_normal.x + vertex_normal.y + vertex_normal.z) / 3f);
                                 this.color1.r = this.color1.r * this.meshcapture_tool_color.r;
                                 this.color1.g = this.color1.g * this.meshcapture_tool_color.g;
                                 this.color1.b = this.color1.b * this.meshcapture_tool_color.b;
                             }
-                            array2[0].x = array2[0].x * this.meshcapture_tool_scale;
-                            array2[0].z = array2[0].z * this.meshcapture_tool_scale;
-                            array2[0].y = array2[0].y * this.meshcapture_tool_scale;
+                            points[0].x = points[0].x * this.meshcapture_tool_scale;
+                            points[0].z = points[0].z * this.meshcapture_tool_scale;
+                            points[0].y = points[0].y * this.meshcapture_tool_scale;
                             // The pivot is moved to the image centre. Points that land outside the
                             // image are still passed to SetPixel, and the texture uses clamp wrap
                             // mode.
-                            array2[0].x = array2[0].x + this.meshcapture_tool_image_width / 2;
-                            array2[0].z = array2[0].z + this.meshcapture_tool_image_height / 2;
-                            array2[0].y = array2[0].y + this.meshcapture_tool_image_height / 2;
-                            array2[1].x = array2[1].x * this.meshcapture_tool_scale;
-                            array2[1].z = array2[1].z * this.meshcapture_tool_scale;
-                            array2[1].y = array2[1].y * this.meshcapture_tool_scale;
-                            array2[1].x = array2[1].x + this.meshcapture_tool_image_width / 2;
-                            array2[1].z = array2[1].z + this.meshcapture_tool_image_height / 2;
-                            array2[1].y = array2[1].y + this.meshcapture_tool_image_height / 2;
-                            array2[2].x = array2[2].x * this.meshcapture_tool_scale;
-                            array2[2].z = array2[2].z * this.meshcapture_tool_scale;
-                            array2[2].y = array2[2].y * this.meshcapture_tool_scale;
-                            array2[2].x = array2[2].x + this.meshcapture_tool_image_width / 2;
-                            array2[2].z = array2[2].z + this.meshcapture_tool_image_height / 2;
-                            array2[2].y = array2[2].y + this.meshcapture_tool_image_height / 2;
-                            float num6 = 0f;
-                            this.Line(this.meshcapture_tool_image, (int)(array2[0].x - num6), (int)array2[0].z, (int)(array2[1].x - num6), (int)array2[1].z, this.color1);
-                            this.Line(this.meshcapture_tool_image, (int)(array2[0].x - num6), (int)array2[0].z, (int)(array2[2].x - num6), (int)array2[2].z, this.color1);
-                            this.Line(this.meshcapture_tool_image, (int)(array2[1].x - num6), (int)array2[1].z, (int)(array2[2].x - num6), (int)array2[2].z, this.color1);
+                            points[0].x = points[0].x + this.meshcapture_tool_image_width / 2;
+                            points[0].z = points[0].z + this.meshcapture_tool_image_height / 2;
+                            points[0].y = points[0].y + this.meshcapture_tool_image_height / 2;
+                            points[1].x = points[1].x * this.meshcapture_tool_scale;
+                            points[1].z = points[1].z * this.meshcapture_tool_scale;
+                            points[1].y = points[1].y * this.meshcapture_tool_scale;
+                            points[1].x = points[1].x + this.meshcapture_tool_image_width / 2;
+                            points[1].z = points[1].z + this.meshcapture_tool_image_height / 2;
+                            points[1].y = points[1].y + this.meshcapture_tool_image_height / 2;
+                            points[2].x = points[2].x * this.meshcapture_tool_scale;
+                            points[2].z = points[2].z * this.meshcapture_tool_scale;
+                            points[2].y = points[2].y * this.meshcapture_tool_scale;
+                            points[2].x = points[2].x + this.meshcapture_tool_image_width / 2;
+                            points[2].z = points[2].z + this.meshcapture_tool_image_height / 2;
+                            points[2].y = points[2].y + this.meshcapture_tool_image_height / 2;
+                            this.Line(this.meshcapture_tool_image, (int)points[0].x, (int)points[0].z, (int)points[1].x, (int)points[1].z, this.color1);
+                            this.Line(this.meshcapture_tool_image, (int)points[0].x, (int)points[0].z, (int)points[2].x, (int)points[2].z, this.color1);
+                            this.Line(this.meshcapture_tool_image, (int)points[1].x, (int)points[1].z, (int)points[2].x, (int)points[2].z, this.color1);
                         }
                     }
                     j++;
@@ -673,19 +666,19 @@ public partial class terraincomposer_save : MonoBehaviour
                 {
                     // The scale is encoded into the alpha of the first four pixels of the bottom
                     // row, so it can be stored with the image.
-                    Color color = this.convert_float_to_color(this.meshcapture_tool_scale);
+                    Color scale_color = this.convert_float_to_color(this.meshcapture_tool_scale);
                     Color pixel = default(Color);
                     pixel = this.meshcapture_tool_image.GetPixel(0, 0);
-                    pixel[3] = color[0];
+                    pixel[3] = scale_color[0];
                     this.meshcapture_tool_image.SetPixel(0, 0, pixel);
                     pixel = this.meshcapture_tool_image.GetPixel(1, 0);
-                    pixel[3] = color[1];
+                    pixel[3] = scale_color[1];
                     this.meshcapture_tool_image.SetPixel(1, 0, pixel);
                     pixel = this.meshcapture_tool_image.GetPixel(2, 0);
-                    pixel[3] = color[2];
+                    pixel[3] = scale_color[2];
                     this.meshcapture_tool_image.SetPixel(2, 0, pixel);
                     pixel = this.meshcapture_tool_image.GetPixel(3, 0);
-                    pixel[3] = color[3];
+                    pixel[3] = scale_color[3];
                     this.meshcapture_tool_image.SetPixel(3, 0, pixel);
                 }
                 this.meshcapture_tool_image.Apply();
@@ -701,58 +694,58 @@ public partial class terraincomposer_save : MonoBehaviour
     /// </summary>
     public virtual void Line(Texture2D tex, int x0, int y0, int x1, int y1, Color col)
     {
-        int num = y1 - y0;
-        int num2 = x1 - x0;
-        int num3 = 0;
-        int num4 = 0;
-        if (num < 0)
+        int dy = y1 - y0;
+        int dx = x1 - x0;
+        int step_x = 0;
+        int step_y = 0;
+        if (dy < 0)
         {
-            num = -num;
-            num4 = -1;
+            dy = -dy;
+            step_y = -1;
         }
         else
         {
-            num4 = 1;
+            step_y = 1;
         }
-        if (num2 < 0)
+        if (dx < 0)
         {
-            num2 = -num2;
-            num3 = -1;
+            dx = -dx;
+            step_x = -1;
         }
         else
         {
-            num3 = 1;
+            step_x = 1;
         }
-        num <<= 1;
-        num2 <<= 1;
+        dy <<= 1;
+        dx <<= 1;
         tex.SetPixel(x0, y0, col);
-        if (num2 > num)
+        if (dx > dy)
         {
-            int num5 = num - (num2 >> 1);
+            int fraction = dy - (dx >> 1);
             while (x0 != x1)
             {
-                if (num5 >= 0)
+                if (fraction >= 0)
                 {
-                    y0 += num4;
-                    num5 -= num2;
+                    y0 += step_y;
+                    fraction -= dx;
                 }
-                x0 += num3;
-                num5 += num;
+                x0 += step_x;
+                fraction += dy;
                 tex.SetPixel(x0, y0, col);
             }
         }
         else
         {
-            int num6 = num2 - (num >> 1);
+            int fraction = dx - (dy >> 1);
             while (y0 != y1)
             {
-                if (num6 >= 0)
+                if (fraction >= 0)
                 {
-                    x0 += num3;
-                    num6 -= num;
+                    x0 += step_x;
+                    fraction -= dy;
                 }
-                y0 += num4;
-                num6 += num2;
+                y0 += step_y;
+                fraction += dx;
                 tex.SetPixel(x0, y0, col);
             }
         }
@@ -760,18 +753,16 @@ public partial class terraincomposer_save : MonoBehaviour
 
     public virtual void texture_fill_color(Texture2D texture1, Color color)
     {
-        float num = texture1.width * texture1.height;
+        float pixel_count = texture1.width * texture1.height;
         // No Apply is done here. The caller must call Apply before the pixels show on the GPU.
-        Color[] array = new Color[(int)num];
+        Color[] pixels = new Color[(int)pixel_count];
         int i = 0;
-        Color[] array2 = array;
-        int num2 = array2.Length;
-        while (i < num2)
+        while (i < pixels.Length)
         {
-            array2[i] = color;
+            pixels[i] = color;
             i++;
         }
-        texture1.SetPixels(0, 0, texture1.width, texture1.height, array);
+        texture1.SetPixels(0, 0, texture1.width, texture1.height, pixels);
     }
 
     public virtual void tree_placed_reset()
