@@ -13,7 +13,7 @@ public partial class terraincomposer_save : MonoBehaviour
     {
         // One counter is shared by terrains, filters and subfilters, so a duplicate is reported as
         // soon as the same raw file appears twice anywhere among the three.
-        int num = 0;
+        int uses = 0;
         // Linked flags on files that are not created are cleared first, so after the scan only
         // files that are still referenced end up flagged as linked.
         if (mark_linked)
@@ -38,9 +38,9 @@ public partial class terraincomposer_save : MonoBehaviour
                 {
                     if (terrains[j].raw_file_index == raw_file_index)
                     {
-                        num++;
+                        uses++;
                     }
-                    if (num > 1)
+                    if (uses > 1)
                     {
                         return true;
                     }
@@ -72,9 +72,9 @@ public partial class terraincomposer_save : MonoBehaviour
                         {
                             if (filter[k].raw.file_index[l] == raw_file_index)
                             {
-                                num++;
+                                uses++;
                             }
-                            if (num > 1)
+                            if (uses > 1)
                             {
                                 return true;
                             }
@@ -103,9 +103,9 @@ public partial class terraincomposer_save : MonoBehaviour
                         {
                             if (subfilter[m].raw.file_index[n] == raw_file_index)
                             {
-                                num++;
+                                uses++;
                             }
-                            if (num > 1)
+                            if (uses > 1)
                             {
                                 return true;
                             }
@@ -196,7 +196,7 @@ public partial class terraincomposer_save : MonoBehaviour
                         // The buffer is rebuilt only when this terrain's resolution differs from
                         // the previous one. It is square, so the square root of Length is its
                         // side; for example, a 513x513 buffer has Length 263169 and root 513.
-                        if (terrains[i].terrain.terrainData.heightmapResolution != Mathf.Sqrt((float)value.Length))
+                        if (terrains[i].terrain.terrainData.heightmapResolution != Mathf.Sqrt(value.Length))
                         {
                             value = (float[,])Array.CreateInstance(typeof(float), new int[]
                             {
@@ -321,7 +321,7 @@ public partial class terraincomposer_save : MonoBehaviour
                 {
                     if (terrains[j].terrain)
                     {
-                        if (terrains[j].terrain.terrainData.detailResolution != Mathf.Sqrt((float)value.Length))
+                        if (terrains[j].terrain.terrainData.detailResolution != Mathf.Sqrt(value.Length))
                         {
                             value = (int[,])Array.CreateInstance(typeof(int), new int[]
                             {
@@ -390,10 +390,10 @@ public partial class terraincomposer_save : MonoBehaviour
         {
             if (terrains[i].name != string.Empty)
             {
-                GameObject gameObject = GameObject.Find(terrains[i].name);
-                if (gameObject)
+                GameObject terrain_object = GameObject.Find(terrains[i].name);
+                if (terrain_object)
                 {
-                    terrains[i].terrain = (Terrain)gameObject.GetComponent(typeof(Terrain));
+                    terrains[i].terrain = (Terrain)terrain_object.GetComponent(typeof(Terrain));
                 }
             }
         }
@@ -410,10 +410,10 @@ public partial class terraincomposer_save : MonoBehaviour
                     }
                     if (@object.parent_name != string.Empty && !@object.parent)
                     {
-                        GameObject gameObject2 = GameObject.Find(@object.parent_name);
-                        if (gameObject2)
+                        GameObject parent_object = GameObject.Find(@object.parent_name);
+                        if (parent_object)
                         {
-                            @object.parent = gameObject2.transform;
+                            @object.parent = parent_object.transform;
                         }
                     }
                 }
@@ -463,40 +463,40 @@ public partial class terraincomposer_save : MonoBehaviour
     {
         // The copy keeps the original start values, so each channel's swap puts the lower bound
         // first without losing the higher one. Alpha is never compared.
-        Color color2 = color_start;
-        float num = 0f;
-        float num2 = 0f;
+        Color original_start = color_start;
+        float range_sum = 0f;
+        float offset_sum = 0f;
         if (color_start.r > color_end.r)
         {
             color_start.r = color_end.r;
-            color_end.r = color2.r;
+            color_end.r = original_start.r;
         }
         if (color_start.g > color_end.g)
         {
             color_start.g = color_end.g;
-            color_end.g = color2.g;
+            color_end.g = original_start.g;
         }
         if (color_start.b > color_end.b)
         {
             color_start.b = color_end.b;
-            color_end.b = color2.b;
+            color_end.b = original_start.b;
         }
-        Color color3 = color_end - color_start;
+        Color range = color_end - color_start;
         color -= color_start;
         float result;
         if (color.r < 0f || color.g < 0f || color.b < 0f)
         {
             result = 0f;
         }
-        else if (color.r > color3.r || color.g > color3.g || color.b > color3.b)
+        else if (color.r > range.r || color.g > range.g || color.b > range.b)
         {
             result = 0f;
         }
         else
         {
-            num += color3.r + color3.g + color3.b;
-            num2 += color.r + color.g + color.b;
-            result = ((num != 0f) ? (num2 / num) : 1f);
+            range_sum += range.r + range.g + range.b;
+            offset_sum += color.r + color.g + color.b;
+            result = ((range_sum != 0f) ? (offset_sum / range_sum) : 1f);
         }
         return result;
     }
@@ -507,21 +507,21 @@ public partial class terraincomposer_save : MonoBehaviour
     /// </summary>
     public virtual bool color_in_range(Color color, Color color_start, Color color_end)
     {
-        Color color2 = color_start;
+        Color original_start = color_start;
         if (color_start.r > color_end.r)
         {
             color_start.r = color_end.r;
-            color_end.r = color2.r;
+            color_end.r = original_start.r;
         }
         if (color_start.g > color_end.g)
         {
             color_start.g = color_end.g;
-            color_end.g = color2.g;
+            color_end.g = original_start.g;
         }
         if (color_start.b > color_end.b)
         {
             color_start.b = color_end.b;
-            color_end.b = color2.b;
+            color_end.b = original_start.b;
         }
         return color.r >= color_start.r && color.r <= color_end.r && color.g >= color_start.g && color.g <= color_end.g && color.b >= color_start.b && color.b <= color_end.b;
     }
@@ -531,13 +531,13 @@ public partial class terraincomposer_save : MonoBehaviour
         Color result = default(Color);
         // A single random time is shared by all three curves, so the result lies on the straight
         // line between the two colours rather than anywhere in the box. Alpha is always 1.
-        AnimationCurve animationCurve = AnimationCurve.Linear(0f, color_start.r, 1f, color_end.r);
-        AnimationCurve animationCurve2 = AnimationCurve.Linear(0f, color_start.g, 1f, color_end.g);
-        AnimationCurve animationCurve3 = AnimationCurve.Linear(0f, color_start.b, 1f, color_end.b);
+        AnimationCurve curve_red = AnimationCurve.Linear(0f, color_start.r, 1f, color_end.r);
+        AnimationCurve curve_green = AnimationCurve.Linear(0f, color_start.g, 1f, color_end.g);
+        AnimationCurve curve_blue = AnimationCurve.Linear(0f, color_start.b, 1f, color_end.b);
         float time = UnityEngine.Random.Range(0f, 1f);
-        result.r = animationCurve.Evaluate(time);
-        result.g = animationCurve2.Evaluate(time);
-        result.b = animationCurve3.Evaluate(time);
+        result.r = curve_red.Evaluate(time);
+        result.g = curve_green.Evaluate(time);
+        result.b = curve_blue.Evaluate(time);
         result.a = 1f;
         return result;
     }
@@ -547,23 +547,23 @@ public partial class terraincomposer_save : MonoBehaviour
         // The input is read as a 0..1 fraction. A value above 1 or below 0 does not fit the ushort
         // cast, so the bytes would no longer describe the input.
         value *= 65535f;
-        ushort num = (ushort)value;
-        this.byte_hi = (int)(num >> 8);
+        ushort value16 = (ushort)value;
+        this.byte_hi = value16 >> 8;
         // byte_lo is the low 8 bits, found by subtracting the shifted high byte. Example: 0.5
         // scales to 32767.5 and truncates to 32767, which gives byte_hi = 127 and byte_lo = 255.
-        this.byte_lo = (int)num - (this.byte_hi << 8);
+        this.byte_lo = value16 - (this.byte_hi << 8);
     }
 
     public virtual void convert_24to8_bit(float value)
     {
         value *= 8388608f;
-        uint num = (uint)value;
-        byte_hi2 = (int)(num >> 16);
+        uint value24 = (uint)value;
+        byte_hi2 = (int)(value24 >> 16);
         // After removing the top 8 bits, this takes bits 8..15 of the 24-bit value; byte_lo then
         // takes the remaining low 8 bits. Example: 0.5 scales to 4194304, which gives byte_hi2 =
         // 64, byte_hi = 0 and byte_lo = 0.
-        this.byte_hi = (int)((num - (uint)((ulong)((long)((long)this.byte_hi2 << 16))) >> 8));
-        this.byte_lo = (int)(num - (uint)((ulong)((long)((long)this.byte_hi2 << 16))) - (uint)((ulong)((long)((long)this.byte_hi << 8))));
+        this.byte_hi = (int)((value24 - (uint)(this.byte_hi2 << 16) >> 8));
+        this.byte_lo = (int)(value24 - (uint)(this.byte_hi2 << 16) - (uint)(this.byte_hi << 8));
     }
 
     public virtual int export_meshcapture()
@@ -882,13 +882,13 @@ public partial class terraincomposer_save : MonoBehaviour
         UnityEngine.Random.seed = this.seed;
         this.prelayer.count_terrain = 0;
         this.generate_world_mode = this.prelayers[0].prearea.active;
-        int num = 0;
+        int index_old = 0;
         for (int i = 0; i < this.terrains.Count; i++)
         {
             // index_old keeps each terrain's position from before invalid entries were removed.
             this.terrains[i].index = i;
-            this.terrains[i].index_old = num;
-            num++;
+            this.terrains[i].index_old = index_old;
+            index_old++;
             if (!this.terrains[i].terrain)
             {
                 this.terrains.RemoveAt(i);
@@ -954,7 +954,7 @@ public partial class terraincomposer_save : MonoBehaviour
                     }
                     // Every terrain needs at least as many splat or detail prototypes as the first
                     // terrain, because the shared buffers are sized from terrains[0].
-                    if ((float)this.terrains[j].splat_length < (float)this.terrains[0].splat_length)
+                    if (this.terrains[j].splat_length < this.terrains[0].splat_length)
                     {
                         this.preterrain = this.terrains[j];
                         return -7;
@@ -963,7 +963,7 @@ public partial class terraincomposer_save : MonoBehaviour
                     this.terrains[j].splat_calc = new float[this.terrains[j].splat_length];
                     // The layer buffer is rounded up to a multiple of four channels. Example: 5
                     // splats round up to 8.
-                    this.terrains[j].splat_layer = new float[(int)(Mathf.Ceil((float)this.terrains[j].splat_length / 4f) * 4f)];
+                    this.terrains[j].splat_layer = new float[(int)(Mathf.Ceil(this.terrains[j].splat_length / 4f) * 4f)];
                 }
                 if (this.button_export && !this.export_texture)
                 {
@@ -971,7 +971,7 @@ public partial class terraincomposer_save : MonoBehaviour
                 }
                 if (this.grass_output)
                 {
-                    if ((float)this.terrains[j].terrain.terrainData.detailPrototypes.Length < (float)this.terrains[0].terrain.terrainData.detailPrototypes.Length)
+                    if (this.terrains[j].terrain.terrainData.detailPrototypes.Length < this.terrains[0].terrain.terrainData.detailPrototypes.Length)
                     {
                         this.preterrain = this.terrains[j];
                         return -8;
