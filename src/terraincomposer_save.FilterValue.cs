@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Xml.Serialization;
 
 public partial class terraincomposer_save : MonoBehaviour
 {
@@ -60,17 +59,9 @@ public partial class terraincomposer_save : MonoBehaviour
     public virtual void calc_filter_value(filter_class filter, float counter_y, float x)
     {
         float curve2_value = 0f;
-        Color color2 = default;
-        color2.r = 0f;
-        color2.g = 0f;
-        color2.b = 0f;
-        color2.a = 0f;
-        float num = 0f;
-        Color color3 = default;
-        color3.r = 0f;
-        color3.g = 0f;
-        color3.b = 0f;
-        color3.a = 0f;
+        Color output_color = default;
+        float amplitude = 0f;
+        Color image_color = default;
         // Reset for every call. A source type that sets nothing, such as Current on a non-height
         // layer without Advanced mode, leaves the input at 0.
         filter_input = 0f;
@@ -79,7 +70,7 @@ public partial class terraincomposer_save : MonoBehaviour
         filter_strength = filter.strength;
         // Set when the image is a splat map. The blends below then write the image's RGBA channels
         // straight into up to four splat slots instead of using splat_calc.
-        bool flag = false;
+        bool splatmap_image = false;
         if (filter.device == filter_devices_enum.Generator)
         {
             switch (filter.type)
@@ -109,48 +100,48 @@ public partial class terraincomposer_save : MonoBehaviour
                     break;
                 case condition_type_enum.Direction:
                     {
-                        float num3 = 0f;
-                        float num4 = 0f;
-                        float num5 = 0f;
+                        float direction_x = 0f;
+                        float direction_y = 0f;
+                        float direction_z = 0f;
                         // Each horizontal axis has separate curves for the positive and negative
                         // sides, so a slope facing +x and one facing -x can be weighted
                         // differently.
                         if (normal.x >= 0f)
                         {
-                            num3 = filter.precurve_x_right.curve.Evaluate(normal.x);
+                            direction_x = filter.precurve_x_right.curve.Evaluate(normal.x);
                         }
                         else
                         {
-                            num3 = filter.precurve_x_left.curve.Evaluate(normal.x);
+                            direction_x = filter.precurve_x_left.curve.Evaluate(normal.x);
                         }
                         if (normal.z >= 0f)
                         {
-                            num5 = filter.precurve_z_right.curve.Evaluate(normal.z);
+                            direction_z = filter.precurve_z_right.curve.Evaluate(normal.z);
                         }
                         else
                         {
-                            num5 = filter.precurve_z_left.curve.Evaluate(normal.z);
+                            direction_z = filter.precurve_z_left.curve.Evaluate(normal.z);
                         }
-                        num4 = filter.precurve_y.curve.Evaluate(normal.y);
+                        direction_y = filter.precurve_y.curve.Evaluate(normal.y);
                         // The three curve results are summed and not averaged, so the input can go
                         // above 1.
-                        float num6 = (filter_input = num3 + num4 + num5);
+                        filter_input = direction_x + direction_y + direction_z;
                         break;
                     }
                 case condition_type_enum.Image:
-                    color3 = calc_image_value(filter.preimage, layer_x, layer_y);
+                    image_color = calc_image_value(filter.preimage, layer_x, layer_y);
                     if (filter.preimage.splatmap)
                     {
-                        flag = true;
+                        splatmap_image = true;
                         // Without includeAlpha the fourth channel is cleared, so the fourth mapped
                         // splat gets nothing from the image.
                         if (!filter.preimage.includeAlpha)
                         {
-                            color3.a = 0f;
+                            image_color.a = 0f;
                         }
                     }
                     // The image sets the input only when output is enabled. Otherwise the input
-                    // stays 0 and only color3 carries the image.
+                    // stays 0 and only image_color carries the image.
                     if (filter.preimage.output)
                     {
                         filter_input = filter.preimage.output_pos;
@@ -288,27 +279,27 @@ public partial class terraincomposer_save : MonoBehaviour
                     }
                     break;
                 case curve_type_enum.Perlin:
-                    Vector2 vector = default;
+                    Vector2 point = default;
                     if (filter.precurve_list[j].rotation)
                     {
                         // The sample point is rotated by the negative of rotation_value before
                         // noise is sampled, which turns the noise pattern.
-                        vector = calc_rotation_pixel(x, counter_y, 0f, 0f, 0f - filter.precurve_list[j].rotation_value);
+                        point = calc_rotation_pixel(x, counter_y, 0f, 0f, 0f - filter.precurve_list[j].rotation_value);
                     }
                     else
                     {
-                        vector.x = x;
-                        vector.y = counter_y;
+                        point.x = x;
+                        point.y = counter_y;
                     }
                     // The curve sets the noise amplitude from the current input, so the noise
                     // depth can depend on the input value.
-                    num = filter.precurve_list[j].curve.Evaluate(filter_input);
-                    curve2_value = perlin_noise(vector.x, vector.y, filter.precurve_list[j].offset.x, filter.precurve_list[j].offset.y, filter.precurve_list[j].frequency, filter.precurve_list[j].detail, filter.precurve_list[j].detail_strength) * num * filter.precurve_list[j].strength;
+                    amplitude = filter.precurve_list[j].curve.Evaluate(filter_input);
+                    curve2_value = perlin_noise(point.x, point.y, filter.precurve_list[j].offset.x, filter.precurve_list[j].offset.y, filter.precurve_list[j].frequency, filter.precurve_list[j].detail, filter.precurve_list[j].detail_strength) * amplitude * filter.precurve_list[j].strength;
                     if (!filter.precurve_list[j].abs)
                     {
                         // Recentres the noise around the input. With strength 1, noise 0.75 and
                         // amplitude 0.4, this gives 0.75*0.4*2-0.4 = +0.2.
-                        filter_input = filter_input + curve2_value * 2f - num;
+                        filter_input = filter_input + curve2_value * 2f - amplitude;
                     }
                     else
                     {
@@ -339,9 +330,9 @@ public partial class terraincomposer_save : MonoBehaviour
             {
                 // This is the column of the sample in the area. For example, xMin 0, step 2 and x
                 // 10 give column 5. The input is stored per column for later reads.
-                int num7 = (int)((x - prelayer.prearea.area.xMin) / prelayer.prearea.step.x);
-                filter.last_value_y[num7] = filter_input;
-                filter.last_pos_x = num7;
+                int column = (int)((x - prelayer.prearea.area.xMin) / prelayer.prearea.step.x);
+                filter.last_value_y[column] = filter_input;
+                filter.last_pos_x = column;
                 filter.last_value_x[0] = filter_input;
             }
         }
@@ -386,10 +377,10 @@ public partial class terraincomposer_save : MonoBehaviour
                 }
                 else
                 {
-                    int num8 = current_layer.splat_output.splat[count_value];
+                    int splat_number = current_layer.splat_output.splat[count_value];
                     // A plain entry adds its curve result to the one splat it maps to. Several
                     // entries that map to the same splat add together.
-                    float num9 = (preterrain.splat_calc[num8] = preterrain.splat_calc[num8] + current_layer.splat_output.curves[count_value].curve.Evaluate(current_layer.splat_output.splat_value.curve.Evaluate(filter_input)));
+                    preterrain.splat_calc[splat_number] = preterrain.splat_calc[splat_number] + current_layer.splat_output.curves[count_value].curve.Evaluate(current_layer.splat_output.splat_value.curve.Evaluate(filter_input));
                 }
                 count_value++;
             }
@@ -399,32 +390,32 @@ public partial class terraincomposer_save : MonoBehaviour
             // An RGB image supplies its own colour, and the colour curves are skipped.
             if (filter.type == condition_type_enum.Image && filter.preimage.rgb)
             {
-                color2 = color3;
+                output_color = image_color;
             }
             else
             {
-                color2[0] = current_layer.color_output.precolor_range[filter.color_output_index].curve_red.Evaluate(current_layer.color_output.precolor_range[filter.color_output_index].color_range_value.curve.Evaluate(filter_input));
-                color2[1] = current_layer.color_output.precolor_range[filter.color_output_index].curve_green.Evaluate(current_layer.color_output.precolor_range[filter.color_output_index].color_range_value.curve.Evaluate(filter_input));
-                color2[2] = current_layer.color_output.precolor_range[filter.color_output_index].curve_blue.Evaluate(current_layer.color_output.precolor_range[filter.color_output_index].color_range_value.curve.Evaluate(filter_input));
+                output_color[0] = current_layer.color_output.precolor_range[filter.color_output_index].curve_red.Evaluate(current_layer.color_output.precolor_range[filter.color_output_index].color_range_value.curve.Evaluate(filter_input));
+                output_color[1] = current_layer.color_output.precolor_range[filter.color_output_index].curve_green.Evaluate(current_layer.color_output.precolor_range[filter.color_output_index].color_range_value.curve.Evaluate(filter_input));
+                output_color[2] = current_layer.color_output.precolor_range[filter.color_output_index].curve_blue.Evaluate(current_layer.color_output.precolor_range[filter.color_output_index].color_range_value.curve.Evaluate(filter_input));
                 // Alpha is kept at 0, and only RGB is blended below.
-                color2[3] = 0f;
+                output_color[3] = 0f;
             }
             // The export tint is multiplied in first, then the curves are applied. Either one
             // curve per channel or a shared curve is used.
             if (export_color_advanced)
             {
-                color2 = color2 * export_color;
+                output_color = output_color * export_color;
                 if (export_color_curve_advanced)
                 {
-                    color2[0] = export_color_curve_red.Evaluate(color2[0]);
-                    color2[1] = export_color_curve_green.Evaluate(color2[1]);
-                    color2[2] = export_color_curve_blue.Evaluate(color2[2]);
+                    output_color[0] = export_color_curve_red.Evaluate(output_color[0]);
+                    output_color[1] = export_color_curve_green.Evaluate(output_color[1]);
+                    output_color[2] = export_color_curve_blue.Evaluate(output_color[2]);
                 }
                 else
                 {
-                    color2[0] = export_color_curve.Evaluate(color2[0]);
-                    color2[1] = export_color_curve.Evaluate(color2[1]);
-                    color2[2] = export_color_curve.Evaluate(color2[2]);
+                    output_color[0] = export_color_curve.Evaluate(output_color[0]);
+                    output_color[1] = export_color_curve.Evaluate(output_color[1]);
+                    output_color[2] = export_color_curve.Evaluate(output_color[2]);
                 }
             }
         }
@@ -466,13 +457,13 @@ public partial class terraincomposer_save : MonoBehaviour
                     {
                         // Only RGB is touched. The weight is layer strength × filter strength ×
                         // subfilter weight.
-                        preterrain.color[count_value] = preterrain.color[count_value] + color2[count_value] * (current_layer.strength * filter_strength * subfilter_value);
+                        preterrain.color[count_value] = preterrain.color[count_value] + output_color[count_value] * (current_layer.strength * filter_strength * subfilter_value);
                         count_value++;
                     }
                 }
                 if (current_layer.output == layer_output_enum.splat)
                 {
-                    if (!flag)
+                    if (!splatmap_image)
                     {
                         count_value = 0;
                         while (count_value < preterrain.splat.Length)
@@ -491,8 +482,8 @@ public partial class terraincomposer_save : MonoBehaviour
                         {
                             break;
                         }
-                        int num18 = current_layer.splat_output.splat[count_value];
-                        float num19 = (preterrain.splat[num18] = preterrain.splat[num18] + color3[count_value] * (current_layer.strength * filter_strength * subfilter_value));
+                        int splat_number = current_layer.splat_output.splat[count_value];
+                        preterrain.splat[splat_number] = preterrain.splat[splat_number] + image_color[count_value] * (current_layer.strength * filter_strength * subfilter_value);
                         count_value++;
                     }
                     break;
@@ -528,13 +519,13 @@ public partial class terraincomposer_save : MonoBehaviour
                     count_value = 0;
                     while (count_value < 3)
                     {
-                        preterrain.color[count_value] = preterrain.color[count_value] - color2[count_value] * (current_layer.strength * filter_strength * subfilter_value);
+                        preterrain.color[count_value] = preterrain.color[count_value] - output_color[count_value] * (current_layer.strength * filter_strength * subfilter_value);
                         count_value++;
                     }
                 }
                 if (current_layer.output == layer_output_enum.splat)
                 {
-                    if (!flag)
+                    if (!splatmap_image)
                     {
                         count_value = 0;
                         while (count_value < preterrain.splat.Length)
@@ -551,8 +542,8 @@ public partial class terraincomposer_save : MonoBehaviour
                         {
                             break;
                         }
-                        int num27 = current_layer.splat_output.splat[count_value];
-                        float num28 = (preterrain.splat[num27] = preterrain.splat[num27] - color3[count_value] * (current_layer.strength * filter_strength * subfilter_value));
+                        int splat_number = current_layer.splat_output.splat[count_value];
+                        preterrain.splat[splat_number] = preterrain.splat[splat_number] - image_color[count_value] * (current_layer.strength * filter_strength * subfilter_value);
                         count_value++;
                     }
                     break;
@@ -628,7 +619,7 @@ public partial class terraincomposer_save : MonoBehaviour
                         count_value = 0;
                         while (count_value < 3)
                         {
-                            preterrain.color_layer[count_value] = preterrain.color_layer[count_value] * (1f - subfilter_value * filter_strength * current_layer.strength) + color2[count_value] * subfilter_value * filter_strength * current_layer.strength;
+                            preterrain.color_layer[count_value] = preterrain.color_layer[count_value] * (1f - subfilter_value * filter_strength * current_layer.strength) + output_color[count_value] * subfilter_value * filter_strength * current_layer.strength;
                             count_value++;
                         }
                     }
@@ -661,7 +652,7 @@ public partial class terraincomposer_save : MonoBehaviour
                 }
                 if (filter.change_mode == change_mode_enum.Advanced)
                 {
-                    if (!flag)
+                    if (!splatmap_image)
                     {
                         count_value = 0;
                         while (count_value < preterrain.splat.Length)
@@ -679,7 +670,7 @@ public partial class terraincomposer_save : MonoBehaviour
                             {
                                 break;
                             }
-                            preterrain.splat[current_layer.splat_output.splat[count_value]] = preterrain.splat[current_layer.splat_output.splat[count_value]] * (1f - filter_strength * current_layer.strength * subfilter_value) + color3[count_value] * (current_layer.strength * filter_strength * subfilter_value);
+                            preterrain.splat[current_layer.splat_output.splat[count_value]] = preterrain.splat[current_layer.splat_output.splat[count_value]] * (1f - filter_strength * current_layer.strength * subfilter_value) + image_color[count_value] * (current_layer.strength * filter_strength * subfilter_value);
                             count_value++;
                         }
                     }
@@ -693,7 +684,7 @@ public partial class terraincomposer_save : MonoBehaviour
                     preterrain.splat_layer[count_value] = preterrain.splat_layer[count_value] * (1f - filter_strength * current_layer.strength * subfilter_value);
                     count_value++;
                 }
-                if (!flag)
+                if (!splatmap_image)
                 {
                     count_value = 0;
                     while (count_value < preterrain.splat.Length)
@@ -711,8 +702,8 @@ public partial class terraincomposer_save : MonoBehaviour
                         {
                             break;
                         }
-                        int num28 = current_layer.splat_output.splat[count_value];
-                        float num29 = (preterrain.splat[num28] = preterrain.splat[num28] + color3[count_value] * (current_layer.strength * filter_strength * subfilter_value));
+                        int splat_number = current_layer.splat_output.splat[count_value];
+                        preterrain.splat[splat_number] = preterrain.splat[splat_number] + image_color[count_value] * (current_layer.strength * filter_strength * subfilter_value);
                         count_value++;
                     }
                 }
@@ -736,13 +727,13 @@ public partial class terraincomposer_save : MonoBehaviour
                     count_value = 0;
                     while (count_value < 3)
                     {
-                        preterrain.color[count_value] = preterrain.color[count_value] * (color2[count_value] * (current_layer.strength * filter_strength * subfilter_value));
+                        preterrain.color[count_value] = preterrain.color[count_value] * (output_color[count_value] * (current_layer.strength * filter_strength * subfilter_value));
                         count_value++;
                     }
                 }
                 if (current_layer.output == layer_output_enum.splat)
                 {
-                    if (!flag)
+                    if (!splatmap_image)
                     {
                         count_value = 0;
                         while (count_value < preterrain.splat.Length)
@@ -759,8 +750,8 @@ public partial class terraincomposer_save : MonoBehaviour
                         {
                             break;
                         }
-                        int num31 = current_layer.splat_output.splat[count_value];
-                        float num32 = (preterrain.splat[num31] = preterrain.splat[num31] * (color3[count_value] * (current_layer.strength * filter_strength * subfilter_value)));
+                        int splat_number = current_layer.splat_output.splat[count_value];
+                        preterrain.splat[splat_number] = preterrain.splat[splat_number] * (image_color[count_value] * (current_layer.strength * filter_strength * subfilter_value));
                         count_value++;
                     }
                     break;
@@ -798,16 +789,16 @@ public partial class terraincomposer_save : MonoBehaviour
                     count_value = 0;
                     while (count_value < 3)
                     {
-                        if (color2[count_value] * (current_layer.strength * filter_strength * subfilter_value) != 0f)
+                        if (output_color[count_value] * (current_layer.strength * filter_strength * subfilter_value) != 0f)
                         {
-                            preterrain.color[count_value] = preterrain.color[count_value] / (color2[count_value] * (current_layer.strength * filter_strength * subfilter_value));
+                            preterrain.color[count_value] = preterrain.color[count_value] / (output_color[count_value] * (current_layer.strength * filter_strength * subfilter_value));
                         }
                         count_value++;
                     }
                 }
                 if (current_layer.output == layer_output_enum.splat)
                 {
-                    if (!flag)
+                    if (!splatmap_image)
                     {
                         count_value = 0;
                         while (count_value < preterrain.splat.Length)
@@ -827,10 +818,10 @@ public partial class terraincomposer_save : MonoBehaviour
                         {
                             break;
                         }
-                        if (color3[count_value] * (current_layer.strength * filter_strength * subfilter_value) != 0f)
+                        if (image_color[count_value] * (current_layer.strength * filter_strength * subfilter_value) != 0f)
                         {
-                            int num35 = current_layer.splat_output.splat[count_value];
-                            float num36 = (preterrain.splat[num35] = preterrain.splat[num35] / (color3[count_value] * (current_layer.strength * filter_strength * subfilter_value)));
+                            int splat_number = current_layer.splat_output.splat[count_value];
+                            preterrain.splat[splat_number] = preterrain.splat[splat_number] / (image_color[count_value] * (current_layer.strength * filter_strength * subfilter_value));
                         }
                         count_value++;
                     }
@@ -870,13 +861,13 @@ public partial class terraincomposer_save : MonoBehaviour
                     count_value = 0;
                     while (count_value < 3)
                     {
-                        preterrain.color[count_value] = preterrain.color[count_value] + color2[count_value] * (current_layer.strength * filter_strength * subfilter_value) / (float)current_layer.prefilter.filter_index.Count;
+                        preterrain.color[count_value] = preterrain.color[count_value] + output_color[count_value] * (current_layer.strength * filter_strength * subfilter_value) / (float)current_layer.prefilter.filter_index.Count;
                         count_value++;
                     }
                 }
                 if (current_layer.output == layer_output_enum.splat)
                 {
-                    if (!flag)
+                    if (!splatmap_image)
                     {
                         count_value = 0;
                         while (count_value < preterrain.splat.Length)
@@ -893,8 +884,8 @@ public partial class terraincomposer_save : MonoBehaviour
                         {
                             break;
                         }
-                        int num37 = current_layer.splat_output.splat[count_value];
-                        float num38 = (preterrain.splat[num37] = preterrain.splat[num37] + color3[count_value] * (current_layer.strength * filter_strength * subfilter_value) / (float)current_layer.prefilter.filter_index.Count);
+                        int splat_number = current_layer.splat_output.splat[count_value];
+                        preterrain.splat[splat_number] = preterrain.splat[splat_number] + image_color[count_value] * (current_layer.strength * filter_strength * subfilter_value) / (float)current_layer.prefilter.filter_index.Count;
                         count_value++;
                     }
                     break;
@@ -928,13 +919,13 @@ public partial class terraincomposer_save : MonoBehaviour
                     count_value = 0;
                     while (count_value < 3)
                     {
-                        preterrain.color[count_value] = Mathf.Abs(preterrain.color[count_value] - color2[count_value] * (current_layer.strength * filter_strength * subfilter_value));
+                        preterrain.color[count_value] = Mathf.Abs(preterrain.color[count_value] - output_color[count_value] * (current_layer.strength * filter_strength * subfilter_value));
                         count_value++;
                     }
                 }
                 if (current_layer.output == layer_output_enum.splat)
                 {
-                    if (!flag)
+                    if (!splatmap_image)
                     {
                         count_value = 0;
                         while (count_value < preterrain.splat.Length)
@@ -951,8 +942,8 @@ public partial class terraincomposer_save : MonoBehaviour
                         {
                             break;
                         }
-                        int num40 = current_layer.splat_output.splat[count_value];
-                        float num41 = (preterrain.splat[num40] = Mathf.Abs(preterrain.splat[num40] - color3[count_value] * (current_layer.strength * filter_strength * subfilter_value)));
+                        int splat_number = current_layer.splat_output.splat[count_value];
+                        preterrain.splat[splat_number] = Mathf.Abs(preterrain.splat[splat_number] - image_color[count_value] * (current_layer.strength * filter_strength * subfilter_value));
                         count_value++;
                     }
                     break;
@@ -987,13 +978,13 @@ public partial class terraincomposer_save : MonoBehaviour
                     count_value = 0;
                     while (count_value < 3)
                     {
-                        preterrain.color[count_value] = color2[count_value] * (current_layer.strength * filter_strength * subfilter_value);
+                        preterrain.color[count_value] = output_color[count_value] * (current_layer.strength * filter_strength * subfilter_value);
                         count_value++;
                     }
                 }
                 if (current_layer.output == layer_output_enum.splat)
                 {
-                    if (!flag)
+                    if (!splatmap_image)
                     {
                         count_value = 0;
                         while (count_value < preterrain.splat.Length)
@@ -1011,7 +1002,7 @@ public partial class terraincomposer_save : MonoBehaviour
                             {
                                 break;
                             }
-                            preterrain.splat[current_layer.splat_output.splat[count_value]] = color3[count_value] * (current_layer.strength * filter_strength * subfilter_value);
+                            preterrain.splat[current_layer.splat_output.splat[count_value]] = image_color[count_value] * (current_layer.strength * filter_strength * subfilter_value);
                             count_value++;
                         }
                     }
@@ -1050,13 +1041,13 @@ public partial class terraincomposer_save : MonoBehaviour
                     count_value = 0;
                     while (count_value < 3)
                     {
-                        preterrain.color[count_value] = color2[count_value] * (current_layer.strength * filter_strength * subfilter_value);
+                        preterrain.color[count_value] = output_color[count_value] * (current_layer.strength * filter_strength * subfilter_value);
                         count_value++;
                     }
                 }
                 if (current_layer.output == layer_output_enum.splat)
                 {
-                    if (!flag)
+                    if (!splatmap_image)
                     {
                         count_value = 0;
                         while (count_value < preterrain.splat.Length)
@@ -1074,7 +1065,7 @@ public partial class terraincomposer_save : MonoBehaviour
                             {
                                 break;
                             }
-                            preterrain.splat[current_layer.splat_output.splat[count_value]] = color3[count_value] * (current_layer.strength * filter_strength * subfilter_value);
+                            preterrain.splat[current_layer.splat_output.splat[count_value]] = image_color[count_value] * (current_layer.strength * filter_strength * subfilter_value);
                             count_value++;
                         }
                     }
