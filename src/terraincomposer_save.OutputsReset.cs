@@ -1,5 +1,4 @@
 using Boo.Lang.Runtime;
-using System;
 using UnityEngine;
 
 public partial class terraincomposer_save : MonoBehaviour
@@ -174,11 +173,7 @@ public partial class terraincomposer_save : MonoBehaviour
         {
             // A freshly created float array is all zeros, so SetHeights flattens the terrain to
             // height 0.
-            float[,] value = (float[,])Array.CreateInstance(typeof(float), new int[]
-            {
-                preterrain1.terrain.terrainData.heightmapResolution,
-                preterrain1.terrain.terrainData.heightmapResolution
-            });
+            float[,] value = new float[preterrain1.terrain.terrainData.heightmapResolution, preterrain1.terrain.terrainData.heightmapResolution];
             if (!all)
             {
                 if (preterrain1.terrain)
@@ -198,11 +193,7 @@ public partial class terraincomposer_save : MonoBehaviour
                         // side; for example, a 513x513 buffer has Length 263169 and root 513.
                         if (terrains[i].terrain.terrainData.heightmapResolution != Mathf.Sqrt(value.Length))
                         {
-                            value = (float[,])Array.CreateInstance(typeof(float), new int[]
-                            {
-                                terrains[i].terrain.terrainData.heightmapResolution,
-                                terrains[i].terrain.terrainData.heightmapResolution
-                            });
+                            value = new float[terrains[i].terrain.terrainData.heightmapResolution, terrains[i].terrain.terrainData.heightmapResolution];
                         }
                         terrains[i].terrain.terrainData.SetHeights(0, 0, value);
                         terrains[i].color_terrain = new Color(0.5f, 0.5f, 1f, 1f);
@@ -299,11 +290,7 @@ public partial class terraincomposer_save : MonoBehaviour
         {
             // A zero-filled int array clears every detail layer's density. The same buffer is
             // reused for every prototype index.
-            int[,] value = (int[,])Array.CreateInstance(typeof(int), new int[]
-            {
-                preterrain1.terrain.terrainData.detailResolution,
-                preterrain1.terrain.terrainData.detailResolution
-            });
+            int[,] value = new int[preterrain1.terrain.terrainData.detailResolution, preterrain1.terrain.terrainData.detailResolution];
             if (!all)
             {
                 if (preterrain1.terrain)
@@ -323,11 +310,7 @@ public partial class terraincomposer_save : MonoBehaviour
                     {
                         if (terrains[j].terrain.terrainData.detailResolution != Mathf.Sqrt(value.Length))
                         {
-                            value = (int[,])Array.CreateInstance(typeof(int), new int[]
-                            {
-                                terrains[j].terrain.terrainData.detailResolution,
-                                terrains[j].terrain.terrainData.detailResolution
-                            });
+                            value = new int[terrains[j].terrain.terrainData.detailResolution, terrains[j].terrain.terrainData.detailResolution];
                         }
                         for (int k = 0; k < terrains[j].terrain.terrainData.detailPrototypes.Length; k++)
                         {
@@ -981,11 +964,7 @@ public partial class terraincomposer_save : MonoBehaviour
             }
             if (this.heightmap_output)
             {
-                this.heights = (float[,])Array.CreateInstance(typeof(float), new int[]
-                {
-                    this.terrains[0].terrain.terrainData.heightmapResolution,
-                    this.terrains[0].terrain.terrainData.heightmapResolution
-                });
+                this.heights = new float[this.terrains[0].terrain.terrainData.heightmapResolution, this.terrains[0].terrain.terrainData.heightmapResolution];
             }
             if (this.grass_output)
             {
@@ -993,11 +972,7 @@ public partial class terraincomposer_save : MonoBehaviour
                 for (int k = 0; k < this.grass_detail.Length; k++)
                 {
                     this.grass_detail[k] = new detail_class();
-                    this.grass_detail[k].detail = (int[,])Array.CreateInstance(typeof(int), new int[]
-                    {
-                        (int)this.terrains[0].detail_resolution,
-                        (int)this.terrains[0].detail_resolution
-                    });
+                    this.grass_detail[k].detail = new int[(int)this.terrains[0].detail_resolution, (int)this.terrains[0].detail_resolution];
                 }
                 // This reads preterrain, which is assigned only further down in this method, so it
                 // holds whatever value was already set.
