@@ -16,11 +16,10 @@ public partial class terraincomposer_save : MonoBehaviour
 
     public virtual bool check_object_distance(List<distance_class> object_placed_list)
     {
-        float distance, position_z;
+        float distance;
         for (var n = object_placed_list.Count - 1; n >= 0; n--)
         {
             distance = Vector3.Distance(object_info.position, object_placed_list[n].position);
-            position_z = object_placed_list[n].position.z - object_info.position.z;
             if (distance < object_info.min_distance.x && distance < object_placed_list[n].min_distance.x) return (false);
         }
         object_placed_list.Add(new distance_class());

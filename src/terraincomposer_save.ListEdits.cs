@@ -691,8 +691,7 @@ public partial class terraincomposer_save : MonoBehaviour
 	public virtual void set_area_cube (int terrain_number)
 	{
 		var select = terrains [terrain_number];
-		var scale = new Vector3();
-		scale = select.terrain.terrainData.size;
+		var scale = select.terrain.terrainData.size;
 		// One area unit is terrain size divided by resolution. Example: size.x 1000 and resolution
 		// 100 give step_x 10, so an area from 20 to 60 becomes a cube 400 wide centred 400 from
 		// the terrain origin.
@@ -883,7 +882,7 @@ public partial class terraincomposer_save : MonoBehaviour
 	public virtual void strip_auto_search_file (auto_search_class auto_search)
 	{
 		// The pad format is one zero per digit. Example: digits 3 turns start_x 5 into "005".
-		var phrase = new string("0"[0], auto_search.digits);
+		var phrase = new string('0', auto_search.digits);
 		var filename_calc =  auto_search.format.Replace("%x",auto_search.start_x.ToString(phrase));
 		filename_calc = filename_calc.Replace("%y",auto_search.start_y.ToString(phrase));
 		filename_calc = filename_calc.Replace("%n",auto_search.start_n.ToString(phrase));

@@ -714,13 +714,13 @@ public partial class terraincomposer_save : MonoBehaviour
             int index = 0;
 
             string text = prelayer1.predescription.description[description_number1].text;
-            bool e = prelayer1.predescription.description[description_number1].edit;
+            bool edit = prelayer1.predescription.description[description_number1].edit;
 
             prelayer1.predescription.description[description_number1].text = prelayer1.predescription.description[description_number2].text;
             prelayer1.predescription.description[description_number2].text = text;
 
             prelayer1.predescription.description[description_number1].edit = prelayer1.predescription.description[description_number2].edit;
-            prelayer1.predescription.description[description_number2].edit = e;
+            prelayer1.predescription.description[description_number2].edit = edit;
 
             bool foldout = prelayer1.predescription.description[description_number1].foldout;
             prelayer1.predescription.description[description_number1].foldout = prelayer1.predescription.description[description_number2].foldout;
@@ -999,18 +999,18 @@ public partial class terraincomposer_save : MonoBehaviour
         description_class description = prelayer.predescription.description[layerGroupIndex];
 
         int moveUp = -1;
-        int a = 0;
-        int b = 0;
+        int outputA = 0;
+        int outputB = 0;
 
         for (int i = 1; i < description.layer_index.Count; i++)
         {
             layer_class layerA = prelayer.layer[description.layer_index[i]];
             layer_class layerB = prelayer.layer[description.layer_index[i - 1]];
 
-            a = (int)layerA.output;
-            b = (int)layerB.output;
+            outputA = (int)layerA.output;
+            outputB = (int)layerB.output;
 
-            if (a < b)
+            if (outputA < outputB)
             {
                 swap_layer(prelayer, prelayer.predescription.description[layerGroupIndex].layer_index[i], prelayer, prelayer.predescription.description[layerGroupIndex].layer_index[i - 1], false);
 
