@@ -935,54 +935,54 @@ public partial class terraincomposer_save : MonoBehaviour
         int splat = 0;
         int tree = 0;
         int grass = 0;
-        int Object = 0;
+        int @object = 0;
 
         // Selection by output type: for slot i, the first layer from i onward with the earliest
         // type in the order heightmap, color, splat, tree, grass, object is swapped into i. Swaps
         // exchange layer objects, so the description index lists stay unchanged.
         for (int i = 0; i < prelayer.predescription.description[description_number].layer_index.Count; i++)
         {
-            bool s = false, s1 = false, s2 = false, s3 = false, s4 = false, s5 = false;
+            bool found_heightmap = false, found_color = false, found_splat = false, found_tree = false, found_grass = false, found_object = false;
 
             for (int j = i; j < prelayer.predescription.description[description_number].layer_index.Count; j++)
             {
-                if (!s && prelayer.layer[prelayer.predescription.description[description_number].layer_index[j]].output == layer_output_enum.heightmap)
-                { heightmap = j; s = true; }
-                if (!s1 && prelayer.layer[prelayer.predescription.description[description_number].layer_index[j]].output == layer_output_enum.color)
-                { color = j; s1 = true; }
-                if (!s2 && prelayer.layer[prelayer.predescription.description[description_number].layer_index[j]].output == layer_output_enum.splat)
-                { splat = j; s2 = true; }
-                if (!s3 && prelayer.layer[prelayer.predescription.description[description_number].layer_index[j]].output == layer_output_enum.tree)
-                { tree = j; s3 = true; }
-                if (!s4 && prelayer.layer[prelayer.predescription.description[description_number].layer_index[j]].output == layer_output_enum.grass)
-                { grass = j; s4 = true; }
-                if (!s5 && prelayer.layer[prelayer.predescription.description[description_number].layer_index[j]].output == layer_output_enum.@object)
-                { Object = j; s5 = true; }
+                if (!found_heightmap && prelayer.layer[prelayer.predescription.description[description_number].layer_index[j]].output == layer_output_enum.heightmap)
+                { heightmap = j; found_heightmap = true; }
+                if (!found_color && prelayer.layer[prelayer.predescription.description[description_number].layer_index[j]].output == layer_output_enum.color)
+                { color = j; found_color = true; }
+                if (!found_splat && prelayer.layer[prelayer.predescription.description[description_number].layer_index[j]].output == layer_output_enum.splat)
+                { splat = j; found_splat = true; }
+                if (!found_tree && prelayer.layer[prelayer.predescription.description[description_number].layer_index[j]].output == layer_output_enum.tree)
+                { tree = j; found_tree = true; }
+                if (!found_grass && prelayer.layer[prelayer.predescription.description[description_number].layer_index[j]].output == layer_output_enum.grass)
+                { grass = j; found_grass = true; }
+                if (!found_object && prelayer.layer[prelayer.predescription.description[description_number].layer_index[j]].output == layer_output_enum.@object)
+                { @object = j; found_object = true; }
             }
 
-            if (s)
+            if (found_heightmap)
             {
                 swap_layer(prelayer, prelayer.predescription.description[description_number].layer_index[i], prelayer, prelayer.predescription.description[description_number].layer_index[heightmap], false);
             }
-            else if (s1)
+            else if (found_color)
             {
                 swap_layer(prelayer, prelayer.predescription.description[description_number].layer_index[i], prelayer, prelayer.predescription.description[description_number].layer_index[color], false);
             }
-            else if (s2)
+            else if (found_splat)
             {
                 swap_layer(prelayer, prelayer.predescription.description[description_number].layer_index[i], prelayer, prelayer.predescription.description[description_number].layer_index[splat], false);
             }
-            else if (s3)
+            else if (found_tree)
             {
                 swap_layer(prelayer, prelayer.predescription.description[description_number].layer_index[i], prelayer, prelayer.predescription.description[description_number].layer_index[tree], false);
             }
-            else if (s4)
+            else if (found_grass)
             {
                 swap_layer(prelayer, prelayer.predescription.description[description_number].layer_index[i], prelayer, prelayer.predescription.description[description_number].layer_index[grass], false);
             }
-            else if (s5)
+            else if (found_object)
             {
-                swap_layer(prelayer, prelayer.predescription.description[description_number].layer_index[i], prelayer, prelayer.predescription.description[description_number].layer_index[Object], false);
+                swap_layer(prelayer, prelayer.predescription.description[description_number].layer_index[i], prelayer, prelayer.predescription.description[description_number].layer_index[@object], false);
             }
         }
 
