@@ -545,7 +545,7 @@ public partial class terraincomposer_save : MonoBehaviour
         // After removing the top 8 bits, this takes bits 8..15 of the 24-bit value; byte_lo then
         // takes the remaining low 8 bits. Example: 0.5 scales to 4194304, which gives byte_hi2 =
         // 64, byte_hi = 0 and byte_lo = 0.
-        this.byte_hi = (int)((value24 - (uint)(this.byte_hi2 << 16) >> 8));
+        this.byte_hi = (int)((value24 - (uint)(this.byte_hi2 << 16)) >> 8);
         this.byte_lo = (int)(value24 - (uint)(this.byte_hi2 << 16) - (uint)(this.byte_hi << 8));
     }
 
