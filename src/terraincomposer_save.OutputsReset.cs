@@ -1,5 +1,4 @@
 using Boo.Lang.Runtime;
-using System;
 using UnityEngine;
 
 public partial class terraincomposer_save : MonoBehaviour
@@ -13,7 +12,7 @@ public partial class terraincomposer_save : MonoBehaviour
     {
         // One counter is shared by terrains, filters and subfilters, so a duplicate is reported as
         // soon as the same raw file appears twice anywhere among the three.
-        int num = 0;
+        int uses = 0;
         // Linked flags on files that are not created are cleared first, so after the scan only
         // files that are still referenced end up flagged as linked.
         if (mark_linked)
@@ -38,9 +37,9 @@ public partial class terraincomposer_save : MonoBehaviour
                 {
                     if (terrains[j].raw_file_index == raw_file_index)
                     {
-                        num++;
+                        uses++;
                     }
-                    if (num > 1)
+                    if (uses > 1)
                     {
                         return true;
                     }
@@ -72,9 +71,9 @@ public partial class terraincomposer_save : MonoBehaviour
                         {
                             if (filter[k].raw.file_index[l] == raw_file_index)
                             {
-                                num++;
+                                uses++;
                             }
-                            if (num > 1)
+                            if (uses > 1)
                             {
                                 return true;
                             }
@@ -103,9 +102,9 @@ public partial class terraincomposer_save : MonoBehaviour
                         {
                             if (subfilter[m].raw.file_index[n] == raw_file_index)
                             {
-                                num++;
+                                uses++;
                             }
-                            if (num > 1)
+                            if (uses > 1)
                             {
                                 return true;
                             }
@@ -174,11 +173,7 @@ public partial class terraincomposer_save : MonoBehaviour
         {
             // A freshly created float array is all zeros, so SetHeights flattens the terrain to
             // height 0.
-            float[,] value = (float[,])Array.CreateInstance(typeof(float), new int[]
-            {
-                preterrain1.terrain.terrainData.heightmapResolution,
-                preterrain1.terrain.terrainData.heightmapResolution
-            });
+            float[,] value = new float[preterrain1.terrain.terrainData.heightmapResolution, preterrain1.terrain.terrainData.heightmapResolution];
             if (!all)
             {
                 if (preterrain1.terrain)
@@ -196,13 +191,9 @@ public partial class terraincomposer_save : MonoBehaviour
                         // The buffer is rebuilt only when this terrain's resolution differs from
                         // the previous one. It is square, so the square root of Length is its
                         // side; for example, a 513x513 buffer has Length 263169 and root 513.
-                        if (terrains[i].terrain.terrainData.heightmapResolution != Mathf.Sqrt((float)value.Length))
+                        if (terrains[i].terrain.terrainData.heightmapResolution != Mathf.Sqrt(value.Length))
                         {
-                            value = (float[,])Array.CreateInstance(typeof(float), new int[]
-                            {
-                                terrains[i].terrain.terrainData.heightmapResolution,
-                                terrains[i].terrain.terrainData.heightmapResolution
-                            });
+                            value = new float[terrains[i].terrain.terrainData.heightmapResolution, terrains[i].terrain.terrainData.heightmapResolution];
                         }
                         terrains[i].terrain.terrainData.SetHeights(0, 0, value);
                         terrains[i].color_terrain = new Color(0.5f, 0.5f, 1f, 1f);
@@ -299,11 +290,7 @@ public partial class terraincomposer_save : MonoBehaviour
         {
             // A zero-filled int array clears every detail layer's density. The same buffer is
             // reused for every prototype index.
-            int[,] value = (int[,])Array.CreateInstance(typeof(int), new int[]
-            {
-                preterrain1.terrain.terrainData.detailResolution,
-                preterrain1.terrain.terrainData.detailResolution
-            });
+            int[,] value = new int[preterrain1.terrain.terrainData.detailResolution, preterrain1.terrain.terrainData.detailResolution];
             if (!all)
             {
                 if (preterrain1.terrain)
@@ -321,13 +308,9 @@ public partial class terraincomposer_save : MonoBehaviour
                 {
                     if (terrains[j].terrain)
                     {
-                        if (terrains[j].terrain.terrainData.detailResolution != Mathf.Sqrt((float)value.Length))
+                        if (terrains[j].terrain.terrainData.detailResolution != Mathf.Sqrt(value.Length))
                         {
-                            value = (int[,])Array.CreateInstance(typeof(int), new int[]
-                            {
-                                terrains[j].terrain.terrainData.detailResolution,
-                                terrains[j].terrain.terrainData.detailResolution
-                            });
+                            value = new int[terrains[j].terrain.terrainData.detailResolution, terrains[j].terrain.terrainData.detailResolution];
                         }
                         for (int k = 0; k < terrains[j].terrain.terrainData.detailPrototypes.Length; k++)
                         {
@@ -390,10 +373,10 @@ public partial class terraincomposer_save : MonoBehaviour
         {
             if (terrains[i].name != string.Empty)
             {
-                GameObject gameObject = GameObject.Find(terrains[i].name);
-                if (gameObject)
+                GameObject terrain_object = GameObject.Find(terrains[i].name);
+                if (terrain_object)
                 {
-                    terrains[i].terrain = (Terrain)gameObject.GetComponent(typeof(Terrain));
+                    terrains[i].terrain = (Terrain)terrain_object.GetComponent(typeof(Terrain));
                 }
             }
         }
@@ -410,10 +393,10 @@ public partial class terraincomposer_save : MonoBehaviour
                     }
                     if (@object.parent_name != string.Empty && !@object.parent)
                     {
-                        GameObject gameObject2 = GameObject.Find(@object.parent_name);
-                        if (gameObject2)
+                        GameObject parent_object = GameObject.Find(@object.parent_name);
+                        if (parent_object)
                         {
-                            @object.parent = gameObject2.transform;
+                            @object.parent = parent_object.transform;
                         }
                     }
                 }
@@ -463,40 +446,40 @@ public partial class terraincomposer_save : MonoBehaviour
     {
         // The copy keeps the original start values, so each channel's swap puts the lower bound
         // first without losing the higher one. Alpha is never compared.
-        Color color2 = color_start;
-        float num = 0f;
-        float num2 = 0f;
+        Color original_start = color_start;
+        float range_sum = 0f;
+        float offset_sum = 0f;
         if (color_start.r > color_end.r)
         {
             color_start.r = color_end.r;
-            color_end.r = color2.r;
+            color_end.r = original_start.r;
         }
         if (color_start.g > color_end.g)
         {
             color_start.g = color_end.g;
-            color_end.g = color2.g;
+            color_end.g = original_start.g;
         }
         if (color_start.b > color_end.b)
         {
             color_start.b = color_end.b;
-            color_end.b = color2.b;
+            color_end.b = original_start.b;
         }
-        Color color3 = color_end - color_start;
+        Color range = color_end - color_start;
         color -= color_start;
         float result;
         if (color.r < 0f || color.g < 0f || color.b < 0f)
         {
             result = 0f;
         }
-        else if (color.r > color3.r || color.g > color3.g || color.b > color3.b)
+        else if (color.r > range.r || color.g > range.g || color.b > range.b)
         {
             result = 0f;
         }
         else
         {
-            num += color3.r + color3.g + color3.b;
-            num2 += color.r + color.g + color.b;
-            result = ((num != 0f) ? (num2 / num) : 1f);
+            range_sum += range.r + range.g + range.b;
+            offset_sum += color.r + color.g + color.b;
+            result = ((range_sum != 0f) ? (offset_sum / range_sum) : 1f);
         }
         return result;
     }
@@ -507,21 +490,21 @@ public partial class terraincomposer_save : MonoBehaviour
     /// </summary>
     public virtual bool color_in_range(Color color, Color color_start, Color color_end)
     {
-        Color color2 = color_start;
+        Color original_start = color_start;
         if (color_start.r > color_end.r)
         {
             color_start.r = color_end.r;
-            color_end.r = color2.r;
+            color_end.r = original_start.r;
         }
         if (color_start.g > color_end.g)
         {
             color_start.g = color_end.g;
-            color_end.g = color2.g;
+            color_end.g = original_start.g;
         }
         if (color_start.b > color_end.b)
         {
             color_start.b = color_end.b;
-            color_end.b = color2.b;
+            color_end.b = original_start.b;
         }
         return color.r >= color_start.r && color.r <= color_end.r && color.g >= color_start.g && color.g <= color_end.g && color.b >= color_start.b && color.b <= color_end.b;
     }
@@ -531,13 +514,13 @@ public partial class terraincomposer_save : MonoBehaviour
         Color result = default(Color);
         // A single random time is shared by all three curves, so the result lies on the straight
         // line between the two colours rather than anywhere in the box. Alpha is always 1.
-        AnimationCurve animationCurve = AnimationCurve.Linear(0f, color_start.r, 1f, color_end.r);
-        AnimationCurve animationCurve2 = AnimationCurve.Linear(0f, color_start.g, 1f, color_end.g);
-        AnimationCurve animationCurve3 = AnimationCurve.Linear(0f, color_start.b, 1f, color_end.b);
+        AnimationCurve curve_red = AnimationCurve.Linear(0f, color_start.r, 1f, color_end.r);
+        AnimationCurve curve_green = AnimationCurve.Linear(0f, color_start.g, 1f, color_end.g);
+        AnimationCurve curve_blue = AnimationCurve.Linear(0f, color_start.b, 1f, color_end.b);
         float time = UnityEngine.Random.Range(0f, 1f);
-        result.r = animationCurve.Evaluate(time);
-        result.g = animationCurve2.Evaluate(time);
-        result.b = animationCurve3.Evaluate(time);
+        result.r = curve_red.Evaluate(time);
+        result.g = curve_green.Evaluate(time);
+        result.b = curve_blue.Evaluate(time);
         result.a = 1f;
         return result;
     }
@@ -547,23 +530,23 @@ public partial class terraincomposer_save : MonoBehaviour
         // The input is read as a 0..1 fraction. A value above 1 or below 0 does not fit the ushort
         // cast, so the bytes would no longer describe the input.
         value *= 65535f;
-        ushort num = (ushort)value;
-        this.byte_hi = (int)(num >> 8);
+        ushort value16 = (ushort)value;
+        this.byte_hi = value16 >> 8;
         // byte_lo is the low 8 bits, found by subtracting the shifted high byte. Example: 0.5
         // scales to 32767.5 and truncates to 32767, which gives byte_hi = 127 and byte_lo = 255.
-        this.byte_lo = (int)num - (this.byte_hi << 8);
+        this.byte_lo = value16 - (this.byte_hi << 8);
     }
 
     public virtual void convert_24to8_bit(float value)
     {
         value *= 8388608f;
-        uint num = (uint)value;
-        byte_hi2 = (int)(num >> 16);
+        uint value24 = (uint)value;
+        byte_hi2 = (int)(value24 >> 16);
         // After removing the top 8 bits, this takes bits 8..15 of the 24-bit value; byte_lo then
         // takes the remaining low 8 bits. Example: 0.5 scales to 4194304, which gives byte_hi2 =
         // 64, byte_hi = 0 and byte_lo = 0.
-        this.byte_hi = (int)((num - (uint)((ulong)((long)((long)this.byte_hi2 << 16))) >> 8));
-        this.byte_lo = (int)(num - (uint)((ulong)((long)((long)this.byte_hi2 << 16))) - (uint)((ulong)((long)((long)this.byte_hi << 8))));
+        this.byte_hi = (int)((value24 - (uint)(this.byte_hi2 << 16)) >> 8);
+        this.byte_lo = (int)(value24 - (uint)(this.byte_hi2 << 16) - (uint)(this.byte_hi << 8));
     }
 
     public virtual int export_meshcapture()
@@ -575,96 +558,89 @@ public partial class terraincomposer_save : MonoBehaviour
         }
         else
         {
-            MeshFilter[] array = this.meshcapture_tool_object.GetComponentsInChildren<MeshFilter>();
+            MeshFilter[] mesh_filters = this.meshcapture_tool_object.GetComponentsInChildren<MeshFilter>();
             // A new texture is allocated on every call and replaces the previous one.
             this.meshcapture_tool_image = new Texture2D(this.meshcapture_tool_image_width, this.meshcapture_tool_image_height);
-            Vector3[] array2 = new Vector3[3];
-            Vector3 vector = default(Vector3);
+            Vector3[] points = new Vector3[3];
+            Vector3 pivot = default(Vector3);
             this.meshcapture_tool_image.wrapMode = TextureWrapMode.Clamp;
             if (this.meshcapture_tool_pivot)
             {
-                vector = this.meshcapture_tool_pivot.position;
+                pivot = this.meshcapture_tool_pivot.position;
             }
             else
             {
-                vector = this.meshcapture_tool_object.transform.position;
+                pivot = this.meshcapture_tool_object.transform.position;
             }
-            if (array != null)
+            if (mesh_filters != null)
             {
                 // The whole image is cleared to the background colour before any edges are drawn.
-                Color[] array3 = new Color[this.meshcapture_tool_image_width * this.meshcapture_tool_image_height];
+                Color[] pixels = new Color[this.meshcapture_tool_image_width * this.meshcapture_tool_image_height];
                 int i = 0;
-                Color[] array4 = array3;
-                int num = array4.Length;
-                while (i < num)
+                while (i < pixels.Length)
                 {
-                    array4[i] = this.meshcapture_background_color;
+                    pixels[i] = this.meshcapture_background_color;
                     i++;
                 }
-                this.meshcapture_tool_image.SetPixels(array3);
+                this.meshcapture_tool_image.SetPixels(pixels);
                 int j = 0;
-                MeshFilter[] array5 = array;
-                int num2 = array5.Length;
-                while (j < num2)
+                while (j < mesh_filters.Length)
                 {
-                    Mesh sharedMesh = ((MeshFilter)((Component)array5[j]).GetComponent(typeof(MeshFilter))).sharedMesh;
+                    Mesh sharedMesh = ((MeshFilter)mesh_filters[j].GetComponent(typeof(MeshFilter))).sharedMesh;
                     if (sharedMesh)
                     {
                         Vector3[] vertices = sharedMesh.vertices;
                         int[] triangles = sharedMesh.triangles;
-                        Transform transform = ((Component)array5[j]).gameObject.transform;
+                        Transform mesh_transform = mesh_filters[j].gameObject.transform;
                         Vector3[] normals = sharedMesh.normals;
                         // Each group of three indices forms one triangle. Its three edges are
                         // drawn as lines, projected onto the x/z plane relative to the pivot.
                         for (int k = 0; k < triangles.Length / 3; k++)
                         {
-                            int num3 = triangles[k * 3];
-                            int num4 = triangles[k * 3 + 1];
-                            int num5 = triangles[k * 3 + 2];
-                            array2[0] = transform.TransformPoint(vertices[num3]) - vector;
-                            array2[1] = transform.TransformPoint(vertices[num4]) - vector;
-                            array2[2] = transform.TransformPoint(vertices[num5]) - vector;
-                            Vector3 vector3 = array2[0];
-                            Vector3 vector4 = normals[num3];
-                            vector4.Normalize();
-                            vector3.Normalize();
+                            int index0 = triangles[k * 3];
+                            int index1 = triangles[k * 3 + 1];
+                            int index2 = triangles[k * 3 + 2];
+                            points[0] = mesh_transform.TransformPoint(vertices[index0]) - pivot;
+                            points[1] = mesh_transform.TransformPoint(vertices[index1]) - pivot;
+                            points[2] = mesh_transform.TransformPoint(vertices[index2]) - pivot;
+                            Vector3 vertex_normal = normals[index0];
+                            vertex_normal.Normalize();
                             this.color1 = this.meshcapture_tool_color;
                             if (this.meshcapture_tool_shadows)
                             {
                                 // With shadows on, brightness is the absolute mean of the first
                                 // vertex normal's components, tinted by the tool colour.
-                                this.color1.r = Mathf.Abs((vector4.x + vector4.y + vector4.z) / 3f);
-                                this.color1.g = Mathf.Abs((vector4.x + vector4.y + vector4.z) / 3f);
-                                this.color1.b = Mathf.Abs((vector4.x + vector4.y + vector4.z) / 3f);
+                                this.color1.r = Mathf.Abs((vertex_normal.x + vertex_normal.y + vertex_normal.z) / 3f);
+                                this.color1.g = Mathf.Abs((vertex_normal.x + vertex_normal.y + vertex_normal.z) / 3f);
+                                this.color1.b = Mathf.Abs((vertex_normal.x + vertex_normal.y + vertex_normal.z) / 3f);
                                 this.color1.r = this.color1.r * this.meshcapture_tool_color.r;
                                 this.color1.g = this.color1.g * this.meshcapture_tool_color.g;
                                 this.color1.b = this.color1.b * this.meshcapture_tool_color.b;
                             }
-                            array2[0].x = array2[0].x * this.meshcapture_tool_scale;
-                            array2[0].z = array2[0].z * this.meshcapture_tool_scale;
-                            array2[0].y = array2[0].y * this.meshcapture_tool_scale;
+                            points[0].x = points[0].x * this.meshcapture_tool_scale;
+                            points[0].z = points[0].z * this.meshcapture_tool_scale;
+                            points[0].y = points[0].y * this.meshcapture_tool_scale;
                             // The pivot is moved to the image centre. Points that land outside the
                             // image are still passed to SetPixel, and the texture uses clamp wrap
                             // mode.
-                            array2[0].x = array2[0].x + this.meshcapture_tool_image_width / 2;
-                            array2[0].z = array2[0].z + this.meshcapture_tool_image_height / 2;
-                            array2[0].y = array2[0].y + this.meshcapture_tool_image_height / 2;
-                            array2[1].x = array2[1].x * this.meshcapture_tool_scale;
-                            array2[1].z = array2[1].z * this.meshcapture_tool_scale;
-                            array2[1].y = array2[1].y * this.meshcapture_tool_scale;
-                            array2[1].x = array2[1].x + this.meshcapture_tool_image_width / 2;
-                            array2[1].z = array2[1].z + this.meshcapture_tool_image_height / 2;
-                            array2[1].y = array2[1].y + this.meshcapture_tool_image_height / 2;
-                            array2[2].x = array2[2].x * this.meshcapture_tool_scale;
-                            array2[2].z = array2[2].z * this.meshcapture_tool_scale;
-                            array2[2].y = array2[2].y * this.meshcapture_tool_scale;
-                            array2[2].x = array2[2].x + this.meshcapture_tool_image_width / 2;
-                            array2[2].z = array2[2].z + this.meshcapture_tool_image_height / 2;
-                            array2[2].y = array2[2].y + this.meshcapture_tool_image_height / 2;
-                            float num6 = 0f;
-                            this.Line(this.meshcapture_tool_image, (int)(array2[0].x - num6), (int)array2[0].z, (int)(array2[1].x - num6), (int)array2[1].z, this.color1);
-                            this.Line(this.meshcapture_tool_image, (int)(array2[0].x - num6), (int)array2[0].z, (int)(array2[2].x - num6), (int)array2[2].z, this.color1);
-                            this.Line(this.meshcapture_tool_image, (int)(array2[1].x - num6), (int)array2[1].z, (int)(array2[2].x - num6), (int)array2[2].z, this.color1);
+                            points[0].x = points[0].x + this.meshcapture_tool_image_width / 2;
+                            points[0].z = points[0].z + this.meshcapture_tool_image_height / 2;
+                            points[0].y = points[0].y + this.meshcapture_tool_image_height / 2;
+                            points[1].x = points[1].x * this.meshcapture_tool_scale;
+                            points[1].z = points[1].z * this.meshcapture_tool_scale;
+                            points[1].y = points[1].y * this.meshcapture_tool_scale;
+                            points[1].x = points[1].x + this.meshcapture_tool_image_width / 2;
+                            points[1].z = points[1].z + this.meshcapture_tool_image_height / 2;
+                            points[1].y = points[1].y + this.meshcapture_tool_image_height / 2;
+                            points[2].x = points[2].x * this.meshcapture_tool_scale;
+                            points[2].z = points[2].z * this.meshcapture_tool_scale;
+                            points[2].y = points[2].y * this.meshcapture_tool_scale;
+                            points[2].x = points[2].x + this.meshcapture_tool_image_width / 2;
+                            points[2].z = points[2].z + this.meshcapture_tool_image_height / 2;
+                            points[2].y = points[2].y + this.meshcapture_tool_image_height / 2;
+                            this.Line(this.meshcapture_tool_image, (int)points[0].x, (int)points[0].z, (int)points[1].x, (int)points[1].z, this.color1);
+                            this.Line(this.meshcapture_tool_image, (int)points[0].x, (int)points[0].z, (int)points[2].x, (int)points[2].z, this.color1);
+                            this.Line(this.meshcapture_tool_image, (int)points[1].x, (int)points[1].z, (int)points[2].x, (int)points[2].z, this.color1);
                         }
                     }
                     j++;
@@ -673,19 +649,19 @@ public partial class terraincomposer_save : MonoBehaviour
                 {
                     // The scale is encoded into the alpha of the first four pixels of the bottom
                     // row, so it can be stored with the image.
-                    Color color = this.convert_float_to_color(this.meshcapture_tool_scale);
+                    Color scale_color = this.convert_float_to_color(this.meshcapture_tool_scale);
                     Color pixel = default(Color);
                     pixel = this.meshcapture_tool_image.GetPixel(0, 0);
-                    pixel[3] = color[0];
+                    pixel[3] = scale_color[0];
                     this.meshcapture_tool_image.SetPixel(0, 0, pixel);
                     pixel = this.meshcapture_tool_image.GetPixel(1, 0);
-                    pixel[3] = color[1];
+                    pixel[3] = scale_color[1];
                     this.meshcapture_tool_image.SetPixel(1, 0, pixel);
                     pixel = this.meshcapture_tool_image.GetPixel(2, 0);
-                    pixel[3] = color[2];
+                    pixel[3] = scale_color[2];
                     this.meshcapture_tool_image.SetPixel(2, 0, pixel);
                     pixel = this.meshcapture_tool_image.GetPixel(3, 0);
-                    pixel[3] = color[3];
+                    pixel[3] = scale_color[3];
                     this.meshcapture_tool_image.SetPixel(3, 0, pixel);
                 }
                 this.meshcapture_tool_image.Apply();
@@ -701,58 +677,58 @@ public partial class terraincomposer_save : MonoBehaviour
     /// </summary>
     public virtual void Line(Texture2D tex, int x0, int y0, int x1, int y1, Color col)
     {
-        int num = y1 - y0;
-        int num2 = x1 - x0;
-        int num3 = 0;
-        int num4 = 0;
-        if (num < 0)
+        int dy = y1 - y0;
+        int dx = x1 - x0;
+        int step_x = 0;
+        int step_y = 0;
+        if (dy < 0)
         {
-            num = -num;
-            num4 = -1;
+            dy = -dy;
+            step_y = -1;
         }
         else
         {
-            num4 = 1;
+            step_y = 1;
         }
-        if (num2 < 0)
+        if (dx < 0)
         {
-            num2 = -num2;
-            num3 = -1;
+            dx = -dx;
+            step_x = -1;
         }
         else
         {
-            num3 = 1;
+            step_x = 1;
         }
-        num <<= 1;
-        num2 <<= 1;
+        dy <<= 1;
+        dx <<= 1;
         tex.SetPixel(x0, y0, col);
-        if (num2 > num)
+        if (dx > dy)
         {
-            int num5 = num - (num2 >> 1);
+            int fraction = dy - (dx >> 1);
             while (x0 != x1)
             {
-                if (num5 >= 0)
+                if (fraction >= 0)
                 {
-                    y0 += num4;
-                    num5 -= num2;
+                    y0 += step_y;
+                    fraction -= dx;
                 }
-                x0 += num3;
-                num5 += num;
+                x0 += step_x;
+                fraction += dy;
                 tex.SetPixel(x0, y0, col);
             }
         }
         else
         {
-            int num6 = num2 - (num >> 1);
+            int fraction = dx - (dy >> 1);
             while (y0 != y1)
             {
-                if (num6 >= 0)
+                if (fraction >= 0)
                 {
-                    x0 += num3;
-                    num6 -= num;
+                    x0 += step_x;
+                    fraction -= dy;
                 }
-                y0 += num4;
-                num6 += num2;
+                y0 += step_y;
+                fraction += dx;
                 tex.SetPixel(x0, y0, col);
             }
         }
@@ -760,18 +736,16 @@ public partial class terraincomposer_save : MonoBehaviour
 
     public virtual void texture_fill_color(Texture2D texture1, Color color)
     {
-        float num = texture1.width * texture1.height;
+        float pixel_count = texture1.width * texture1.height;
         // No Apply is done here. The caller must call Apply before the pixels show on the GPU.
-        Color[] array = new Color[(int)num];
+        Color[] pixels = new Color[(int)pixel_count];
         int i = 0;
-        Color[] array2 = array;
-        int num2 = array2.Length;
-        while (i < num2)
+        while (i < pixels.Length)
         {
-            array2[i] = color;
+            pixels[i] = color;
             i++;
         }
-        texture1.SetPixels(0, 0, texture1.width, texture1.height, array);
+        texture1.SetPixels(0, 0, texture1.width, texture1.height, pixels);
     }
 
     public virtual void tree_placed_reset()
@@ -891,13 +865,13 @@ public partial class terraincomposer_save : MonoBehaviour
         UnityEngine.Random.seed = this.seed;
         this.prelayer.count_terrain = 0;
         this.generate_world_mode = this.prelayers[0].prearea.active;
-        int num = 0;
+        int index_old = 0;
         for (int i = 0; i < this.terrains.Count; i++)
         {
             // index_old keeps each terrain's position from before invalid entries were removed.
             this.terrains[i].index = i;
-            this.terrains[i].index_old = num;
-            num++;
+            this.terrains[i].index_old = index_old;
+            index_old++;
             if (!this.terrains[i].terrain)
             {
                 this.terrains.RemoveAt(i);
@@ -963,7 +937,7 @@ public partial class terraincomposer_save : MonoBehaviour
                     }
                     // Every terrain needs at least as many splat or detail prototypes as the first
                     // terrain, because the shared buffers are sized from terrains[0].
-                    if ((float)this.terrains[j].splat_length < (float)this.terrains[0].splat_length)
+                    if (this.terrains[j].splat_length < this.terrains[0].splat_length)
                     {
                         this.preterrain = this.terrains[j];
                         return -7;
@@ -972,7 +946,7 @@ public partial class terraincomposer_save : MonoBehaviour
                     this.terrains[j].splat_calc = new float[this.terrains[j].splat_length];
                     // The layer buffer is rounded up to a multiple of four channels. Example: 5
                     // splats round up to 8.
-                    this.terrains[j].splat_layer = new float[(int)(Mathf.Ceil((float)this.terrains[j].splat_length / 4f) * 4f)];
+                    this.terrains[j].splat_layer = new float[(int)(Mathf.Ceil(this.terrains[j].splat_length / 4f) * 4f)];
                 }
                 if (this.button_export && !this.export_texture)
                 {
@@ -980,7 +954,7 @@ public partial class terraincomposer_save : MonoBehaviour
                 }
                 if (this.grass_output)
                 {
-                    if ((float)this.terrains[j].terrain.terrainData.detailPrototypes.Length < (float)this.terrains[0].terrain.terrainData.detailPrototypes.Length)
+                    if (this.terrains[j].terrain.terrainData.detailPrototypes.Length < this.terrains[0].terrain.terrainData.detailPrototypes.Length)
                     {
                         this.preterrain = this.terrains[j];
                         return -8;
@@ -990,11 +964,7 @@ public partial class terraincomposer_save : MonoBehaviour
             }
             if (this.heightmap_output)
             {
-                this.heights = (float[,])Array.CreateInstance(typeof(float), new int[]
-                {
-                    this.terrains[0].terrain.terrainData.heightmapResolution,
-                    this.terrains[0].terrain.terrainData.heightmapResolution
-                });
+                this.heights = new float[this.terrains[0].terrain.terrainData.heightmapResolution, this.terrains[0].terrain.terrainData.heightmapResolution];
             }
             if (this.grass_output)
             {
@@ -1002,11 +972,7 @@ public partial class terraincomposer_save : MonoBehaviour
                 for (int k = 0; k < this.grass_detail.Length; k++)
                 {
                     this.grass_detail[k] = new detail_class();
-                    this.grass_detail[k].detail = (int[,])Array.CreateInstance(typeof(int), new int[]
-                    {
-                        (int)this.terrains[0].detail_resolution,
-                        (int)this.terrains[0].detail_resolution
-                    });
+                    this.grass_detail[k].detail = new int[(int)this.terrains[0].detail_resolution, (int)this.terrains[0].detail_resolution];
                 }
                 // This reads preterrain, which is assigned only further down in this method, so it
                 // holds whatever value was already set.

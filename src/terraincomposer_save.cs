@@ -714,13 +714,13 @@ public partial class terraincomposer_save : MonoBehaviour
             int index = 0;
 
             string text = prelayer1.predescription.description[description_number1].text;
-            bool e = prelayer1.predescription.description[description_number1].edit;
+            bool edit = prelayer1.predescription.description[description_number1].edit;
 
             prelayer1.predescription.description[description_number1].text = prelayer1.predescription.description[description_number2].text;
             prelayer1.predescription.description[description_number2].text = text;
 
             prelayer1.predescription.description[description_number1].edit = prelayer1.predescription.description[description_number2].edit;
-            prelayer1.predescription.description[description_number2].edit = e;
+            prelayer1.predescription.description[description_number2].edit = edit;
 
             bool foldout = prelayer1.predescription.description[description_number1].foldout;
             prelayer1.predescription.description[description_number1].foldout = prelayer1.predescription.description[description_number2].foldout;
@@ -815,8 +815,8 @@ public partial class terraincomposer_save : MonoBehaviour
         // erased and the text refreshed.
         if (prelayer1.layer.Count > 0)
         {
-            // Walks the layer with -1 before removal; the shown code does not say what the walker
-            // does with that value.
+            // Runs the current loop command over the layer before it goes; loop_layer does not
+            // read the prelayer index, so -1 stands for none.
             if (loop_layer) this.loop_layer(prelayer1.layer[layer_number], -1);
 
             // Filters live in the shared filter list and are referenced by index, so they must be
@@ -935,54 +935,54 @@ public partial class terraincomposer_save : MonoBehaviour
         int splat = 0;
         int tree = 0;
         int grass = 0;
-        int Object = 0;
+        int @object = 0;
 
         // Selection by output type: for slot i, the first layer from i onward with the earliest
         // type in the order heightmap, color, splat, tree, grass, object is swapped into i. Swaps
         // exchange layer objects, so the description index lists stay unchanged.
         for (int i = 0; i < prelayer.predescription.description[description_number].layer_index.Count; i++)
         {
-            bool s = false, s1 = false, s2 = false, s3 = false, s4 = false, s5 = false;
+            bool found_heightmap = false, found_color = false, found_splat = false, found_tree = false, found_grass = false, found_object = false;
 
             for (int j = i; j < prelayer.predescription.description[description_number].layer_index.Count; j++)
             {
-                if (!s && prelayer.layer[prelayer.predescription.description[description_number].layer_index[j]].output == layer_output_enum.heightmap)
-                { heightmap = j; s = true; }
-                if (!s1 && prelayer.layer[prelayer.predescription.description[description_number].layer_index[j]].output == layer_output_enum.color)
-                { color = j; s1 = true; }
-                if (!s2 && prelayer.layer[prelayer.predescription.description[description_number].layer_index[j]].output == layer_output_enum.splat)
-                { splat = j; s2 = true; }
-                if (!s3 && prelayer.layer[prelayer.predescription.description[description_number].layer_index[j]].output == layer_output_enum.tree)
-                { tree = j; s3 = true; }
-                if (!s4 && prelayer.layer[prelayer.predescription.description[description_number].layer_index[j]].output == layer_output_enum.grass)
-                { grass = j; s4 = true; }
-                if (!s5 && prelayer.layer[prelayer.predescription.description[description_number].layer_index[j]].output == layer_output_enum.@object)
-                { Object = j; s5 = true; }
+                if (!found_heightmap && prelayer.layer[prelayer.predescription.description[description_number].layer_index[j]].output == layer_output_enum.heightmap)
+                { heightmap = j; found_heightmap = true; }
+                if (!found_color && prelayer.layer[prelayer.predescription.description[description_number].layer_index[j]].output == layer_output_enum.color)
+                { color = j; found_color = true; }
+                if (!found_splat && prelayer.layer[prelayer.predescription.description[description_number].layer_index[j]].output == layer_output_enum.splat)
+                { splat = j; found_splat = true; }
+                if (!found_tree && prelayer.layer[prelayer.predescription.description[description_number].layer_index[j]].output == layer_output_enum.tree)
+                { tree = j; found_tree = true; }
+                if (!found_grass && prelayer.layer[prelayer.predescription.description[description_number].layer_index[j]].output == layer_output_enum.grass)
+                { grass = j; found_grass = true; }
+                if (!found_object && prelayer.layer[prelayer.predescription.description[description_number].layer_index[j]].output == layer_output_enum.@object)
+                { @object = j; found_object = true; }
             }
 
-            if (s)
+            if (found_heightmap)
             {
                 swap_layer(prelayer, prelayer.predescription.description[description_number].layer_index[i], prelayer, prelayer.predescription.description[description_number].layer_index[heightmap], false);
             }
-            else if (s1)
+            else if (found_color)
             {
                 swap_layer(prelayer, prelayer.predescription.description[description_number].layer_index[i], prelayer, prelayer.predescription.description[description_number].layer_index[color], false);
             }
-            else if (s2)
+            else if (found_splat)
             {
                 swap_layer(prelayer, prelayer.predescription.description[description_number].layer_index[i], prelayer, prelayer.predescription.description[description_number].layer_index[splat], false);
             }
-            else if (s3)
+            else if (found_tree)
             {
                 swap_layer(prelayer, prelayer.predescription.description[description_number].layer_index[i], prelayer, prelayer.predescription.description[description_number].layer_index[tree], false);
             }
-            else if (s4)
+            else if (found_grass)
             {
                 swap_layer(prelayer, prelayer.predescription.description[description_number].layer_index[i], prelayer, prelayer.predescription.description[description_number].layer_index[grass], false);
             }
-            else if (s5)
+            else if (found_object)
             {
-                swap_layer(prelayer, prelayer.predescription.description[description_number].layer_index[i], prelayer, prelayer.predescription.description[description_number].layer_index[Object], false);
+                swap_layer(prelayer, prelayer.predescription.description[description_number].layer_index[i], prelayer, prelayer.predescription.description[description_number].layer_index[@object], false);
             }
         }
 
@@ -999,18 +999,18 @@ public partial class terraincomposer_save : MonoBehaviour
         description_class description = prelayer.predescription.description[layerGroupIndex];
 
         int moveUp = -1;
-        int a = 0;
-        int b = 0;
+        int outputA = 0;
+        int outputB = 0;
 
         for (int i = 1; i < description.layer_index.Count; i++)
         {
             layer_class layerA = prelayer.layer[description.layer_index[i]];
             layer_class layerB = prelayer.layer[description.layer_index[i - 1]];
 
-            a = (int)layerA.output;
-            b = (int)layerB.output;
+            outputA = (int)layerA.output;
+            outputB = (int)layerB.output;
 
-            if (a < b)
+            if (outputA < outputB)
             {
                 swap_layer(prelayer, prelayer.predescription.description[layerGroupIndex].layer_index[i], prelayer, prelayer.predescription.description[layerGroupIndex].layer_index[i - 1], false);
 
