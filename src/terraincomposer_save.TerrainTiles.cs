@@ -42,8 +42,8 @@ public partial class terraincomposer_save : UnityEngine.MonoBehaviour
 				count = terrains.Count-1;
 				if(!((i==0)&&(z==0))) {terrains[count] = copy_terrain(terrains[0]);}
 
-				terrains[count].tile_x = (int)i;
-				terrains[count].tile_z = (int)z;
+				terrains[count].tile_x = i;
+				terrains[count].tile_z = z;
 				terrains[count].tiles = tiles;
 				terrains[count].index = count;
 
@@ -162,8 +162,6 @@ public partial class terraincomposer_save : UnityEngine.MonoBehaviour
 		set_all_terrain_details(preterrain1);
 	}
 
-	//-----
-
 	public virtual void assign_all_terrain_splat_alpha() //get all terrains alphatexture
 	{
 		for(int i=0; i<terrains.Count; i++)
@@ -216,8 +214,6 @@ public partial class terraincomposer_save : UnityEngine.MonoBehaviour
 			}
 		}
 	}
-
-	//-----
 
 	public virtual void set_auto_terrain() //search for terrains with a number in their name and add them to the terrain list
 	{
@@ -332,23 +328,23 @@ public partial class terraincomposer_save : UnityEngine.MonoBehaviour
 		List<terrain_class> temp_terrains = new List<terrain_class>();
 
 		//find terrain with terraindata to measure
-		int check2=-1;
+		int measured_index=-1;
 		terrain_area = GetTerrainsArea();
 
 		for (int i=0; i<terrains.Count;i++)
 		{
 			if(terrains[i].terrain!=null&&terrains[i].terrain.terrainData!=null)
 			{
-				check2=i;
+				measured_index=i;
 				break;
 			}
 		}
 
 		// Nothing changes when no entry has terrain data to measure against.
-		if(check2!=-1)
+		if(measured_index!=-1)
 		{
-			terrain_tiles.x = UnityEngine.Mathf.Round(terrain_area.width/terrains[check2].terrain.terrainData.size.x);
-			terrain_tiles.y = UnityEngine.Mathf.Round(terrain_area.height/terrains[check2].terrain.terrainData.size.z);
+			terrain_tiles.x = UnityEngine.Mathf.Round(terrain_area.width/terrains[measured_index].terrain.terrainData.size.x);
+			terrain_tiles.y = UnityEngine.Mathf.Round(terrain_area.height/terrains[measured_index].terrain.terrainData.size.z);
 
 			//move in temp list
 			for (int i=0; i<terrains.Count;i++)
@@ -442,8 +438,6 @@ public partial class terraincomposer_save : UnityEngine.MonoBehaviour
 		return new UnityEngine.Rect(x1,z1,x2-x1,z2-z1);
 	}
 
-	//-----
-
 	public virtual void set_auto_mesh() //search for meshes and add them to the mesh list
 	{
 		UnityEngine.MeshFilter[] meshObjects;
@@ -480,21 +474,20 @@ public partial class terraincomposer_save : UnityEngine.MonoBehaviour
 			}
 		}
 	}
-//-----
 
 	public virtual int get_rank_in_list(List<int> list,int number) //return rank of a specific int in a list
 	{
-		int check = 0;
+		int rank = 0;
 
 		for (int i=0; i<list.Count; i++)
 		{
 			if(list[number]>list[i])
 			{
-				check =check+1;
+				rank =rank+1;
 			}
 		}
 
-		return check;
+		return rank;
 	}
 
 	/// <summary>
@@ -561,9 +554,9 @@ public partial class terraincomposer_save : UnityEngine.MonoBehaviour
 					{
 						Type type = terrains[i].rtp_script.GetType();
 
-						FieldInfo ffPrimaryFacing = type.GetField("ColorGlobal");
+						FieldInfo colorGlobalField = type.GetField("ColorGlobal");
 
-						terrains[i].ColorGlobal=(ffPrimaryFacing.GetValue(terrains[i].rtp_script) as UnityEngine.Texture2D);
+						terrains[i].ColorGlobal=(colorGlobalField.GetValue(terrains[i].rtp_script) as UnityEngine.Texture2D);
 					}
 				}
 
@@ -638,7 +631,7 @@ public partial class terraincomposer_save : UnityEngine.MonoBehaviour
 
 	public virtual void load_tree(int treemap_index,int terrain_index)
 	{
-		tree_script = (object)settings.treemap[treemap_index].map.GetComponent("save_trees") as save_trees;
+		tree_script = settings.treemap[treemap_index].map.GetComponent("save_trees") as save_trees;
 
 		//only continue if tree exist
 		if(tree_script.tree_save.Count-1>=terrain_index)
@@ -677,7 +670,7 @@ public partial class terraincomposer_save : UnityEngine.MonoBehaviour
 
 	public virtual void load_grass(int grassmap_index,int terrain_index)
 	{
-		grass_script = (object)settings.grassmap[grassmap_index].map.GetComponent("save_grass") as save_grass;
+		grass_script = settings.grassmap[grassmap_index].map.GetComponent("save_grass") as save_grass;
 
 		//only continue if grass exist
 		if(grass_script.grass_save.Count-1>=terrain_index)
@@ -685,7 +678,7 @@ public partial class terraincomposer_save : UnityEngine.MonoBehaviour
 			int terrainResolution;
 			int localResolution;
 			int detailPrototypes;
-			int check;
+			int saved_index;
 
 			detailPrototypes = grass_script.grass_save[terrain_index].details.Count;
 			terrainResolution = grass_script.grass_save[terrain_index].resolution;
@@ -694,7 +687,7 @@ public partial class terraincomposer_save : UnityEngine.MonoBehaviour
 			// against an output of 512 gives 2, meaning cell (x, y) reads saved cell (2x, 2y).
 			float proportion = (terrainResolution/terrains[terrain_index].detail_resolution);//resolution of save map/current detail map (output)
 
-			int temp_length=0;
+			int detail_length=0;
 
 			for (int i=0; i<detailPrototypes; i++)
 			{
@@ -704,25 +697,23 @@ public partial class terraincomposer_save : UnityEngine.MonoBehaviour
 					break;
 				}
 
-				temp_length = grass_detail[settings.grassmap[grassmap_index].grass_param[i].prototype].detail.Length; //x*y detail length
+				detail_length = grass_detail[settings.grassmap[grassmap_index].grass_param[i].prototype].detail.Length; //x*y detail length
 
 				localResolution = (int)terrains[terrain_index].detail_resolution;
 
-				for (int s=0; s<temp_length; s++)
+				for (int s=0; s<detail_length; s++)
 				{
-						check = (int)((s%localResolution)*proportion)+(int)((s/localResolution)*proportion)*terrainResolution;
+						saved_index = (int)((s%localResolution)*proportion)+(int)((s/localResolution)*proportion)*terrainResolution;
 
 						// The flat index s is split into s%res and s/res. Saved density is added
 						// to the existing value, so several maps accumulate.
 						grass_detail[settings.grassmap[grassmap_index].grass_param[i].prototype].detail[s-(s/localResolution)*localResolution,(s/localResolution)] =
 						(int)(grass_detail[settings.grassmap[grassmap_index].grass_param[i].prototype].detail[s-(s/localResolution)*localResolution,(s/localResolution)] +
-							 grass_script.grass_save[terrain_index].details[i].detail[check]*settings.grassmap[grassmap_index].grass_param[i].density);
+							 grass_script.grass_save[terrain_index].details[i].detail[saved_index]*settings.grassmap[grassmap_index].grass_param[i].density);
 				}
 			}
 		}
 	}
-
-	//-----
 
 	public virtual void assign_rtp(bool active,bool open_link) //assign or clear the rtp script of all terrains
 	{
@@ -746,8 +737,6 @@ public partial class terraincomposer_save : UnityEngine.MonoBehaviour
 	{
 	}
 
-	//-----
-
 	//sets a terrains position to center
 	public virtual void center_terrain_position(terrain_class preterrain1)
 	{
@@ -761,9 +750,9 @@ public partial class terraincomposer_save : UnityEngine.MonoBehaviour
 	public virtual bool check_terrains_square()
 	{
 		float terrain_count = terrains.Count;
-		float good_check = UnityEngine.Mathf.Round(UnityEngine.Mathf.Sqrt(terrain_count));
+		float rounded_root = UnityEngine.Mathf.Round(UnityEngine.Mathf.Sqrt(terrain_count));
 
-		if(good_check==UnityEngine.Mathf.Sqrt(terrain_count))
+		if(rounded_root==UnityEngine.Mathf.Sqrt(terrain_count))
 		{
 			return true;
 		}
@@ -843,46 +832,46 @@ public partial class terraincomposer_save : UnityEngine.MonoBehaviour
 		{
 			for(float i=0; i<line_count; i++)
 			{
-				// check is the list index. Column z becomes tile_x, and row i is flipped into
+				// Column z becomes tile_x, and row i is flipped into
 				// tile_z = line_count-i-1.
-				float check = z*line_count+i;
+				float list_index = z*line_count+i;
 
-				if(check<terrains.Count)
+				if(list_index<terrains.Count)
 				{
 					UnityEngine.Vector3 position = new UnityEngine.Vector3();
-					UnityEngine.Vector3 check2 = new UnityEngine.Vector3();
+					UnityEngine.Vector3 tile_offset = new UnityEngine.Vector3();
 
 					// With 2 lines, positions are (z-1, -i)*size. The general branch centres the
 					// grid, e.g. with 3 lines tile z=0 gets x = -1.5*size.
 					if(line_count==2)
 					{
-						check2.z = (line_count-i-2);
-						position.z = check2.z*terrain_size.z;
-						check2.x = (-line_count+z+1);
-						position.x = check2.x*terrain_size.x;
+						tile_offset.z = (line_count-i-2);
+						position.z = tile_offset.z*terrain_size.z;
+						tile_offset.x = (-line_count+z+1);
+						position.x = tile_offset.x*terrain_size.x;
 						position.y = 0;
 					}
 					else
 					{
-						check2.z = ((line_count-i*2-2)/2);
-						position.z = check2.z*terrain_size.z;
-						check2.x = ((-line_count+z*2)/2);
-						position.x = check2.x*terrain_size.x;
+						tile_offset.z = ((line_count-i*2-2)/2);
+						position.z = tile_offset.z*terrain_size.z;
+						tile_offset.x = ((-line_count+z*2)/2);
+						position.x = tile_offset.x*terrain_size.x;
 						position.y = 0;
 					}
 
 					if(refit)
 					{
-						terrains[(int)check].terrain.transform.position = position;
+						terrains[(int)list_index].terrain.transform.position = position;
 					}
 
-					terrains[(int)check].tile_x = z;
-					terrains[(int)check].tile_z = line_count-i-1;
+					terrains[(int)list_index].tile_x = z;
+					terrains[(int)list_index].tile_z = line_count-i-1;
 
-					terrains[(int)check].tiles.x = line_count;
-					terrains[(int)check].tiles.y = line_count;
+					terrains[(int)list_index].tiles.x = line_count;
+					terrains[(int)list_index].tiles.y = line_count;
 
-					terrains[(int)check].color_terrain = new UnityEngine.Color(0.5f,1,0.5f);
+					terrains[(int)list_index].color_terrain = new UnityEngine.Color(0.5f,1,0.5f);
 				}
 			}
 		}
