@@ -471,7 +471,6 @@ public partial class terraincomposer_save : MonoBehaviour
                             place = true;
 
                             Quaternion rotation = Quaternion.identity;
-                            int check_y = 0;
 
                             position = new Vector3(counter_x , 0, counter_y);                        
 
@@ -583,9 +582,6 @@ public partial class terraincomposer_save : MonoBehaviour
                             scale *= current_layer.object_output.scale;
 
                             if (!place) continue;
-
-                            float terrainsize = preterrain.size.z;
-                            terrainsize /= preterrain.heightmap_resolution;
 
                         preobject.placed++;
                             preobject.placed_prelayer++;
@@ -717,12 +713,9 @@ public partial class terraincomposer_save : MonoBehaviour
             int count = 0;
 
             List<Mesh> meshes = new List<Mesh>();
-            int xbase = 0, ybase = 0;
             terrain_class t = terrains[0];
             Vector3 terrainsize = new Vector3(), offset = new Vector3();
 
-            float startTime = Time.realtimeSinceStartup;
-            
             for (int pc = 0; pc < terrains.Count; pc++)
             {
                 if (!terrains[pc].terrain) return "All terrains must be assigned";
@@ -800,36 +793,28 @@ public partial class terraincomposer_save : MonoBehaviour
     /// </summary>
     public virtual Mesh convert_terrain_to_mesh(terrain_class preterrain1, GameObject parent)
      {
-        float startTime = Time.realtimeSinceStartup;
-
         if (preterrain1.terrain && preterrain1.terrain.terrainData)
         {
-            int terrainSize = preterrain1.terrain.terrainData.heightmapResolution;
-            int verticesSize = terrainSize * terrainSize;
+            int resolution = preterrain1.terrain.terrainData.heightmapResolution;
+            int verticesSize = resolution * resolution;
             Vector3[] vertices = new Vector3[verticesSize];
             int counter = 0;
             Vector2[] uv = new Vector2[vertices.Length];
 
-            float offsetX = (preterrain1.terrain.terrainData.size.x / ((float)terrainSize - 1));
-            float offsetZ = (preterrain1.terrain.terrainData.size.z / ((float)terrainSize - 1));
-
-            float maxHeight = preterrain1.terrain.terrainData.size.y;
+            float offsetX = (preterrain1.terrain.terrainData.size.x / ((float)resolution - 1));
+            float offsetZ = (preterrain1.terrain.terrainData.size.z / ((float)resolution - 1));
 
             int x;
             int y;
 
-            float height = preterrain1.terrain.terrainData.size.y;
-
             //calculate heights
-            Vector3 pos = preterrain1.terrain.transform.position;
-
-            for (y = 0; y < terrainSize; y++)
+            for (y = 0; y < resolution; y++)
             {
-                for (x = 0; x < terrainSize; x++)
+                for (x = 0; x < resolution; x++)
                 {
                     vertices[counter] = new Vector3(x * offsetX, preterrain1.terrain.terrainData.GetHeight(x, y), y * offsetZ);
                     // UVs run from 0 to (n-1)/n, not to 1.
-                    uv[counter++] = new Vector2(x * 1.0f / terrainSize, y * 1.0f / terrainSize);
+                    uv[counter++] = new Vector2(x * 1.0f / resolution, y * 1.0f / resolution);
                 }
             }
 
@@ -838,23 +823,22 @@ public partial class terraincomposer_save : MonoBehaviour
             int[] triangles = new int[vertices.Length * 2 * 3];
             int tCounter = 0;
             int square = 0;
-            int current0 = 0;
 
             //calculate triangle strips
-            for (y = 0; y < terrainSize - 1; y++)
+            for (y = 0; y < resolution - 1; y++)
             {
-                for (x = 0; x < terrainSize - 1; x++)
+                for (x = 0; x < resolution - 1; x++)
                 {
-                    square = (y * terrainSize) + x;
+                    square = (y * resolution) + x;
 
                     // Each grid square becomes two triangles with a fixed winding.
                     triangles[tCounter++] = square + 1;
                     triangles[tCounter++] = square;
-                    triangles[tCounter++] = square + terrainSize;
+                    triangles[tCounter++] = square + resolution;
 
                     triangles[tCounter++] = square + 1;
-                    triangles[tCounter++] = square + terrainSize;
-                    triangles[tCounter++] = square + terrainSize + 1;
+                    triangles[tCounter++] = square + resolution;
+                    triangles[tCounter++] = square + resolution + 1;
                 }
             }
 
@@ -872,8 +856,6 @@ public partial class terraincomposer_save : MonoBehaviour
             mesh.triangles = triangles;
             mesh.uv = uv;
 
-            float startTime2 = Time.realtimeSinceStartup - startTime;
-            float startTime3 = Time.realtimeSinceStartup - startTime;
             return mesh;
         }
         else return null;
