@@ -25,20 +25,20 @@ public partial class terraincomposer_save:MonoBehaviour
 			Vector3 vert4 = new Vector3();	
 			
 			
-			bool s1=true;
-			bool s2=true;
-			bool s3=true;
+			bool has_vert2=true;
+			bool has_vert5=true;
+			bool has_vert3=true;
 
-			bool s6=true;
-			bool s7=true;
-			bool s8=true;
-			bool s9=true;
+			bool has_vert8=true;
+			bool has_vert7=true;
+			bool has_vert6=true;
+			bool has_vert9=true;
 
 			
-			Vector3 ssss = Vector3.zero;
+			Vector3 normal_sum = Vector3.zero;
 		
-			float rightside = 0;
-			float leftside = 0;
+			float left_height = 0;
+			float right_height = 0;
 			float d=0;
 			
 			
@@ -61,9 +61,9 @@ public partial class terraincomposer_save:MonoBehaviour
 			{
 				// Without a right tile, every face that uses vert5, vert8 or vert9 is left out of
 				// the average.
-				s2=false;
-				s6=false;
-				s9=false;
+				has_vert5=false;
+				has_vert8=false;
+				has_vert9=false;
 			}
 			
 			vert3 = vertex[preterrain1.index].vertices[resolution-2+(y-1)*resolution];
@@ -82,73 +82,73 @@ public partial class terraincomposer_save:MonoBehaviour
 			
 			// Each face is the cross product of two edges from vert1. Operand order sets which
 			// side the result points to, so swapping a pair flips that face against the others.
-			if (s3&&s1)
+			if (has_vert3&&has_vert2)
 			{
-				ssss += (Vector3.Cross(vert3-vert1, vert2-vert1));
+				normal_sum += (Vector3.Cross(vert3-vert1, vert2-vert1));
 				d++;
 			}
-			if (s1&&s2)
+			if (has_vert2&&has_vert5)
 			{
-				ssss += (Vector3.Cross(vert2-vert1, vert5-vert1));
+				normal_sum += (Vector3.Cross(vert2-vert1, vert5-vert1));
 				d++;
 			}
 
-			if (s3)
+			if (has_vert3)
 			{
-				ssss += (Vector3.Cross(vert4-vert1, vert3-vert1));
+				normal_sum += (Vector3.Cross(vert4-vert1, vert3-vert1));
 				d++;
 			}
-			if (s2&&s6)
+			if (has_vert5&&has_vert8)
 			{
-				ssss += (Vector3.Cross(vert5-vert1, vert8-vert1));
+				normal_sum += (Vector3.Cross(vert5-vert1, vert8-vert1));
 				d++;
 			}
-			if (s7)
+			if (has_vert7)
 			{
-				ssss += (Vector3.Cross(vert7-vert1, vert4-vert1));
+				normal_sum += (Vector3.Cross(vert7-vert1, vert4-vert1));
 				d++;
 			}
-			if (s6&&s9)
+			if (has_vert8&&has_vert9)
 			{
-				ssss += (Vector3.Cross(vert8-vert1, vert9-vert1));
+				normal_sum += (Vector3.Cross(vert8-vert1, vert9-vert1));
 				d++;
 			}
-			if (s7&&s8)
+			if (has_vert7&&has_vert6)
 			{
-				ssss += (Vector3.Cross(vert6-vert1, vert7-vert1));
+				normal_sum += (Vector3.Cross(vert6-vert1, vert7-vert1));
 				d++;
 			}
-			if (s9&&s8)
+			if (has_vert9&&has_vert6)
 			{
-				ssss += (Vector3.Cross(vert9-vert1, vert6-vert1));
+				normal_sum += (Vector3.Cross(vert9-vert1, vert6-vert1));
 				d++;
 			}
 
 		
-			// d is never zero here: s1, s3, s7 and s8 are never cleared, so at least four faces
-			// always count. Dividing by d does not change the direction; only the normalizing
-			// does.
-			Vector3 normal1 = ssss/d;			
+			// d is never zero here: has_vert2, has_vert3, has_vert7 and has_vert6 are never
+			// cleared, so at least four faces always count. Dividing by d does not change the
+			// direction; only the normalizing does.
+			Vector3 normal1 = normal_sum/d;			
 			normal1=(normal1.normalized);
 			
 			// The faces' winding makes the sum point down, so the whole vector is turned.
 			normal1 = -normal1;
 			normal.normal=(normal1);
 
-			rightside = vert4.y;
-			if (s6)
+			left_height = vert4.y;
+			if (has_vert8)
 			{
-				leftside = vert8.y;
+				right_height = vert8.y;
 			}
 			else
 			{
 				// With no right tile the centre height stands in, so the slope is taken from one
 				// side only.
-				leftside = vert1.y;
+				right_height = vert1.y;
 			}
 			// Along the surface in +x over the steps the heights span; w = -1 makes the bitangent
 			// run along +z.
-			normal.tangent = new Vector4((s6 ? 2 : 1)*space,leftside-rightside,0,0).normalized-new Vector4(0,0,0,1);
+			normal.tangent = new Vector4((has_vert8 ? 2 : 1)*space,right_height-left_height,0,0).normalized-new Vector4(0,0,0,1);
 			
 			return normal;
 		}
@@ -177,21 +177,21 @@ public partial class terraincomposer_save:MonoBehaviour
 			Vector3 vert4 = new Vector3();	
 			
 	
-			bool s1=true;
-			bool s2=true;
-			bool s3=true;
-			bool s4=true;
+			bool has_vert9=true;
+			bool has_vert3=true;
+			bool has_vert1=true;
+			bool has_vert2=true;
 			
-			bool s6=true;
-			bool s7=true;
-			bool s8=true;
+			bool has_vert6=true;
+			bool has_vert7=true;
+			bool has_vert8=true;
 			
-			Vector3 ssss = Vector3.zero;
+			Vector3 normal_sum = Vector3.zero;
 			
 			float c=0;
 
-			float rightside = 0;
-			float leftside = 0;
+			float left_height = 0;
+			float right_height = 0;
 			
 			if (x+1>resolution-1)
 			{// if at the right
@@ -214,16 +214,16 @@ public partial class terraincomposer_save:MonoBehaviour
 					}
 					else
 					{
-						s6=false;
+						has_vert6=false;
 					}
 					
 				}
 				else
 				{
 					
-					s1=false;
-					s4=false;
-					s6=false;
+					has_vert9=false;
+					has_vert2=false;
+					has_vert6=false;
 				}
 
 				if (preterrain1.neighbor.top>-1)
@@ -239,8 +239,8 @@ public partial class terraincomposer_save:MonoBehaviour
 				}
 				else
 				{
-					s7=false;
-					s8=false;
+					has_vert7=false;
+					has_vert8=false;
 				}				
 			
 				vert3 = vertex[preterrain1.index].vertices[x-1+resolution*(resolution-2)];
@@ -272,16 +272,16 @@ public partial class terraincomposer_save:MonoBehaviour
 					}
 					else
 					{
-						s7=false;
+						has_vert7=false;
 					}
 
 									
 				}
 				else
 				{
-					s2=false;
-					s3=false;
-					s7=false;
+					has_vert3=false;
+					has_vert1=false;
+					has_vert7=false;
 				}
 				  if (preterrain1.neighbor.top>-1)
 				{
@@ -293,8 +293,8 @@ public partial class terraincomposer_save:MonoBehaviour
 				}
 				else
 				{
-					s8=false;
-					s6=false;
+					has_vert8=false;
+					has_vert6=false;
 				}
 				
 				vert9 = vertex[preterrain1.index].vertices[x+1+resolution*(resolution-2)];
@@ -317,9 +317,9 @@ public partial class terraincomposer_save:MonoBehaviour
 				}
 				else
 				{
-					s7=false;
-					s8=false;
-					s6=false;
+					has_vert7=false;
+					has_vert8=false;
+					has_vert6=false;
 				}
 				vert3 = vertex[preterrain1.index].vertices[x-1+resolution*(resolution-2)];
 				
@@ -333,53 +333,53 @@ public partial class terraincomposer_save:MonoBehaviour
 			vert4 = vertex[preterrain1.index].vertices[x+resolution*(resolution-1)];
 			
 			
-			// c is never zero: s1 is only cleared at the right corner and s2 only at the left, so
-			// at least one of the first two faces always counts.
-			if (s2)
+			// c is never zero: has_vert9 is only cleared at the right corner and has_vert3 only
+			// at the left, so at least one of the first two faces always counts.
+			if (has_vert3)
 			{
-				ssss += (Vector3.Cross(vert3-vert4, vert5-vert4));
+				normal_sum += (Vector3.Cross(vert3-vert4, vert5-vert4));
 				c++;
 			}
 
-			if (s1)
+			if (has_vert9)
 			{
-				ssss += (Vector3.Cross(vert5-vert4, vert9-vert4));
+				normal_sum += (Vector3.Cross(vert5-vert4, vert9-vert4));
 				c++;
 			}
 
-			if (s2&&s3)
+			if (has_vert3&&has_vert1)
 			{
-				ssss += (Vector3.Cross(vert1-vert4, vert3-vert4) );
+				normal_sum += (Vector3.Cross(vert1-vert4, vert3-vert4) );
 				c++;
 			}
-			if (s1&&s4)
+			if (has_vert9&&has_vert2)
 			{
-				ssss += (Vector3.Cross(vert9-vert4, vert2-vert4) );
+				normal_sum += (Vector3.Cross(vert9-vert4, vert2-vert4) );
 				c++;
 			}
-			if (s7&&s3)
+			if (has_vert7&&has_vert1)
 			{
-				ssss += (Vector3.Cross(vert7-vert4, vert1-vert4));
+				normal_sum += (Vector3.Cross(vert7-vert4, vert1-vert4));
 				c++;
 			}
-			if (s4&&s6)
+			if (has_vert2&&has_vert6)
 			{
-				ssss += (Vector3.Cross(vert2-vert4, vert6-vert4));
+				normal_sum += (Vector3.Cross(vert2-vert4, vert6-vert4));
 				c++;
 			}
-			if (s7&&s8)
+			if (has_vert7&&has_vert8)
 			{
-				ssss += (Vector3.Cross(vert8-vert4, vert7-vert4));
+				normal_sum += (Vector3.Cross(vert8-vert4, vert7-vert4));
 				c++;
 			}
-			if (s6&&s8)
+			if (has_vert6&&has_vert8)
 			{
-				ssss += (Vector3.Cross(vert6-vert4, vert8-vert4));
+				normal_sum += (Vector3.Cross(vert6-vert4, vert8-vert4));
 				c++;
 			}
 
 			
-			Vector3 normal1 = ssss/c;
+			Vector3 normal1 = normal_sum/c;
 			normal1=(normal1.normalized);
 			normal1 = -normal1;
 			
@@ -387,26 +387,26 @@ public partial class terraincomposer_save:MonoBehaviour
 			
 			// A missing side falls back to the centre height vert4, so the slope is taken from one
 			// side only.
-			if (s3)
+			if (has_vert1)
 			{
-				rightside = vert1.y;
+				left_height = vert1.y;
 			}
 			else
 			{
-				rightside = vert4.y;
+				left_height = vert4.y;
 			}
 		
-			if (s4)
+			if (has_vert2)
 			{
-				leftside = vert2.y;
+				right_height = vert2.y;
 			}
 			else
 			{
-				leftside = vert4.y;
+				right_height = vert4.y;
 			}
 			
 
-			normal.tangent = new Vector4((s3&&s4 ? 2 : 1)*space,leftside-rightside,0,0).normalized-new Vector4(0,0,0,1);
+			normal.tangent = new Vector4((has_vert1&&has_vert2 ? 2 : 1)*space,right_height-left_height,0,0).normalized-new Vector4(0,0,0,1);
 			
 			
 			return normal;
@@ -436,21 +436,21 @@ public partial class terraincomposer_save:MonoBehaviour
 			Vector3 vert4 = new Vector3();
 		
 			
-			bool s1=true;
-			bool s2=true;
-			bool s3=true;
-			bool s5=true;
+			bool has_vert1=true;
+			bool has_vert2=true;
+			bool has_vert8=true;
+			bool has_vert5=true;
 
-			bool s7=true;
-			bool s8=true;
-			bool s9=true;
+			bool has_vert7=true;
+			bool has_vert3=true;
+			bool has_vert9=true;
 		
-			Vector3 ssss= Vector3.zero;
+			Vector3 normal_sum= Vector3.zero;
 		
 			float c=0;
 
-			float rightside = 0;
-			float leftside = 0;
+			float left_height = 0;
+			float right_height = 0;
 			
 			if (x+1>resolution-1)
 			{// if at the right
@@ -473,15 +473,15 @@ public partial class terraincomposer_save:MonoBehaviour
 					}
 					else
 					{	
-						s3=false;
+						has_vert8=false;
 					}
 
 				}
 				else
 				{
-					s3=false;					
-					s9=false;
-					s8=false;
+					has_vert8=false;					
+					has_vert9=false;
+					has_vert3=false;
 				}
 				if (preterrain1.neighbor.bottom>-1)
 				{
@@ -494,8 +494,8 @@ public partial class terraincomposer_save:MonoBehaviour
 				}
 				else
 				{
-					s1=false;
-					s2=false;	
+					has_vert1=false;
+					has_vert2=false;	
 				}
 				vert5 = vertex[preterrain1.index].vertices[x-1+resolution*1];
 				
@@ -519,7 +519,7 @@ public partial class terraincomposer_save:MonoBehaviour
 					}
 					else
 					{
-						s1=false;
+						has_vert1=false;
 					
 					}
 				
@@ -528,9 +528,9 @@ public partial class terraincomposer_save:MonoBehaviour
 				}
 				else
 				{
-					s1=false;
-					s7=false;
-					s5=false;
+					has_vert1=false;
+					has_vert7=false;
+					has_vert5=false;
 
 				}
 				
@@ -545,8 +545,8 @@ public partial class terraincomposer_save:MonoBehaviour
 				}
 				else
 				{
-					s2=false;
-					s3=false;
+					has_vert2=false;
+					has_vert8=false;
 				}
 				
 				
@@ -572,9 +572,9 @@ public partial class terraincomposer_save:MonoBehaviour
 				}
 				else
 				{
-					s1=false;
-					s2=false;
-					s3=false;
+					has_vert1=false;
+					has_vert2=false;
+					has_vert8=false;
 				}
 				
 				
@@ -595,60 +595,61 @@ public partial class terraincomposer_save:MonoBehaviour
 			vert6 = vertex[preterrain1.index].vertices[x+resolution];
 			
 			
-			if (s1&&s2)
+			if (has_vert1&&has_vert2)
 			{
-				ssss += (Vector3.Cross(vert1-vert4, vert2-vert4));
+				normal_sum += (Vector3.Cross(vert1-vert4, vert2-vert4));
 				c++;
 			}
 			
-			if (s3&&s2)
+			if (has_vert8&&has_vert2)
 			{
-				ssss += (Vector3.Cross(vert2-vert4, vert8-vert4) );
+				normal_sum += (Vector3.Cross(vert2-vert4, vert8-vert4) );
 				c++;
 			}
 
 
-			if (s1&&s7)
+			if (has_vert1&&has_vert7)
 			{
-				ssss += (Vector3.Cross(vert7-vert4, vert1-vert4));
+				normal_sum += (Vector3.Cross(vert7-vert4, vert1-vert4));
 				c++;
 			}
 
-			if (s3&&s9)
+			if (has_vert8&&has_vert9)
 			{
-				ssss += (Vector3.Cross(vert8-vert4, vert9-vert4));
+				normal_sum += (Vector3.Cross(vert8-vert4, vert9-vert4));
 				c++;
 			}
 			
 
-			if (s5&&s7)
+			if (has_vert5&&has_vert7)
 			{
-			ssss += (Vector3.Cross(vert5-vert4, vert7-vert4));
+			normal_sum += (Vector3.Cross(vert5-vert4, vert7-vert4));
 				c++;
 			}
 			
-			if (s9&&s8)
+			if (has_vert9&&has_vert3)
 			{
-				ssss += (Vector3.Cross(vert9-vert4, vert3-vert4));
+				normal_sum += (Vector3.Cross(vert9-vert4, vert3-vert4));
 				c++;
 			}
 			
-			if (s5)
+			if (has_vert5)
 			{
-				ssss += (Vector3.Cross(vert6-vert4, vert5-vert4));
+				normal_sum += (Vector3.Cross(vert6-vert4, vert5-vert4));
 				c++;
 			}
 			
 			
-			if (s8)
+			if (has_vert3)
 			{
-				ssss += (Vector3.Cross(vert3-vert4, vert6-vert4));
+				normal_sum += (Vector3.Cross(vert3-vert4, vert6-vert4));
 				c++;
 			}
 
 			
-			// c is never zero: s8 is never cleared, so the last face always counts.
-			Vector3 normal1 = ssss/c;
+			// c is never zero: has_vert5 is only cleared at the left corner and has_vert3 only
+			// at the right, so at least one of the last two faces always counts.
+			Vector3 normal1 = normal_sum/c;
 			
 			
 			normal1=(normal1.normalized);
@@ -657,25 +658,25 @@ public partial class terraincomposer_save:MonoBehaviour
 			
 			normal.normal=(normal1);
 			
-			if (s7)
+			if (has_vert7)
 			{
-				rightside = vert7.y;
+				left_height = vert7.y;
 			}
 			else
 			{
-				rightside = vert4.y;
+				left_height = vert4.y;
 			}
 			
-			if (s9)
+			if (has_vert9)
 			{
-				leftside = vert9.y;
+				right_height = vert9.y;
 			}
 			else
 			{
-				leftside = vert4.y;
+				right_height = vert4.y;
 			}
 
-			normal.tangent = new Vector4((s7&&s9 ? 2 : 1)*space,leftside-rightside,0,0).normalized-new Vector4(0,0,0,1);
+			normal.tangent = new Vector4((has_vert7&&has_vert9 ? 2 : 1)*space,right_height-left_height,0,0).normalized-new Vector4(0,0,0,1);
 			
 			
 			return normal;
