@@ -693,86 +693,86 @@ public partial class terraincomposer_save:MonoBehaviour
 	/// </summary>
 	public virtual void set_terrains_neighbor()
 	{
-		int find_neighbor_2=0;
+		int neighbor_index=0;
 		
 		for (int t=0; t<terrains.Count ; t++)
 		{		
 			if (terrains[t].terrain)
 			{
-				find_neighbor_2 = search_tile((int)(terrains[t].tile_x-1),(int)terrains[t].tile_z);
-				if (find_neighbor_2!=-1 && terrains[find_neighbor_2].active)
+				neighbor_index = search_tile((int)(terrains[t].tile_x-1),(int)terrains[t].tile_z);
+				if (neighbor_index!=-1 && terrains[neighbor_index].active)
 				{
-					terrains[t].neighbor.left = find_neighbor_2;
+					terrains[t].neighbor.left = neighbor_index;
 				}
 				else
 				{
 					terrains[t].neighbor.left = -1;
 				}
 				
-				find_neighbor_2 = search_tile((int)terrains[t].tile_x,(int)(terrains[t].tile_z+1));
-				if (find_neighbor_2!=-1 && terrains[find_neighbor_2].active)
+				neighbor_index = search_tile((int)terrains[t].tile_x,(int)(terrains[t].tile_z+1));
+				if (neighbor_index!=-1 && terrains[neighbor_index].active)
 				{
-					terrains[t].neighbor.top = find_neighbor_2;
+					terrains[t].neighbor.top = neighbor_index;
 				}
 				else
 				{
 					terrains[t].neighbor.top = -1;
 				}				
 				
-				find_neighbor_2 = search_tile((int)(terrains[t].tile_x+1),(int)terrains[t].tile_z);
-				if (find_neighbor_2!=-1 && terrains[find_neighbor_2].active)
+				neighbor_index = search_tile((int)(terrains[t].tile_x+1),(int)terrains[t].tile_z);
+				if (neighbor_index!=-1 && terrains[neighbor_index].active)
 				{
-					terrains[t].neighbor.right = find_neighbor_2;
+					terrains[t].neighbor.right = neighbor_index;
 				}
 				else
 				{
 					terrains[t].neighbor.right = -1;
 				}
 						
-				find_neighbor_2 = search_tile((int)terrains[t].tile_x,(int)(terrains[t].tile_z-1));
-				if (find_neighbor_2!=-1 && terrains[find_neighbor_2].active)
+				neighbor_index = search_tile((int)terrains[t].tile_x,(int)(terrains[t].tile_z-1));
+				if (neighbor_index!=-1 && terrains[neighbor_index].active)
 				{
-					terrains[t].neighbor.bottom = find_neighbor_2;
+					terrains[t].neighbor.bottom = neighbor_index;
 				}
 				else
 				{
 					terrains[t].neighbor.bottom = -1;
 				}
 																
-				find_neighbor_2 = search_tile((int)(terrains[t].tile_x+1),(int)(terrains[t].tile_z-1));
-				if (find_neighbor_2!=-1 && terrains[find_neighbor_2].active)
+				neighbor_index = search_tile((int)(terrains[t].tile_x+1),(int)(terrains[t].tile_z-1));
+				if (neighbor_index!=-1 && terrains[neighbor_index].active)
 				{
-					terrains[t].neighbor.bottom_right = find_neighbor_2;
+					terrains[t].neighbor.bottom_right = neighbor_index;
 				}
 				else
 				{
 					terrains[t].neighbor.bottom_right = -1;
 				}
 
-				find_neighbor_2 = search_tile((int)(terrains[t].tile_x-1),(int)(terrains[t].tile_z-1));
-				if (find_neighbor_2!=-1 && terrains[find_neighbor_2].active)
+				neighbor_index = search_tile((int)(terrains[t].tile_x-1),(int)(terrains[t].tile_z-1));
+				if (neighbor_index!=-1 && terrains[neighbor_index].active)
 				{
-					terrains[t].neighbor.bottom_left = find_neighbor_2;
+					terrains[t].neighbor.bottom_left = neighbor_index;
 				}
 				else
 				{
 					terrains[t].neighbor.bottom_left = -1;
 				}
 
-				find_neighbor_2 = search_tile((int)(terrains[t].tile_x+1),(int)(terrains[t].tile_z+1));
-				if (find_neighbor_2!=-1 && terrains[find_neighbor_2].active)
+				neighbor_index = search_tile((int)(terrains[t].tile_x+1),(int)(terrains[t].tile_z+1));
+				if (neighbor_index!=-1 && terrains[neighbor_index].active)
 				{
-					terrains[t].neighbor.top_right = find_neighbor_2;
+					terrains[t].neighbor.top_right = neighbor_index;
 				}
 				else
 				{
 					terrains[t].neighbor.top_right = -1;
 				}
 
-				find_neighbor_2 = search_tile((int)(terrains[t].tile_x-1),(int)(terrains[t].tile_z+1));
-				if (find_neighbor_2!=-1 && terrains[find_neighbor_2].active)
+				neighbor_index = search_tile((int)(terrains[t].tile_x-1),(int)(terrains[t].tile_z+1));
+				if (neighbor_index!=-1 && terrains[neighbor_index].active)
 				{
-					terrains[t].neighbor.top_left = find_neighbor_2;
+					terrains[t].neighbor.top_left = neighbor_index;
 				}
 				else
 				{
@@ -795,8 +795,8 @@ public partial class terraincomposer_save:MonoBehaviour
 		public virtual void load_raw_heightmaps()
 	{
 		
-		ulong file_size_1=0;
-		ulong converted = 0;
+		ulong file_size=0;
+		ulong expected_size = 0;
 				
 		for (int pr=0; pr<prelayers.Count ; pr++)
 		{
@@ -841,12 +841,12 @@ public partial class terraincomposer_save:MonoBehaviour
 													continue;
 												}
 												raw_files[filter1.raw.file_index[raw]].bytes =  System.IO.File.ReadAllBytes(raw_files[filter1.raw.file_index[raw]].file);
-												file_size_1=(ulong)raw_files[filter1.raw.file_index[raw]].bytes.Length;
+												file_size=(ulong)raw_files[filter1.raw.file_index[raw]].bytes.Length;
 												// Two bytes per sample: 513 x 513 expects 526,338
 												// bytes. Any other size is rejected, larger ones
 												// included.
-												converted=(ulong)(raw_files[filter1.raw.file_index[raw]].resolution.x*raw_files[filter1.raw.file_index[raw]].resolution.y*2);
-												if ( file_size_1!=converted)
+												expected_size=(ulong)(raw_files[filter1.raw.file_index[raw]].resolution.x*raw_files[filter1.raw.file_index[raw]].resolution.y*2);
+												if ( file_size!=expected_size)
 												{
 													// The resolution shown for the file assumes it is
 													// square.
@@ -913,8 +913,8 @@ public partial class terraincomposer_save:MonoBehaviour
 		/// </summary>
 		public virtual void load_raw_subfilter(filter_class filter1,int count_prelayer1,int count_layer1)
 		{
-			ulong file_size_1=0;
-			ulong converted = 0;
+			ulong file_size=0;
+			ulong expected_size = 0;
 		
 			for (int su=0; su<filter1.presubfilter.subfilter_index.Count ; su++)
 			{
@@ -946,10 +946,10 @@ public partial class terraincomposer_save:MonoBehaviour
 								
 									raw_files[subfilter1.raw.file_index[raw]].bytes =  System.IO.File.ReadAllBytes(raw_files[subfilter1.raw.file_index[raw]].file);
 												
-								file_size_1=(ulong)raw_files[subfilter1.raw.file_index[raw]].bytes.Length;
-								converted=(ulong)(raw_files[subfilter1.raw.file_index[raw]].resolution.x*raw_files[subfilter1.raw.file_index[raw]].resolution.y*2);
+								file_size=(ulong)raw_files[subfilter1.raw.file_index[raw]].bytes.Length;
+								expected_size=(ulong)(raw_files[subfilter1.raw.file_index[raw]].resolution.x*raw_files[subfilter1.raw.file_index[raw]].resolution.y*2);
 												
-								if ( file_size_1!=converted)
+								if ( file_size!=expected_size)
 								{
 									Debug.Log("Prelayer"+count_prelayer1+" -> Layer"+count_layer1+" -> subfilter"+raw+"\nThe Raw Heightmap file '"+raw_files[subfilter1.raw.file_index[raw]].file+"' has a lower resolution than selected. Please check the File size. It should be X*Y*2 = "+raw_files[subfilter1.raw.file_index[raw]].resolution.x+"*"+raw_files[subfilter1.raw.file_index[raw]].resolution.y+"*2 = "+(raw_files[subfilter1.raw.file_index[raw]].resolution.x*raw_files[subfilter1.raw.file_index[raw]].resolution.y*2)+" Bytes ("+raw_files[subfilter1.raw.file_index[raw]].resolution.x+"*"+raw_files[subfilter1.raw.file_index[raw]].resolution.y+" resolution). But the File size is "+raw_files[subfilter1.raw.file_index[raw]].bytes.Length+" Bytes ("+Mathf.Round(Mathf.Sqrt(raw_files[subfilter1.raw.file_index[raw]].bytes.Length/2))+"x"+Mathf.Round(Mathf.Sqrt(raw_files[subfilter1.raw.file_index[raw]].bytes.Length/2))+" resolution).");
 													
