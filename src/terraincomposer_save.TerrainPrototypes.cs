@@ -36,7 +36,7 @@ public partial class terraincomposer_save : MonoBehaviour {
 			// When an RTP script is present, its globalSettingsHolder fields "splats", "Bumps" and
 			// "Heights" are found by reflection and written along with the terrain.
 			if( preterrain1.rtp_script){
-				Type script_type = (preterrain1.rtp_script as object).GetType();
+				Type script_type = preterrain1.rtp_script.GetType();
 				FieldInfo field_info = script_type.GetField("globalSettingsHolder");
 				instance = field_info.GetValue(preterrain1.rtp_script);
 				Type script_type2 = instance.GetType();
@@ -87,7 +87,7 @@ public partial class terraincomposer_save : MonoBehaviour {
 			Texture2D[] bump_textures = null;
 			Texture2D[] height_textures = null;
 			if( preterrain1.rtp_script){
-				Type script_type = (preterrain1.rtp_script as object).GetType();
+				Type script_type = preterrain1.rtp_script.GetType();
 				FieldInfo field_info = script_type.GetField("globalSettingsHolder");
 				instance = field_info.GetValue(preterrain1.rtp_script);
 				Type script_type2 = instance.GetType();
@@ -253,7 +253,7 @@ public partial class terraincomposer_save : MonoBehaviour {
 			Texture2D[] normal_textures = null;
 			Texture2D[] height_textures = null;
 			if( preterrain1.rtp_script){
-				Type script_type = (preterrain1.rtp_script as object).GetType();
+				Type script_type = preterrain1.rtp_script.GetType();
 				FieldInfo field_info = script_type.GetField("globalSettingsHolder");
 				object instance = field_info.GetValue(preterrain1.rtp_script);
 				Type script_type2 = instance.GetType();
@@ -308,7 +308,7 @@ public partial class terraincomposer_save : MonoBehaviour {
 			Texture2D[] normal_textures = null;
 			Texture2D[] height_textures = null;
 			if( preterrain1.rtp_script){
-				Type script_type = (preterrain1.rtp_script as object).GetType();
+				Type script_type = preterrain1.rtp_script.GetType();
 				FieldInfo field_info = script_type.GetField("globalSettingsHolder");
 				object instance = field_info.GetValue(preterrain1.rtp_script);
 				Type script_type2 = instance.GetType();
@@ -370,7 +370,7 @@ public partial class terraincomposer_save : MonoBehaviour {
 			Texture2D[] normal_textures = null;
 			Texture2D[] height_textures = null;
 			if( preterrain1.rtp_script){
-				Type script_type = (preterrain1.rtp_script as object).GetType();
+				Type script_type = preterrain1.rtp_script.GetType();
 				FieldInfo field_info = script_type.GetField("globalSettingsHolder");
 				object instance = field_info.GetValue(preterrain1.rtp_script);
 				Type script_type2 = instance.GetType();

@@ -636,11 +636,11 @@ public partial class terraincomposer_save : MonoBehaviour {
 	public virtual float get_terrain_alpha (terrain_class preterrain1, int local_x, int local_y, int alpha_index) {
 		// Integer division. Indices 0-3 map to texture 0 and 4-7 to texture 1, so splat_alpha must
 		// hold at least alpha_index / 4 + 1 textures.
-		int alpha_index1 = alpha_index / 4;
+		int texture_index = alpha_index / 4;
 		// Each splat texture holds four alpha layers in its RGBA channels, so the layer index
 		// splits into texture and channel. Example: alpha_index 6 reads texture 1, channel 6 - 4 =
 		// 2 (blue).
-		return preterrain1.splat_alpha[alpha_index1].GetPixel(local_x, local_y)[alpha_index - alpha_index1 * 4];
+		return preterrain1.splat_alpha[texture_index].GetPixel(local_x, local_y)[alpha_index - texture_index * 4];
 	}
 	/// <summary>
 	/// The layer at tree_number is the source and the others receive a copy of its prefilter, with

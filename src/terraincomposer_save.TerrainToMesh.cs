@@ -529,31 +529,31 @@ public partial class terraincomposer_save : MonoBehaviour
                             // clamped to start/end. For example, X range 1..3 giving 2 makes
                             // percent 0.5. With Y range 1..5 and unlink_y 0, Y is exactly 3. A
                             // zero X range gives percent 0.
-                            float range = (preobject.scale_end.x - preobject.scale_start.x);
+                            float range_x = (preobject.scale_end.x - preobject.scale_start.x);
                            
                             scale.x = UnityEngine.Random.Range(preobject.scale_start.x, preobject.scale_end.x);
 
-                            float randompos = scale.x - preobject.scale_start.x;
-                            float percent = range == 0 ? 0 : (randompos / range);
+                            float scale_x_offset = scale.x - preobject.scale_start.x;
+                            float percent = range_x == 0 ? 0 : (scale_x_offset / range_x);
 
-                            float range2 = preobject.scale_end.y - preobject.scale_start.y;
-                            float scale_y_min = range2 * percent - (preobject.unlink_y * randompos) + preobject.scale_start.y;
+                            float range_y = preobject.scale_end.y - preobject.scale_start.y;
+                            float scale_y_min = range_y * percent - (preobject.unlink_y * scale_x_offset) + preobject.scale_start.y;
 
                             if (scale_y_min < preobject.scale_start.y) scale_y_min = preobject.scale_start.y;
                             
-                            float scale_y_max = range2 * percent + (preobject.unlink_y * randompos) + preobject.scale_start.y;
+                            float scale_y_max = range_y * percent + (preobject.unlink_y * scale_x_offset) + preobject.scale_start.y;
 
                             if (scale_y_max > preobject.scale_end.y) scale_y_max = preobject.scale_end.y;
 
                             scale.y = UnityEngine.Random.Range(scale_y_min, scale_y_max);
 
 
-                            float range3 = (preobject.scale_end.z - preobject.scale_start.z);
-                            float scale_z_min = range3 * percent - (preobject.unlink_z * randompos) + preobject.scale_start.z;
+                            float range_z = (preobject.scale_end.z - preobject.scale_start.z);
+                            float scale_z_min = range_z * percent - (preobject.unlink_z * scale_x_offset) + preobject.scale_start.z;
 
                             if (scale_z_min < preobject.scale_start.z) scale_z_min = preobject.scale_start.z;
 
-                            float scale_z_max = range3 * percent + (preobject.unlink_z * randompos) + preobject.scale_start.z;
+                            float scale_z_max = range_z * percent + (preobject.unlink_z * scale_x_offset) + preobject.scale_start.z;
 
                             if (scale_z_max > preobject.scale_end.z) scale_z_max = preobject.scale_end.z;
                             
