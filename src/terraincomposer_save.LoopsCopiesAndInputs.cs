@@ -27,8 +27,8 @@ public partial class terraincomposer_save : MonoBehaviour
 	/// found; (cpo) clears the placed counts of the objects; (ocr) rebuilds each object's child
 	/// list; (slv) sizes the last-value rows of the filters that keep them; (ias) points tiled
 	/// (MultiTerrain) images at the first terrain; (ssc) gives each terrain its colour map (splat
-	/// 0) as ColorGlobal, the texture a colour output writes. (gfc), (st), (cmn) and (ed) have
-	/// nothing in the files to do, and nothing reads the last argument.
+	/// 0) as ColorGlobal, the texture a colour output writes. (gfc), (st), (cmn) and (ed) do
+	/// nothing here, and nothing reads the last argument.
 	/// </summary>
 	public virtual void loop_prelayer(string command, int prelayer_index, bool b)
 	{
@@ -146,8 +146,8 @@ public partial class terraincomposer_save : MonoBehaviour
 	/// <summary>
 	/// A deep copy of a layer: its filters and subfilters (its own and its trees') become new
 	/// entries of the shared lists, and its outputs, colour ranges, curves and objects are new
-	/// objects. Objects keep the layer stacks they own. replace_layer passes true for both flags
-	/// and nothing in the files tells them apart, so the copy is always whole.
+	/// objects. Objects keep the layer stacks they own. The copy is always whole, whatever the
+	/// flags say (replace_layer passes true for both).
 	/// </summary>
 	public virtual layer_class copy_layer(layer_class layer1, bool copy_filters, bool copy_objects)
 	{
@@ -345,11 +345,11 @@ public partial class terraincomposer_save : MonoBehaviour
 	/// </summary>
 	public virtual void calc_raw_value(raw_class raw1, float x, float y)
 	{
-		int n = Mathf.Min(preterrain.index, raw1.file_index.Count - 1);
-		raw_file_class file1 = raw_files[raw1.file_index[n]];
+		int file_number = Mathf.Min(preterrain.index, raw1.file_index.Count - 1);
+		raw_file_class file1 = raw_files[raw1.file_index[file_number]];
 		int width = (int)file1.resolution.x;
-		int px = Mathf.Clamp(Mathf.RoundToInt((x - raw1.area[n].x) * raw1.conversion[n].x), 0, width - 1);
-		int py = Mathf.Clamp(Mathf.RoundToInt((y - raw1.area[n].y) * raw1.conversion[n].y), 0, (int)file1.resolution.y - 1);
+		int px = Mathf.Clamp(Mathf.RoundToInt((x - raw1.area[file_number].x) * raw1.conversion[file_number].x), 0, width - 1);
+		int py = Mathf.Clamp(Mathf.RoundToInt((y - raw1.area[file_number].y) * raw1.conversion[file_number].y), 0, (int)file1.resolution.y - 1);
 		int i = (py * width + px) * 2;
 		raw1.output_pos = (file1.bytes[i] + file1.bytes[i + 1] * 256) / 65535f;
 	}

@@ -674,8 +674,7 @@ public partial class terraincomposer_save : MonoBehaviour
                         if (generate)
                         {
                             prelayer3.count_terrain++;
-                            // This moves on to the next tile. find_terrain(bool) is an overload
-                            // that is not defined here.
+                            // This moves on to the next active tile, through find_terrain(bool).
                             if (find_terrain(false))
                             {
                                 preterrain = terrains[prelayer3.count_terrain];
