@@ -121,15 +121,15 @@ public partial class terraincomposer_save : UnityEngine.MonoBehaviour
 			//set parent if any
 			if(preterrain1.parent){Terrain_GameObject.transform.parent = preterrain1.parent;}
 
-			UnityEngine.Terrain Terrain= (UnityEngine.Terrain)Terrain_GameObject.GetComponent(typeof(UnityEngine.Terrain));
+			UnityEngine.Terrain terrain= (UnityEngine.Terrain)Terrain_GameObject.GetComponent(typeof(UnityEngine.Terrain));
 
-			Terrain.name =terrain_scene_name+(i+name_number);
+			terrain.name =terrain_scene_name+(i+name_number);
 
 			if(terrains.Count<i+name_number)
 			{
 				set_terrain_length(terrains.Count+1);
 			}
-			terrains[i+name_number-1].terrain = Terrain;
+			terrains[i+name_number-1].terrain = terrain;
 
 			//set terrain parameters
 			if(i!=0)

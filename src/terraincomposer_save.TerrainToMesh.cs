@@ -882,8 +882,8 @@ public partial class terraincomposer_save : MonoBehaviour
         Vector3 BR = new Vector3();
 
         Vector4 Result;
-        float L1 = 0;
-        float R2 = 0;       
+        float left_height = 0;
+        float right_height = 0;       
 
         P1 = vertex.vertices[pos];
 
@@ -914,12 +914,12 @@ public partial class terraincomposer_save : MonoBehaviour
 
         return_value.normal = FinalNormal;
 
-        L1 = vertex.vertices[pos - 1].y;
-        R2 = vertex.vertices[pos + 1].y;
+        left_height = vertex.vertices[pos - 1].y;
+        right_height = vertex.vertices[pos + 1].y;
 
         // The tangent follows the surface in +x, using the height difference between the left and
         // right neighbours two steps apart; w = -1 makes the bitangent run along +z.
-        Result = new Vector4(2 * space, (R2 - L1), 0.0f, 0.0f).normalized - new Vector4(0, 0, 0, 1);
+        Result = new Vector4(2 * space, (right_height - left_height), 0.0f, 0.0f).normalized - new Vector4(0, 0, 0, 1);
         return_value.tangent = Result;
 
         return return_value;
@@ -957,8 +957,8 @@ public partial class terraincomposer_save : MonoBehaviour
         Vector3 FinalNormal = Vector3.zero;
 
         Vector4 Result;
-        float L1 = 0;
-        float R2 = 0;
+        float left_height = 0;
+        float right_height = 0;
 
         P1 = vertex[preterrain1.index].vertices[y * resolution];
 
@@ -1041,13 +1041,13 @@ public partial class terraincomposer_save : MonoBehaviour
 
         return_value.normal = FinalNormal;
 
-        if (left == true) L1 = L.y;
-        else L1 = P1.y;
+        if (left == true) left_height = L.y;
+        else left_height = P1.y;
 
-        R2 = R.y;
+        right_height = R.y;
 
         // Without a left tile the difference spans one step.
-        Result = new Vector4((left ? 2 : 1) * space, (R2 - L1), 0.0f, 0.0f).normalized - new Vector4(0, 0, 0, 1);
+        Result = new Vector4((left ? 2 : 1) * space, (right_height - left_height), 0.0f, 0.0f).normalized - new Vector4(0, 0, 0, 1);
 
         return_value.tangent = Result;
 
