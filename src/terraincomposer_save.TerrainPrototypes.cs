@@ -39,10 +39,10 @@ public partial class terraincomposer_save : MonoBehaviour {
 				Type script_type = preterrain1.rtp_script.GetType();
 				FieldInfo field_info = script_type.GetField("globalSettingsHolder");
 				instance = field_info.GetValue(preterrain1.rtp_script);
-				Type script_type2 = instance.GetType();
-				splat_info = script_type2.GetField("splats");
-				bumps_info = script_type2.GetField("Bumps");
-				heights_info = script_type2.GetField("Heights");
+				Type holder_type = instance.GetType();
+				splat_info = holder_type.GetField("splats");
+				bumps_info = holder_type.GetField("Bumps");
+				heights_info = holder_type.GetField("Heights");
 				// The RTP arrays take the stored layer count, not the settings count. Writing at
 				// index t below assumes the stored count is at least the settings count.
 				splat_textures = new Texture2D[preterrain1.splatPrototypes.Count];
@@ -90,10 +90,10 @@ public partial class terraincomposer_save : MonoBehaviour {
 				Type script_type = preterrain1.rtp_script.GetType();
 				FieldInfo field_info = script_type.GetField("globalSettingsHolder");
 				instance = field_info.GetValue(preterrain1.rtp_script);
-				Type script_type2 = instance.GetType();
-				splat_info = script_type2.GetField("splats");
-				bumps_info = script_type2.GetField("Bumps");
-				heights_info = script_type2.GetField("Heights");
+				Type holder_type = instance.GetType();
+				splat_info = holder_type.GetField("splats");
+				bumps_info = holder_type.GetField("Bumps");
+				heights_info = holder_type.GetField("Heights");
 				splat_textures = new Texture2D[preterrain1.splatPrototypes.Count];
 				bump_textures = new Texture2D[preterrain1.splatPrototypes.Count];
 				height_textures = new Texture2D[preterrain1.splatPrototypes.Count];
@@ -256,12 +256,12 @@ public partial class terraincomposer_save : MonoBehaviour {
 				Type script_type = preterrain1.rtp_script.GetType();
 				FieldInfo field_info = script_type.GetField("globalSettingsHolder");
 				object instance = field_info.GetValue(preterrain1.rtp_script);
-				Type script_type2 = instance.GetType();
-				FieldInfo field_info2 = script_type2.GetField("splats");
+				Type holder_type = instance.GetType();
+				FieldInfo field_info2 = holder_type.GetField("splats");
 				splat_textures = field_info2.GetValue(instance) as Texture2D[];
-				field_info2 = script_type2.GetField("Bumps");
+				field_info2 = holder_type.GetField("Bumps");
 				normal_textures = field_info2.GetValue(instance) as Texture2D[];
-				field_info2 = script_type2.GetField("Heights");
+				field_info2 = holder_type.GetField("Heights");
 				height_textures = field_info2.GetValue(instance) as Texture2D[];
 			}
 			
@@ -311,12 +311,12 @@ public partial class terraincomposer_save : MonoBehaviour {
 				Type script_type = preterrain1.rtp_script.GetType();
 				FieldInfo field_info = script_type.GetField("globalSettingsHolder");
 				object instance = field_info.GetValue(preterrain1.rtp_script);
-				Type script_type2 = instance.GetType();
-				FieldInfo field_info2 = script_type2.GetField("splats");
+				Type holder_type = instance.GetType();
+				FieldInfo field_info2 = holder_type.GetField("splats");
 				splat_textures = field_info2.GetValue(instance) as Texture2D[];
-				field_info2 = script_type2.GetField("Bumps");
+				field_info2 = holder_type.GetField("Bumps");
 				normal_textures = field_info2.GetValue(instance) as Texture2D[];
-				field_info2 = script_type2.GetField("Heights");
+				field_info2 = holder_type.GetField("Heights");
 				height_textures = field_info2.GetValue(instance) as Texture2D[];
 			}
 			
@@ -373,12 +373,12 @@ public partial class terraincomposer_save : MonoBehaviour {
 				Type script_type = preterrain1.rtp_script.GetType();
 				FieldInfo field_info = script_type.GetField("globalSettingsHolder");
 				object instance = field_info.GetValue(preterrain1.rtp_script);
-				Type script_type2 = instance.GetType();
-				FieldInfo field_info2 = script_type2.GetField("splats");
+				Type holder_type = instance.GetType();
+				FieldInfo field_info2 = holder_type.GetField("splats");
 				splat_textures = field_info2.GetValue(instance) as Texture2D[];
-				field_info2 = script_type2.GetField("Bumps");
+				field_info2 = holder_type.GetField("Bumps");
 				normal_textures = field_info2.GetValue(instance) as Texture2D[];
-				field_info2 = script_type2.GetField("Heights");
+				field_info2 = holder_type.GetField("Heights");
 				height_textures = field_info2.GetValue(instance) as Texture2D[];
 			}
 			
