@@ -683,7 +683,7 @@ public partial class terraincomposer_save : MonoBehaviour {
 	/// GetComponentsInChildren is the search object itself, so children start at 1.
 	/// </summary>
 	public virtual bool set_auto_object (object_output_class object_output) {
-	string preset;
+	string last_name;
 	if (object_output.search_object == null) {
 		return false;
 	} else {	
@@ -691,14 +691,14 @@ public partial class terraincomposer_save : MonoBehaviour {
 		if (transform_folder.Length < 2) return false;
 		add_object(object_output, object_output.@object.Count);
 		object_output.@object[object_output.@object.Count - 1].object1 = transform_folder[1].gameObject;
-		preset = transform_folder[1].name;
+		last_name = transform_folder[1].name;
 		// Only neighbouring entries with equal names count as doubles, because the list is in
 		// hierarchy order. A new object entry starts whenever the name changes.
 		for (int c = 2; c < transform_folder.Length; c++) {				
-			if (transform_folder[c].name != preset) {
+			if (transform_folder[c].name != last_name) {
 				add_object(object_output, object_output.@object.Count);
 				object_output.@object[object_output.@object.Count - 1].object1 = transform_folder[c].gameObject;
-				preset = transform_folder[c].name;
+				last_name = transform_folder[c].name;
 			} else if (object_output.search_erase_doubles) {
 				// DestroyImmediate removes the duplicate at once, including in the editor, where
 				// it cannot be undone.
