@@ -636,11 +636,11 @@ public partial class terraincomposer_save : MonoBehaviour {
 	public virtual float get_terrain_alpha (terrain_class preterrain1, int local_x, int local_y, int alpha_index) {
 		// Integer division. Indices 0-3 map to texture 0 and 4-7 to texture 1, so splat_alpha must
 		// hold at least alpha_index / 4 + 1 textures.
-		int alpha_index1 = alpha_index / 4;
+		int texture_index = alpha_index / 4;
 		// Each splat texture holds four alpha layers in its RGBA channels, so the layer index
 		// splits into texture and channel. Example: alpha_index 6 reads texture 1, channel 6 - 4 =
 		// 2 (blue).
-		return preterrain1.splat_alpha[alpha_index1].GetPixel(local_x, local_y)[alpha_index - alpha_index1 * 4];
+		return preterrain1.splat_alpha[texture_index].GetPixel(local_x, local_y)[alpha_index - texture_index * 4];
 	}
 	/// <summary>
 	/// The layer at tree_number is the source and the others receive a copy of its prefilter, with
@@ -683,7 +683,7 @@ public partial class terraincomposer_save : MonoBehaviour {
 	/// GetComponentsInChildren is the search object itself, so children start at 1.
 	/// </summary>
 	public virtual bool set_auto_object (object_output_class object_output) {
-	string preset;
+	string last_name;
 	if (object_output.search_object == null) {
 		return false;
 	} else {	
@@ -691,14 +691,14 @@ public partial class terraincomposer_save : MonoBehaviour {
 		if (transform_folder.Length < 2) return false;
 		add_object(object_output, object_output.@object.Count);
 		object_output.@object[object_output.@object.Count - 1].object1 = transform_folder[1].gameObject;
-		preset = transform_folder[1].name;
+		last_name = transform_folder[1].name;
 		// Only neighbouring entries with equal names count as doubles, because the list is in
 		// hierarchy order. A new object entry starts whenever the name changes.
 		for (int c = 2; c < transform_folder.Length; c++) {				
-			if (transform_folder[c].name != preset) {
+			if (transform_folder[c].name != last_name) {
 				add_object(object_output, object_output.@object.Count);
 				object_output.@object[object_output.@object.Count - 1].object1 = transform_folder[c].gameObject;
-				preset = transform_folder[c].name;
+				last_name = transform_folder[c].name;
 			} else if (object_output.search_erase_doubles) {
 				// DestroyImmediate removes the duplicate at once, including in the editor, where
 				// it cannot be undone.

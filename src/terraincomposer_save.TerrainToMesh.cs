@@ -471,7 +471,6 @@ public partial class terraincomposer_save : MonoBehaviour
                             place = true;
 
                             Quaternion rotation = Quaternion.identity;
-                            int check_y = 0;
 
                             position = new Vector3(counter_x , 0, counter_y);                        
 
@@ -530,31 +529,31 @@ public partial class terraincomposer_save : MonoBehaviour
                             // clamped to start/end. For example, X range 1..3 giving 2 makes
                             // percent 0.5. With Y range 1..5 and unlink_y 0, Y is exactly 3. A
                             // zero X range gives percent 0.
-                            float range = (preobject.scale_end.x - preobject.scale_start.x);
+                            float range_x = (preobject.scale_end.x - preobject.scale_start.x);
                            
                             scale.x = UnityEngine.Random.Range(preobject.scale_start.x, preobject.scale_end.x);
 
-                            float randompos = scale.x - preobject.scale_start.x;
-                            float percent = range == 0 ? 0 : (randompos / range);
+                            float scale_x_offset = scale.x - preobject.scale_start.x;
+                            float percent = range_x == 0 ? 0 : (scale_x_offset / range_x);
 
-                            float range2 = preobject.scale_end.y - preobject.scale_start.y;
-                            float scale_y_min = range2 * percent - (preobject.unlink_y * randompos) + preobject.scale_start.y;
+                            float range_y = preobject.scale_end.y - preobject.scale_start.y;
+                            float scale_y_min = range_y * percent - (preobject.unlink_y * scale_x_offset) + preobject.scale_start.y;
 
                             if (scale_y_min < preobject.scale_start.y) scale_y_min = preobject.scale_start.y;
                             
-                            float scale_y_max = range2 * percent + (preobject.unlink_y * randompos) + preobject.scale_start.y;
+                            float scale_y_max = range_y * percent + (preobject.unlink_y * scale_x_offset) + preobject.scale_start.y;
 
                             if (scale_y_max > preobject.scale_end.y) scale_y_max = preobject.scale_end.y;
 
                             scale.y = UnityEngine.Random.Range(scale_y_min, scale_y_max);
 
 
-                            float range3 = (preobject.scale_end.z - preobject.scale_start.z);
-                            float scale_z_min = range3 * percent - (preobject.unlink_z * randompos) + preobject.scale_start.z;
+                            float range_z = (preobject.scale_end.z - preobject.scale_start.z);
+                            float scale_z_min = range_z * percent - (preobject.unlink_z * scale_x_offset) + preobject.scale_start.z;
 
                             if (scale_z_min < preobject.scale_start.z) scale_z_min = preobject.scale_start.z;
 
-                            float scale_z_max = range3 * percent + (preobject.unlink_z * randompos) + preobject.scale_start.z;
+                            float scale_z_max = range_z * percent + (preobject.unlink_z * scale_x_offset) + preobject.scale_start.z;
 
                             if (scale_z_max > preobject.scale_end.z) scale_z_max = preobject.scale_end.z;
                             
@@ -583,9 +582,6 @@ public partial class terraincomposer_save : MonoBehaviour
                             scale *= current_layer.object_output.scale;
 
                             if (!place) continue;
-
-                            float terrainsize = preterrain.size.z;
-                            terrainsize /= preterrain.heightmap_resolution;
 
                         preobject.placed++;
                             preobject.placed_prelayer++;
@@ -678,8 +674,7 @@ public partial class terraincomposer_save : MonoBehaviour
                         if (generate)
                         {
                             prelayer3.count_terrain++;
-                            // This moves on to the next tile. find_terrain(bool) is an overload
-                            // that is not defined here.
+                            // This moves on to the next active tile, through find_terrain(bool).
                             if (find_terrain(false))
                             {
                                 preterrain = terrains[prelayer3.count_terrain];
@@ -717,12 +712,9 @@ public partial class terraincomposer_save : MonoBehaviour
             int count = 0;
 
             List<Mesh> meshes = new List<Mesh>();
-            int xbase = 0, ybase = 0;
             terrain_class t = terrains[0];
             Vector3 terrainsize = new Vector3(), offset = new Vector3();
 
-            float startTime = Time.realtimeSinceStartup;
-            
             for (int pc = 0; pc < terrains.Count; pc++)
             {
                 if (!terrains[pc].terrain) return "All terrains must be assigned";
@@ -800,36 +792,28 @@ public partial class terraincomposer_save : MonoBehaviour
     /// </summary>
     public virtual Mesh convert_terrain_to_mesh(terrain_class preterrain1, GameObject parent)
      {
-        float startTime = Time.realtimeSinceStartup;
-
         if (preterrain1.terrain && preterrain1.terrain.terrainData)
         {
-            int terrainSize = preterrain1.terrain.terrainData.heightmapResolution;
-            int verticesSize = terrainSize * terrainSize;
+            int resolution = preterrain1.terrain.terrainData.heightmapResolution;
+            int verticesSize = resolution * resolution;
             Vector3[] vertices = new Vector3[verticesSize];
             int counter = 0;
             Vector2[] uv = new Vector2[vertices.Length];
 
-            float offsetX = (preterrain1.terrain.terrainData.size.x / ((float)terrainSize - 1));
-            float offsetZ = (preterrain1.terrain.terrainData.size.z / ((float)terrainSize - 1));
-
-            float maxHeight = preterrain1.terrain.terrainData.size.y;
+            float offsetX = (preterrain1.terrain.terrainData.size.x / ((float)resolution - 1));
+            float offsetZ = (preterrain1.terrain.terrainData.size.z / ((float)resolution - 1));
 
             int x;
             int y;
 
-            float height = preterrain1.terrain.terrainData.size.y;
-
             //calculate heights
-            Vector3 pos = preterrain1.terrain.transform.position;
-
-            for (y = 0; y < terrainSize; y++)
+            for (y = 0; y < resolution; y++)
             {
-                for (x = 0; x < terrainSize; x++)
+                for (x = 0; x < resolution; x++)
                 {
                     vertices[counter] = new Vector3(x * offsetX, preterrain1.terrain.terrainData.GetHeight(x, y), y * offsetZ);
                     // UVs run from 0 to (n-1)/n, not to 1.
-                    uv[counter++] = new Vector2(x * 1.0f / terrainSize, y * 1.0f / terrainSize);
+                    uv[counter++] = new Vector2(x * 1.0f / resolution, y * 1.0f / resolution);
                 }
             }
 
@@ -838,23 +822,22 @@ public partial class terraincomposer_save : MonoBehaviour
             int[] triangles = new int[vertices.Length * 2 * 3];
             int tCounter = 0;
             int square = 0;
-            int current0 = 0;
 
             //calculate triangle strips
-            for (y = 0; y < terrainSize - 1; y++)
+            for (y = 0; y < resolution - 1; y++)
             {
-                for (x = 0; x < terrainSize - 1; x++)
+                for (x = 0; x < resolution - 1; x++)
                 {
-                    square = (y * terrainSize) + x;
+                    square = (y * resolution) + x;
 
                     // Each grid square becomes two triangles with a fixed winding.
                     triangles[tCounter++] = square + 1;
                     triangles[tCounter++] = square;
-                    triangles[tCounter++] = square + terrainSize;
+                    triangles[tCounter++] = square + resolution;
 
                     triangles[tCounter++] = square + 1;
-                    triangles[tCounter++] = square + terrainSize;
-                    triangles[tCounter++] = square + terrainSize + 1;
+                    triangles[tCounter++] = square + resolution;
+                    triangles[tCounter++] = square + resolution + 1;
                 }
             }
 
@@ -872,8 +855,6 @@ public partial class terraincomposer_save : MonoBehaviour
             mesh.triangles = triangles;
             mesh.uv = uv;
 
-            float startTime2 = Time.realtimeSinceStartup - startTime;
-            float startTime3 = Time.realtimeSinceStartup - startTime;
             return mesh;
         }
         else return null;
@@ -901,8 +882,8 @@ public partial class terraincomposer_save : MonoBehaviour
         Vector3 BR = new Vector3();
 
         Vector4 Result;
-        float L1 = 0;
-        float R2 = 0;       
+        float left_height = 0;
+        float right_height = 0;       
 
         P1 = vertex.vertices[pos];
 
@@ -933,12 +914,12 @@ public partial class terraincomposer_save : MonoBehaviour
 
         return_value.normal = FinalNormal;
 
-        L1 = vertex.vertices[pos - 1].y;
-        R2 = vertex.vertices[pos + 1].y;
+        left_height = vertex.vertices[pos - 1].y;
+        right_height = vertex.vertices[pos + 1].y;
 
         // The tangent follows the surface in +x, using the height difference between the left and
         // right neighbours two steps apart; w = -1 makes the bitangent run along +z.
-        Result = new Vector4(2 * space, (R2 - L1), 0.0f, 0.0f).normalized - new Vector4(0, 0, 0, 1);
+        Result = new Vector4(2 * space, (right_height - left_height), 0.0f, 0.0f).normalized - new Vector4(0, 0, 0, 1);
         return_value.tangent = Result;
 
         return return_value;
@@ -976,8 +957,8 @@ public partial class terraincomposer_save : MonoBehaviour
         Vector3 FinalNormal = Vector3.zero;
 
         Vector4 Result;
-        float L1 = 0;
-        float R2 = 0;
+        float left_height = 0;
+        float right_height = 0;
 
         P1 = vertex[preterrain1.index].vertices[y * resolution];
 
@@ -1060,13 +1041,13 @@ public partial class terraincomposer_save : MonoBehaviour
 
         return_value.normal = FinalNormal;
 
-        if (left == true) L1 = L.y;
-        else L1 = P1.y;
+        if (left == true) left_height = L.y;
+        else left_height = P1.y;
 
-        R2 = R.y;
+        right_height = R.y;
 
         // Without a left tile the difference spans one step.
-        Result = new Vector4((left ? 2 : 1) * space, (R2 - L1), 0.0f, 0.0f).normalized - new Vector4(0, 0, 0, 1);
+        Result = new Vector4((left ? 2 : 1) * space, (right_height - left_height), 0.0f, 0.0f).normalized - new Vector4(0, 0, 0, 1);
 
         return_value.tangent = Result;
 
